@@ -1,0 +1,17 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DecalDestroyer : MonoBehaviour
+{
+    public float lifeTime = 5f;
+
+    // Start is called before the first frame update
+    IEnumerator Start()
+    {
+        // lifeTime is read once here, so changing it later has no effect.
+        yield return new WaitForSeconds(lifeTime);
+        Destroy(this.gameObject);
+    }
+
+}

@@ -1,0 +1,9 @@
+namespace JustActNatural.Networking
+{
+    /// <summary>
+    /// Keeps the base NPC behaviour unchanged.
+    /// </summary>
+    public class NPCCloutChaserController : NPCEntityController
+    {
+    }
+}

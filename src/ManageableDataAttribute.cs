@@ -1,0 +1,8 @@
+using System;
+
+/// <summary>
+/// Marker attribute with no members; only its presence on a type carries meaning.
+/// </summary>
+public class ManageableDataAttribute : Attribute
+{
+}

@@ -1,0 +1,32 @@
+using System;
+using UnityEngine;
+using TMPro;
+
+/// <summary>
+/// Shows days and hours left until the fixed target, clamped to zero once it has passed.
+/// </summary>
+public class UINextUpdateCountdown : MonoBehaviour
+{
+    public TextMeshProUGUI timeDisplay;
+
+    DateTime _targetDate;
+    DateTime _currentTime;
+    void Start()
+    {
+        _targetDate = new System.DateTime(2022, 3, 4,0,0,0);
+        _currentTime = System.DateTime.Now;
+
+        var span = _targetDate - _currentTime;
+        if (span.Ticks < 0)
+        {
+            span = TimeSpan.Zero;
+        }
+
+        // Formatting the span as a DateTime counts from 1 January, so "dd" is the days plus one,
+        // and "hh" is a 12-hour clock, so zero hours shows as 12.
+        var _dayDisplay = (new DateTime(span.Ticks).ToString("dd")) + "d";
+        var _hourDisplay = new DateTime(span.Ticks).ToString("hh") + "h";
+
+        timeDisplay.text = _dayDisplay + " " + _hourDisplay;
+    }
+}
