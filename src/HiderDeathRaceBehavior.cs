@@ -4,6 +4,7 @@ using JustActNatural.Networking;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Playables;
+using JustActNatural.Core;
 
 public class HiderDeathRaceBehavior : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using InPlainSight.Entity;
 using JustActNatural.Core;
 using JustActNatural.Networking;
-using JustActNatural.Utility;
 using Photon.Bolt;
 using System.Collections;
 using UnityEngine;

@@ -7,7 +7,6 @@ using UnityEngine;
 using Photon.Bolt;
 using InPlainSight.Entity;
 using UnityEngine.Rendering.PostProcessing;
-using JustActNatural.AdminConsole;
 using System.Linq;
 using UnityEngine.Rendering;
 using System;

@@ -1,5 +1,6 @@
 using JustActNatural.Core;
 using UnityEngine;
+using InPlainSight.Entity;
 
 public class SeekerSkin : MonoBehaviour
 {

@@ -1,13 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using InPlainSight.Weapons;
 using JustActNatural.Networking;
 using TMPro;
 using Photon.Bolt;
 using System.Linq;
 using JustActNatural.UI;
-using JustActNatural.Weapons;
 using Rewired;
 using InPlainSight.Entity;
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using JustActNatural.Networking;
 
 /// <summary>
 /// Outfit editor. It shows one hat and one shirt child at a time, and it writes the choice to saved

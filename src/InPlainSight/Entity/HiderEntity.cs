@@ -7,6 +7,7 @@ using UnityEngine.SceneManagement;
 using TMPro;
 using JustActNatural.Core;
 using JustActNatural.Networking;
+using Photon.Bolt;
 
 namespace InPlainSight.Entity
 {

@@ -1,5 +1,4 @@
 using JustActNatural.Networking;
-using JustActNatural.Player;
 using Photon.Bolt;
 using UnityEngine;
 

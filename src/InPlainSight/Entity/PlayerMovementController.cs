@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using JustActNatural.Core;
+using JustActNatural.Networking;
 
 namespace InPlainSight.Entity
 {

@@ -4,11 +4,9 @@ using Photon.Bolt;
 using UnityEngine.Rendering.PostProcessing;
 using JustActNatural.Core;
 using JustActNatural.Networking;
-using EventAction = JustActNatural.Core.EventManager.EventAction;
 
 namespace InPlainSight.Entity
 {
-    using Core;
 
     /// <summary>
     /// Seeker player entity, networked through Bolt: applies the chosen skin on every peer and runs

@@ -2,7 +2,6 @@ using System.Collections;
 
 using UnityEngine;
 
-using UserSettings;
 
 using Photon.Bolt;
 
