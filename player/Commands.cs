@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Player
+{
+    /// <summary>
+    /// The typed commands (the device and the screen): one a line, run in order at the start of a
+    /// frame; "wait" holds the following commands for a number of game seconds.
+    /// </summary>
+    public class Commands
+    {
+        public bool Quit;
+        float _waitUntil = -1;
+        readonly List<(Action Release, float At)> _releases = new List<(Action, float)>();
+        GameObject _hovered;
+
+        public void Take(BlockingCollection<string> lines)
+        {
+            for (int i = _releases.Count - 1; i >= 0; i--)
+            {
+                if (Time.time >= _releases[i].At)
+                {
+                    _releases[i].Release();
+                    _releases.RemoveAt(i);
+                }
+            }
+            if (_waitUntil >= 0)
+            {
+                if (Time.time < _waitUntil)
+                {
+                    return;
+                }
+                _waitUntil = -1;
+            }
+            // One command a frame, so each sees the frame the one before it led to.
+            if (lines.TryTake(out string line))
+            {
+                try
+                {
+                    Run(line.Trim());
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("error: " + line + ": " + e.GetBaseException().Message);
+                }
+            }
+        }
+
+        void Run(string line)
+        {
+            if (line.Length == 0 || line.StartsWith("#"))
+            {
+                return;
+            }
+            string[] parts = line.Split(' ', 2);
+            string verb = parts[0].ToLowerInvariant();
+            string rest = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (verb)
+            {
+                case "click":
+                    Click(rest);
+                    break;
+                case "type":
+                    Type(rest);
+                    break;
+                case "set":
+                    SetValue(rest);
+                    break;
+                case "hover":
+                    Hover(rest);
+                    break;
+                case "key":
+                    Key(rest);
+                    break;
+                case "mouse":
+                    Mouse(rest);
+                    break;
+                case "aim":
+                    Aim(rest);
+                    break;
+                case "wait":
+                    _waitUntil = Time.time + Number(rest);
+                    break;
+                case "screen":
+                    Console.WriteLine("=== screen ===");
+                    Console.WriteLine(ScreenDump.Text().TrimEnd());
+                    Console.WriteLine("=== end ===");
+                    break;
+                case "quit":
+                    Quit = true;
+                    break;
+                default:
+                    Console.WriteLine("unknown command: " + line);
+                    break;
+            }
+        }
+
+        static float Number(string s)
+        {
+            return float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The active objects with this name, most recently made first.</summary>
+        static IEnumerable<T> Named<T>(string name) where T : Component
+        {
+            return Object.FindObjectsOfType<T>().Where(c => c.gameObject.name == name && c.gameObject.activeInHierarchy).Reverse();
+        }
+
+        static (string Name, string Value) Split(string rest)
+        {
+            int space = rest.IndexOf(' ');
+            return space < 0 ? (rest, "") : (rest.Substring(0, space), rest.Substring(space + 1));
+        }
+
+        static void Missing(string what, string name)
+        {
+            Console.WriteLine("no active " + what + " named " + name);
+        }
+
+        void Click(string name)
+        {
+            var button = Named<Button>(name).FirstOrDefault();
+            if (button != null)
+            {
+                if (!button.interactable)
+                {
+                    Console.WriteLine("button " + name + " is not interactable");
+                    return;
+                }
+                button.onClick.Invoke();
+                return;
+            }
+            var toggle = Named<Toggle>(name).FirstOrDefault();
+            if (toggle != null)
+            {
+                toggle.isOn = !toggle.isOn;
+                return;
+            }
+            Missing("button", name);
+        }
+
+        void Type(string rest)
+        {
+            var (name, text) = Split(rest);
+            var input = Named<TMP_InputField>(name).FirstOrDefault();
+            if (input == null)
+            {
+                Missing("input", name);
+                return;
+            }
+            input.text = text;
+            input.onEndEdit.Invoke(input.text);
+            input.onSubmit.Invoke(input.text);
+        }
+
+        void SetValue(string rest)
+        {
+            var (name, value) = Split(rest);
+            var slider = Named<Slider>(name).FirstOrDefault();
+            if (slider != null)
+            {
+                slider.value = Number(value);
+                return;
+            }
+            var toggle = Named<Toggle>(name).FirstOrDefault();
+            if (toggle != null)
+            {
+                string v = value.ToLowerInvariant();
+                toggle.isOn = v == "true" || v == "1" || v == "on";
+                return;
+            }
+            var dropdown = Named<TMP_Dropdown>(name).FirstOrDefault();
+            if (dropdown != null)
+            {
+                int index = dropdown.options.FindIndex(o => o.text == value);
+                dropdown.value = index >= 0 ? index : int.Parse(value, CultureInfo.InvariantCulture);
+                return;
+            }
+            Missing("slider, toggle or dropdown", name);
+        }
+
+        void Hover(string name)
+        {
+            var target = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).LastOrDefault(g => g.name == name && g.activeInHierarchy);
+            if (target == null)
+            {
+                Missing("object", name);
+                return;
+            }
+            var data = new PointerEventData(EventSystem.current);
+            if (_hovered != null && _hovered != target)
+            {
+                foreach (var h in _hovered.GetComponents<IPointerExitHandler>())
+                {
+                    h.OnPointerExit(data);
+                }
+            }
+            _hovered = target;
+            foreach (var h in target.GetComponents<IPointerEnterHandler>())
+            {
+                h.OnPointerEnter(data);
+            }
+        }
+
+        void Key(string rest)
+        {
+            var (name, seconds) = Split(rest);
+            if (!Enum.TryParse(name, true, out KeyCode key))
+            {
+                Console.WriteLine("unknown key: " + name);
+                return;
+            }
+            Input.SetKey(key, true);
+            Hold(() => Input.SetKey(key, false), seconds);
+        }
+
+        void Mouse(string rest)
+        {
+            var (name, seconds) = Split(rest);
+            int button = int.Parse(name, CultureInfo.InvariantCulture);
+            Input.SetMouseButton(button, true);
+            Hold(() => Input.SetMouseButton(button, false), seconds);
+        }
+
+        /// <summary>Releases after the given game seconds, or after one frame.</summary>
+        void Hold(Action release, string seconds)
+        {
+            float at = seconds.Length > 0 ? Time.time + Number(seconds) : Time.time + EngineLoop.FrameStep * 0.5f;
+            _releases.Add((release, at));
+        }
+
+        static void Aim(string name)
+        {
+            var target = Object.FindObjectsOfType<Transform>().LastOrDefault(t => t.gameObject.name == name && t.gameObject.activeInHierarchy);
+            if (target == null)
+            {
+                Missing("object", name);
+                return;
+            }
+            var camera = Camera.main;
+            if (camera == null)
+            {
+                Console.WriteLine("no main camera");
+                return;
+            }
+            camera.transform.LookAt(target.position);
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using JustActNatural.Networking.Lobby;
+using JustActNatural.UI;
+using UnityEngine;
+using static Player.Build;
+
+namespace Player
+{
+    /// <summary>The UI prefabs: session rows, chat lines, scoreboard rows.</summary>
+    public static partial class Prefabs
+    {
+        public static GameObject SessionEntry()
+        {
+            return Get("P_UI_SessionEntry", root => root.AddComponent<UILobbySessionEntry>().Fill());
+        }
+
+        public static GameObject ChatEntry()
+        {
+            return Get("P_UI_ChatEntry", root => root.AddComponent<UILobbyChatEntry>().messageText = Text("MessageText", root.transform));
+        }
+
+        /// <summary>A scoreboard row (also the kick list's row): icon, name, score, state and a kick button.</summary>
+        public static GameObject ScoreboardEntry()
+        {
+            return Get("P_UI_ScoreboardEntry", root => root.AddComponent<UIScoreboardEntry>().Fill());
+        }
+
+        public static GameObject KickEntry()
+        {
+            return ScoreboardEntry();
+        }
+
+        public static GameObject UIGameManager()
+        {
+            return Blank("P_UI_UIGameManager");
+        }
+
+        public static GameObject MatchBonusManager()
+        {
+            return Blank("P_MatchBonusManager");
+        }
+    }
+}
