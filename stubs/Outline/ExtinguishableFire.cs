@@ -1,0 +1,14 @@
+// Stand-in for the particle pack's ExtinguishableFire (global namespace): a fire that water puts out.
+using UnityEngine;
+
+public class ExtinguishableFire : MonoBehaviour
+{
+    public void Extinguish()
+    {
+        foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>())
+        {
+            system.Stop();
+        }
+        enabled = false;
+    }
+}

@@ -1,0 +1,97 @@
+// Stand-in for TextMesh Pro's TMP_InputField (TMPro): a one-line text field with its edit and submit events.
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public class TMP_InputField : Selectable
+    {
+        [SerializeField] private string m_Text = "";
+        [SerializeField] private UnityEvent<string> m_OnValueChanged = new UnityEvent<string>();
+        [SerializeField] private UnityEvent<string> m_OnEndEdit = new UnityEvent<string>();
+        [SerializeField] private UnityEvent<string> m_OnSubmit = new UnityEvent<string>();
+
+        private bool _focused;
+
+        public UnityEvent<string> onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        public UnityEvent<string> onEndEdit
+        {
+            get { return m_OnEndEdit; }
+            set { m_OnEndEdit = value; }
+        }
+
+        public UnityEvent<string> onSubmit
+        {
+            get { return m_OnSubmit; }
+            set { m_OnSubmit = value; }
+        }
+
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                string newText = value ?? "";
+                if (m_Text == newText)
+                {
+                    return;
+                }
+                m_Text = newText;
+                m_OnValueChanged.Invoke(m_Text);
+            }
+        }
+
+        public bool isFocused
+        {
+            get { return _focused; }
+        }
+
+        public void ActivateInputField()
+        {
+            _focused = true;
+        }
+
+        public void DeactivateInputField()
+        {
+            if (!_focused)
+            {
+                return;
+            }
+            _focused = false;
+            m_OnEndEdit.Invoke(m_Text);
+        }
+
+        internal override void OnSelected()
+        {
+            ActivateInputField();
+        }
+
+        internal override void OnDeselected()
+        {
+            DeactivateInputField();
+        }
+
+        // A focused field takes Enter as "submit" and lets go of the keyboard, as on a real screen.
+        private void Update()
+        {
+            if (_focused && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)))
+            {
+                m_OnSubmit.Invoke(m_Text);
+                DeactivateInputField();
+                ReleaseSelection();
+            }
+        }
+
+        private void OnDisable()
+        {
+            DeactivateInputField();
+            ReleaseSelection();
+        }
+    }
+}
