@@ -1,0 +1,178 @@
+// Stand-in for the Unity engine's Input device and Cursor (UnityEngine).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        private static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> s_pendingDown = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> s_pendingUp = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
+        private static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
+        private static string s_pendingString = "";
+
+        public static Vector3 mousePosition { get; set; }
+
+        public static string inputString { get; private set; } = "";
+
+        internal static IEnumerable<KeyCode> KeysDownThisFrame => s_down;
+
+        public static void SetKey(KeyCode key, bool down)
+        {
+            if (down && s_held.Add(key))
+            {
+                s_pendingDown.Add(key);
+                if (key >= KeyCode.Space && key <= KeyCode.Z && key != KeyCode.Delete)
+                {
+                    s_pendingString += ((char)(int)key).ToString();
+                }
+                else if (key == KeyCode.Return || key == KeyCode.KeypadEnter)
+                {
+                    s_pendingString += "\n";
+                }
+                else if (key == KeyCode.Backspace)
+                {
+                    s_pendingString += "\b";
+                }
+            }
+            else if (!down && s_held.Remove(key))
+            {
+                s_pendingUp.Add(key);
+            }
+        }
+
+        public static void SetMouseButton(int button, bool down) => SetKey(KeyCode.Mouse0 + button, down);
+
+        public static void SetAxis(string name, float value) => s_axes[name] = value;
+
+        internal static void BeginFrame()
+        {
+            s_down.Clear();
+            s_up.Clear();
+            s_down.UnionWith(s_pendingDown);
+            s_up.UnionWith(s_pendingUp);
+            s_pendingDown.Clear();
+            s_pendingUp.Clear();
+            inputString = s_pendingString;
+            s_pendingString = "";
+        }
+
+        public static bool GetKey(KeyCode key) => s_held.Contains(key);
+
+        public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
+
+        public static bool GetKeyUp(KeyCode key) => s_up.Contains(key);
+
+        public static bool GetKey(string name) => GetKey(Parse(name));
+
+        public static bool GetKeyDown(string name) => GetKeyDown(Parse(name));
+
+        public static bool GetKeyUp(string name) => GetKeyUp(Parse(name));
+
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+
+        public static bool anyKey => s_held.Count > 0;
+
+        public static bool anyKeyDown => s_down.Count > 0;
+
+        public static float GetAxis(string axisName) => ReadAxis(axisName);
+
+        public static float GetAxisRaw(string axisName)
+        {
+            float v = ReadAxis(axisName);
+            return v > 0f ? 1f : v < 0f ? -1f : 0f;
+        }
+
+        private static float ReadAxis(string axisName)
+        {
+            if (s_axes.TryGetValue(axisName, out float v) && v != 0f)
+            {
+                return v;
+            }
+            switch (axisName)
+            {
+                case "Horizontal":
+                    return (GetKey(KeyCode.D) || GetKey(KeyCode.RightArrow) ? 1f : 0f) - (GetKey(KeyCode.A) || GetKey(KeyCode.LeftArrow) ? 1f : 0f);
+                case "Vertical":
+                    return (GetKey(KeyCode.W) || GetKey(KeyCode.UpArrow) ? 1f : 0f) - (GetKey(KeyCode.S) || GetKey(KeyCode.DownArrow) ? 1f : 0f);
+                default:
+                    return 0f;
+            }
+        }
+
+        public static void ResetInputAxes()
+        {
+            s_axes.Clear();
+            s_held.Clear();
+            s_down.Clear();
+            s_up.Clear();
+        }
+
+        private static KeyCode Parse(string name)
+        {
+            name = name.Trim();
+            switch (name.ToLowerInvariant())
+            {
+                case "space": return KeyCode.Space;
+                case "return": case "enter": return KeyCode.Return;
+                case "escape": case "esc": return KeyCode.Escape;
+                case "tab": return KeyCode.Tab;
+                case "left": return KeyCode.LeftArrow;
+                case "right": return KeyCode.RightArrow;
+                case "up": return KeyCode.UpArrow;
+                case "down": return KeyCode.DownArrow;
+                case "left shift": return KeyCode.LeftShift;
+                case "right shift": return KeyCode.RightShift;
+            }
+            if (name.Length == 1 && char.IsDigit(name[0]))
+            {
+                return KeyCode.Alpha0 + (name[0] - '0');
+            }
+            return Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None;
+        }
+    }
+
+    public enum CursorLockMode
+    {
+        None = 0,
+        Locked = 1,
+        Confined = 2,
+    }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+
+        public static CursorLockMode lockState { get; set; }
+    }
+
+    public enum EventType
+    {
+        MouseDown = 0,
+        MouseUp = 1,
+        KeyDown = 4,
+        KeyUp = 5,
+        Repaint = 7,
+        Layout = 8,
+    }
+
+    public sealed class Event
+    {
+        public static Event current { get; internal set; } = new Event();
+
+        public EventType type { get; internal set; } = EventType.Layout;
+
+        public KeyCode keyCode { get; internal set; }
+
+        public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
+
+        public bool isMouse => type == EventType.MouseDown || type == EventType.MouseUp;
+    }
+}

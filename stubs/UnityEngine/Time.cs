@@ -1,0 +1,45 @@
+// Stand-in for the Unity engine's Time (UnityEngine).
+using System;
+using System.Diagnostics;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        private static readonly Stopwatch s_clock = Stopwatch.StartNew();
+        private static readonly float s_speed = ReadSpeed();
+
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; private set; }
+        public static float timeSinceLevelLoad => time - s_levelLoadTime;
+        public static float realtimeSinceStartup => (float)(s_clock.Elapsed.TotalSeconds * s_speed);
+
+        private static float s_levelLoadTime;
+
+        private static float ReadSpeed()
+        {
+            string s = Environment.GetEnvironmentVariable("GAME_SPEED");
+            return float.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) && f > 0f ? f : 1f;
+        }
+
+        internal static void BeginFrame(float step)
+        {
+            frameCount++;
+            unscaledDeltaTime = step;
+            unscaledTime += step;
+            deltaTime = step * timeScale;
+            time += deltaTime;
+            fixedDeltaTime = step;
+        }
+
+        internal static void LevelLoaded()
+        {
+            s_levelLoadTime = time;
+        }
+    }
+}
