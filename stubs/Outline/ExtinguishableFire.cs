@@ -5,10 +5,6 @@ public class ExtinguishableFire : MonoBehaviour
 {
     public void Extinguish()
     {
-        foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>())
-        {
-            system.Stop();
-        }
         enabled = false;
     }
 }

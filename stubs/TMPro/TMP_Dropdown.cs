@@ -8,6 +8,7 @@ namespace TMPro
 {
     public class TMP_Dropdown : Selectable
     {
+        [System.Serializable]
         public class OptionData
         {
             [SerializeField] private string m_Text;
