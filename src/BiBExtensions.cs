@@ -4,7 +4,7 @@ public static class BiBExtensions
 {
     private const float GIZMO_DISK_THICKNESS = 0.01f;
 
-    public static void DrawWireDisk(Vector3 position, float radius, Color color)
+    public static void DrawWireDisk(this Vector3 position, float radius, Color color)
     {
         Color oldColor = Gizmos.color;
         Gizmos.color = color;

@@ -93,7 +93,7 @@ public class UIGameModesSelect : MonoBehaviour {
         //checkfor premium
         if (!DataManager.Instance.data.isPremiumBuild)
         {
-            if (_data.gameMode != GAMEMODE.HIDERSEEKER && _data != DataManager.Instance.data.weeklyFreeGameMode)
+            if (_data.gameMode != GameModeData.GameModeType.DIAMONDGRAB && _data != DataManager.Instance.data.weeklyFreeGameMode)
             {
                 gameModeIconDisplay.color = Color.gray;
                 _premiumOnlyDisplay.SetActive(true);

@@ -63,4 +63,12 @@ public static class UtilExtensions
 
         return vec;
     }
+
+    /// <summary>
+    /// Shorthand for transform.gameObject.SetActive.
+    /// </summary>
+    public static void SetActive(this Transform transform, bool value)
+    {
+        transform.gameObject.SetActive(value);
+    }
 }

@@ -294,7 +294,7 @@ namespace JustActNatural.Networking.Lobby
 
             // In ObjectifMatchOnly mode, this returns false unless a premium stage has been
             // chosen.
-            if (NetworkGameManager.Instance.currentGameMode.gameMode == GameMode.ObjectifMatchOnly && !premiumChosen)
+            if (NetworkGameManager.Instance.currentGameMode.gameMode == GameModeData.GameModeType.DIAMONDGRAB && !premiumChosen)
                 return false;
             else
                 return true;
