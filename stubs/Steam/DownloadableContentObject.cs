@@ -1,0 +1,17 @@
+// Stand-in for HeathenEngineering's DLC asset (HeathenEngineering.SteamworksIntegration.DownloadableContentObject).
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+[assembly: InternalsVisibleTo("Tests")]
+
+namespace HeathenEngineering.SteamworksIntegration
+{
+    /// <summary>
+    /// Nobody owns the DLC here: IsSubscribed is false unless a test sets it through the internal
+    /// setter.
+    /// </summary>
+    public class DownloadableContentObject : ScriptableObject
+    {
+        public bool IsSubscribed { get; internal set; }
+    }
+}
