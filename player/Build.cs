@@ -136,7 +136,7 @@ namespace Player
             typeof(TextMeshProUGUI), typeof(TMP_Text), typeof(TextMeshPro), typeof(Image), typeof(RawImage),
             typeof(RectTransform), typeof(Transform), typeof(Animator), typeof(Animation), typeof(CanvasGroup),
             typeof(AudioSource), typeof(Camera), typeof(ParticleSystem), typeof(SpriteRenderer),
-            typeof(BoxCollider), typeof(SphereCollider), typeof(Text),
+            typeof(BoxCollider), typeof(SphereCollider),
         };
 
         static object Make(Type type, string field, Transform parent)
@@ -177,22 +177,6 @@ namespace Player
             if (c is Button b && b.targetGraphic == null)
             {
                 b.targetGraphic = go.AddComponent<Image>();
-            }
-            if (c is Toggle tg)
-            {
-                tg.graphic = Add<Image>("Checkmark", go.transform);
-            }
-            if (c is Slider s)
-            {
-                s.fillRect = Add<RectTransform>("Fill", go.transform);
-            }
-            if (c is TMP_InputField input)
-            {
-                input.textComponent = Add<TextMeshProUGUI>("Text", go.transform);
-            }
-            if (c is TMP_Dropdown dd)
-            {
-                dd.captionText = Add<TextMeshProUGUI>("Label", go.transform);
             }
             return c;
         }

@@ -194,7 +194,7 @@ namespace Player
                 Missing("object", name);
                 return;
             }
-            var data = new PointerEventData(EventSystem.current);
+            var data = new PointerEventData();
             if (_hovered != null && _hovered != target)
             {
                 foreach (var h in _hovered.GetComponents<IPointerExitHandler>())

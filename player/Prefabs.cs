@@ -31,6 +31,7 @@ namespace Player
             SessionEntry();
             ChatEntry();
             ScoreboardEntry();
+            MakeEntities();
         }
 
         public static bool IsPrefabField(string field)
