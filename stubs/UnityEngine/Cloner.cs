@@ -120,7 +120,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly && !engine)
+                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly && !engine)
                     {
                         continue;
                     }
@@ -226,7 +226,7 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            if (type.IsSerializable && !(type.Namespace ?? "").StartsWith("System", StringComparison.Ordinal) || v is Events.UnityEventBase)
+            if ((type.Attributes & TypeAttributes.Serializable) != 0 && !(type.Namespace ?? "").StartsWith("System", StringComparison.Ordinal) || v is Events.UnityEventBase)
             {
                 object copy = Create(type);
                 map[v] = copy;

@@ -215,7 +215,7 @@ namespace UnityEngine
                 case NextFrame:
                     return Time.frameCount > co._frame;
                 case Seconds:
-                    return Time.frameCount > co._frame && Time.time >= co._until;
+                    return Time.frameCount > co._frame && Time.time >= co._until - 1e-4f;
                 case OtherCoroutine:
                     return co._waitFor == null || co._waitFor._done;
                 case Operation:
