@@ -6,8 +6,19 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         private Action<AsyncOperation> _completed;
+        private readonly Func<bool> _poll;
+        private bool _isDone;
 
-        public bool isDone { get; private set; }
+        internal AsyncOperation()
+        {
+        }
+
+        internal AsyncOperation(Func<bool> poll)
+        {
+            _poll = poll;
+        }
+
+        public bool isDone => _isDone || _poll != null && _poll();
 
         public float progress => isDone ? 1f : 0f;
 
@@ -31,7 +42,7 @@ namespace UnityEngine
 
         internal void Complete()
         {
-            isDone = true;
+            _isDone = true;
             _completed?.Invoke(this);
         }
     }
