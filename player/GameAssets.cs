@@ -18,6 +18,7 @@ namespace Player
         public static readonly Dictionary<string, Item> Items = new Dictionary<string, Item>();
         public static readonly List<UnlockableData> Unlocks = new List<UnlockableData>();
         public static SteamVIPsData Vips;
+        public static readonly List<MatchBonus> Bonuses = new List<MatchBonus>();
         /// <summary>The skin unlockables with their kind: "hat", "shirt" or "seeker".</summary>
         public static readonly List<(UnlockableData Data, string Kind)> Skins = new List<(UnlockableData, string)>();
 
@@ -74,6 +75,10 @@ namespace Player
                 {
                     Skins.Add((u, kind.GetString()));
                 }
+            }
+            foreach (var e in List("MatchBonuses.json"))
+            {
+                Bonuses.Add(Load<MatchBonus>(e.GetRawText(), e.GetProperty("bonusTitle").GetString()));
             }
             Vips = LoadFile<SteamVIPsData>(Path.Combine(Dir, "SteamVIPs.json"));
         }

@@ -28,15 +28,5 @@ namespace Player
         {
             return ScoreboardEntry();
         }
-
-        public static GameObject UIGameManager()
-        {
-            return Blank("P_UI_UIGameManager");
-        }
-
-        public static GameObject MatchBonusManager()
-        {
-            return Blank("P_MatchBonusManager");
-        }
     }
 }
