@@ -133,7 +133,7 @@ namespace Player
         static readonly Type[] UiTypes =
         {
             typeof(Button), typeof(Toggle), typeof(Slider), typeof(TMP_InputField), typeof(TMP_Dropdown),
-            typeof(TextMeshProUGUI), typeof(TMP_Text), typeof(TextMeshPro), typeof(Image), typeof(RawImage),
+            typeof(TextMeshProUGUI), typeof(TMP_Text), typeof(TextMeshPro), typeof(Image),
             typeof(RectTransform), typeof(Transform), typeof(Animator), typeof(Animation), typeof(CanvasGroup),
             typeof(AudioSource), typeof(Camera), typeof(ParticleSystem), typeof(SpriteRenderer),
             typeof(BoxCollider), typeof(SphereCollider),
@@ -186,7 +186,7 @@ namespace Player
             var b = (Button)Ui(typeof(Button), name, parent);
             if (label != null)
             {
-                Text("Text", b.transform, label);
+                Text(name + "Label", b.transform, label);
             }
             return b;
         }

@@ -110,7 +110,7 @@ namespace Player
         /// <summary>The active objects with this name, most recently made first.</summary>
         static IEnumerable<T> Named<T>(string name) where T : Component
         {
-            return Object.FindObjectsOfType<T>().Where(c => c.gameObject.name == name && c.gameObject.activeInHierarchy).Reverse();
+            return UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.name == name && c.gameObject.activeInHierarchy).Reverse();
         }
 
         static (string Name, string Value) Split(string rest)
@@ -188,7 +188,7 @@ namespace Player
 
         void Hover(string name)
         {
-            var target = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).LastOrDefault(g => g.name == name && g.activeInHierarchy);
+            var target = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).LastOrDefault(g => g.name == name && g.activeInHierarchy);
             if (target == null)
             {
                 Missing("object", name);
@@ -238,7 +238,7 @@ namespace Player
 
         static void Aim(string name)
         {
-            var target = Object.FindObjectsOfType<Transform>().LastOrDefault(t => t.gameObject.name == name && t.gameObject.activeInHierarchy);
+            var target = UnityEngine.Object.FindObjectsOfType<Transform>().LastOrDefault(t => t.gameObject.name == name && t.gameObject.activeInHierarchy);
             if (target == null)
             {
                 Missing("object", name);
