@@ -55,6 +55,7 @@ namespace Player.Scenes
 
             var network = Add<NetworkLobbyManager>("NetworkLobbyManager");
             network.uIManager = lobby;
+            lobby.lobbyManager = network;
 
             var panels = new List<UIPanel>();
             var main = Panel(canvas, "Panel_Main Menu", "Panel_Main Menu", panels);
@@ -91,6 +92,7 @@ namespace Player.Scenes
             lobby.premiumInfoDisplay = Go("PremiumInfoDisplay", canvas, false);
             Text("PremiumInfoText", lobby.premiumInfoDisplay.transform, "Premium unlocks every game mode and stage.");
             Button("StoreButton", lobby.premiumInfoDisplay.transform, lobby.GoToStorePage, "STORE PAGE");
+            Button("PremiumCloseButton", lobby.premiumInfoDisplay.transform, () => lobby.premiumInfoDisplay.SetActive(false), "CLOSE");
             var popout = Go("PremiumPopout", canvas).AddComponent<PanelSlideInOut>();
             popout.Set("_target", popout.gameObject.AddComponent<RectTransform>());
             popout.gameObject.AddComponent<PremiumPopoutHandler>().Set("_target", popout.transform);

@@ -65,7 +65,7 @@ namespace Player.Scenes
             c.lobbySessionRoom = room;
             c.gameModes = GameAssets.ModeList(true);
             c.diamondGrabGameModeData = GameAssets.Mode(GameModeData.GameModeType.DIAMONDGRAB);
-            c.roomCodeText = Text("RoomCodeText", t);
+            c.roomCodeText = Text("RoomCodeText", t, "PUBLIC");
             c.passwordCopyButton = Button("PasswordCopyButton", t, "COPY");
             c.startButton = Button("StartButton", t, "START");
             c.chatBox = Go("ChatBoxDisplay", t);
