@@ -93,6 +93,12 @@ namespace Player
                     Console.WriteLine(ScreenDump.Text().TrimEnd());
                     Console.WriteLine("=== end ===");
                     break;
+                case "debug":
+                    foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.gameObject.name.Contains(rest)))
+                    {
+                        Console.WriteLine("debug " + t.gameObject.name + " active=" + t.gameObject.activeInHierarchy + " parent=" + (t.parent ? t.parent.name : "-"));
+                    }
+                    break;
                 case "quit":
                     Quit = true;
                     break;

@@ -107,7 +107,10 @@ namespace Player.Scenes
 
             // Host options: the mode to host and public or private.
             var modes = Go("GameModesSelect", host.transform).AddComponent<UIGameModesSelect>();
-            modes.gameModes = GameAssets.ModeList(true).ToArray();
+            // Index 1 is the fallback for a locked choice, so it holds the always-free Diamond Grab.
+            var hostModes = GameAssets.ModeList(true);
+            (hostModes[0], hostModes[1]) = (hostModes[1], hostModes[0]);
+            modes.gameModes = hostModes.ToArray();
             modes.rightArrow = Button("ModeRightArrow", modes.transform, ">");
             modes.leftArrow = Button("ModeLeftArrow", modes.transform, "<");
             modes.gameModeIconDisplay = Add<Image>("GameModeIconDisplay", modes.transform);
