@@ -242,12 +242,29 @@ namespace Player
             _releases.Add((release, at));
         }
 
+        /// <summary>
+        /// Turns the local seeker's scope (its look angles) to face the named object, or else the
+        /// main camera.
+        /// </summary>
         static void Aim(string name)
         {
             var target = UnityEngine.Object.FindObjectsOfType<Transform>().LastOrDefault(t => t.gameObject.name == name && t.gameObject.activeInHierarchy);
             if (target == null)
             {
                 Missing("object", name);
+                return;
+            }
+            var seeker = UnityEngine.Object.FindObjectsOfType<InPlainSight.Entity.WatcherShootingController>().FirstOrDefault(w => w.enabled && w.playerCam != null);
+            if (seeker != null)
+            {
+                var cam = seeker.playerCam.transform;
+                var look = Quaternion.LookRotation(target.position - cam.position);
+                var local = (cam.parent != null ? Quaternion.Inverse(cam.parent.rotation) : Quaternion.identity) * look;
+                var e = local.eulerAngles;
+                float x = e.x > 180 ? e.x - 360 : e.x;
+                float y = e.y > 180 ? e.y - 360 : e.y;
+                seeker.Set("xRotation", x).Set("yRotation", y);
+                cam.localRotation = Quaternion.Euler(x, y, 0);
                 return;
             }
             var camera = Camera.main;

@@ -1,7 +1,10 @@
+using System.Collections.Generic;
 using InPlainSight.Entity;
 using JustActNatural.Networking;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.Rendering.PostProcessing;
+using UnityEngine.UI;
 using static Player.Build;
 
 namespace Player
@@ -9,49 +12,260 @@ namespace Player
     /// <summary>The insides of the entity prefabs: players (hider, seeker), the crowd and pickups.</summary>
     public static class Entities
     {
+        /// <summary>Hats and shirts by the names of the stage's clothes (Scenes.Stage.Clothes), one shown at a time.</summary>
+        static List<GameObject> Wear(string name, Transform parent, int count)
+        {
+            var list = new List<GameObject>();
+            for (int i = 0; i < count; i++)
+            {
+                list.Add(Go(name + i, parent, false));
+            }
+            return list;
+        }
+
+        static PlayerItemSelectMenu ItemMenu(Transform parent, PlayerItemAction.PlayerType type)
+        {
+            var menu = Add<PlayerItemSelectMenu>("ItemSelectMenu", parent, false);
+            menu.myPlayerType = (PlayerItemSelectMenu.PlayerType)(int)type;
+            menu.Set("descriptionText", Text("ItemDescriptionText", menu.transform));
+            var options = new List<UIItemSelectOption>();
+            for (int i = 0; i < 8; i++)
+            {
+                var o = Add<UIItemSelectOption>("ItemOption" + (i + 1), menu.transform, false);
+                o.background = o.gameObject.AddComponent<Image>();
+                o.itemImage = Add<Image>("ItemImage", o.transform);
+                options.Add(o);
+            }
+            menu.Set("itemOptionDisplays", options);
+            return menu;
+        }
+
+        static (Camera Camera, PostProcessVolume Volume) PlayerCamera(Transform parent)
+        {
+            var camera = Add<Camera>("PlayerCamera", parent);
+            var volume = camera.gameObject.AddComponent<PostProcessVolume>();
+            return (camera, volume);
+        }
+
+        static T Action<T>(string name, Transform parent) where T : Component
+        {
+            return Add<T>(name, parent, false).Fill();
+        }
+
         public static void Hider(GameObject root)
         {
             root.tag = "Player";
+            var t = root.transform;
             var h = root.AddComponent<HiderEntity>();
+            var cc = root.AddComponent<CharacterController>();
+            var move = root.AddComponent<PlayerMovementController>();
+            var anim = root.AddComponent<NetworkHideSeekAnimator>();
+            anim.myAnimator = root.AddComponent<Animator>();
+            var effects = root.AddComponent<PlayerEffectsManager>();
+            var items = root.AddComponent<PlayerItemAction>();
+            var setup = root.AddComponent<EntitySetup>();
+            setup.enabled = false;
+            var listener = root.AddComponent<EntityListener>();
+            listener.enabled = false;
+
+            var input = Add<InputManager>("InputManager", t, false);
+            var rig = Add<PlayerCameraController>("CameraRig", t, false);
+            var pivot = Go("CameraPivot", rig.transform);
+            var (camera, volume) = PlayerCamera(pivot.transform);
+            camera.transform.localPosition = new Vector3(0, 1.5f, -4);
+            rig.playerCamera = camera;
+            rig.playerInputManager = input;
+            rig.cameraRig = rig.transform;
+            rig.cameraPivot = pivot.transform;
+            rig.MinPitchAngle = -30;
+            rig.MaxPitchAngle = 60;
+
+            move.playerInputManager = input;
+            move.playerCameraController = rig;
+            move.playerCC = cc;
+            move.playerCamera = camera.transform;
+            move.networkPlayerAnim = anim;
+            move.playerRotation = 10;
+            move.playerAcceleration = 20;
+            move.playerDecceleration = 20;
+            move.playerMaxHorizontalSpeed = 2.7f;
+            move.cameraPrefab = rig.gameObject;
+
+            effects.volume = volume;
+            effects.cloudBurstPS = Prefabs.Blank("CloudBurstPS");
+            items.myPlayerType = PlayerItemAction.PlayerType.Hider;
+            items.cameraVol = volume;
+            items.playerEffectsManager = effects;
+            items.sniperVisionProf = Scenes.Stage.Profile();
+            items.Set("_playerCam", camera).Set("_cameraRig", rig.gameObject);
+            items.Set("_IcicleObject", Prefabs.Icicle());
+
+            h.playerSetup = setup;
+            h.cameraController = rig.gameObject;
+            h.cameraVol = volume;
+            h.hitProf = Scenes.Stage.Profile();
+            h.playerModelCharController = cc;
+            h.networkPlayerAnim = anim.myAnimator;
+            h.playerModel = Go("PlayerModel", t);
+            h.humanBase = Go("HumanBase", h.playerModel.transform);
+            h.playerHairs = Wear("Hair", h.playerModel.transform, Scenes.Stage.ClothesCount);
+            h.playerShirts = Wear("Shirt", h.playerModel.transform, Scenes.Stage.ClothesCount);
+            h.playerMouths = Prefabs.Mouths(h.playerModel.transform);
+            h.itemSelectMenu = ItemMenu(t, PlayerItemAction.PlayerType.Hider);
+            h.statusIcon = Go("StatusIcon", t, false);
+            h.actionPrompt = Go("ActionPrompt", t, false);
+            h.diamondGrabAction = Action<HiderDiamondGrabAction>("DiamondGrabAction", t);
+            h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t);
+            h.deathRaceModeAction = Action<HiderDeathRaceAction>("DeathRaceAction", t);
+            h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t);
+            h.scavengersAction = Action<HiderScavengersAction>("ScavengersAction", t);
+            h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t);
+            h.gooseAction = Action<GooseAttack>("GooseAction", t);
+            h.breadAction = Action<BreadAction>("BreadAction", t);
+            h.scavHitDetector = Add<ScavengersHitBehavior>("ScavHitDetector", t).Fill();
+            h.Set("_localHeadHunter", h.headHuntersAction);
+            items.hiderAssassinAction = h.assassinModeAction;
+            h.outline = root.AddComponent<Outline>();
             h.Fill();
+
+            setup.localGameObjects = new[] { input.gameObject, rig.gameObject };
+            setup.localBehaviours = new Behaviour[] { move, items };
+            listener.behavioursToToggle = new Behaviour[] { move };
+            listener.objectsToTurnOff = new GameObject[0];
+            items.Fill();
+            move.Fill();
+            effects.Fill();
         }
 
         public static void Seeker(GameObject root)
         {
+            var t = root.transform;
             var s = root.AddComponent<SeekerEntity>();
+            var move = root.AddComponent<WatcherMovementController>();
+            var shoot = root.AddComponent<WatcherShootingController>();
+            var items = root.AddComponent<PlayerItemAction>();
+            var setup = root.AddComponent<EntitySetup>();
+            setup.enabled = false;
+            var listener = root.AddComponent<EntityListener>();
+            listener.enabled = false;
+            var input = Add<InputManager>("InputManager", t, false);
+            var rig = Go("SeekerCameraRig", t, false);
+            var (camera, volume) = PlayerCamera(rig.transform);
+            camera.transform.localPosition = new Vector3(0, 2, 0);
+
+            s.playerSetup = setup;
+            s.cameraPPVolume = volume;
+            s.itemSelectMenu = ItemMenu(t, PlayerItemAction.PlayerType.Seeker);
+            s.seekerSkins = new List<GameObject>();
+            for (int i = 0; i < Scenes.Customise.SeekerSkins; i++)
+            {
+                var skin = Add<SeekerSkin>("SeekerSkin" + i, t, false);
+                skin.rotationObject = Go("SeekerRotation", skin.transform);
+                skin.aimBeam = Go("SeekerAimBeam", skin.rotationObject.transform);
+                skin.myAnim = skin.gameObject.AddComponent<Animator>();
+                skin.SeekerID = "Seeker" + i;
+                s.seekerSkins.Add(skin.gameObject);
+            }
+            s.rotatingGraphics = s.seekerSkins[0].GetComponent<SeekerSkin>().rotationObject;
+            s.skin = s.seekerSkins[0];
+            s.aimBeam = Go("AimBeam", t, false);
+            s.headHuntersBehavior = root.AddComponent<WatcherHeadHuntersBehavior>();
+            s.headHuntersBehavior.enabled = false;
             s.Fill();
+
+            move.playerInputManager = input;
+            move.shootingController = shoot;
+            move.graphics = s.skin;
+            move.movementAudioSource = root.AddComponent<AudioSource>();
+            move.Fill();
+
+            shoot.playerCam = camera;
+            shoot.entity = s;
+            shoot.sniperBody = s.rotatingGraphics.transform;
+            var ammo = Add<WatcherAmmoManager>("AmmoManager", t, false);
+            ammo.maxAmmo = 5;
+            ammo.rechargeRate = 3;
+            ammo.shotIcons = new Image[0];
+            ammo.ammoAnimator = ammo.gameObject.AddComponent<Animator>();
+            shoot.ammoManager = ammo;
+            shoot.animator = root.AddComponent<Animator>();
+            shoot.Set("aimBeam", s.aimBeam.AddComponent<LineRenderer>());
+            shoot.Fill();
+
+            items.myPlayerType = PlayerItemAction.PlayerType.Seeker;
+            items.cameraVol = volume;
+            items.sniperVisionProf = Scenes.Stage.Profile();
+            items.Set("_playerCam", camera).Set("_cameraRig", rig);
+            items.Fill();
+
+            setup.localGameObjects = new[] { input.gameObject, rig, ammo.gameObject };
+            setup.localBehaviours = new Behaviour[] { move, shoot, items };
+            listener.behavioursToToggle = new Behaviour[] { move, shoot };
+            listener.objectsToTurnOff = new GameObject[0];
         }
 
         public static void Npc(GameObject root, bool assassins)
         {
             root.tag = "NPC";
-            root.AddComponent<NavMeshAgent>();
+            var agent = root.AddComponent<NavMeshAgent>();
+            agent.speed = 1.5f;
             NPCEntityController npc = assassins ? root.AddComponent<NPCAssassinsController>() : root.AddComponent<NPCEntityController>();
-            npc.npcAgent = root.GetComponent<NavMeshAgent>();
+            Crowd(npc, agent);
+        }
+
+        static void Crowd(NPCEntityController npc, NavMeshAgent agent)
+        {
+            var t = npc.transform;
+            npc.npcAgent = agent;
+            npc.npcAnimator = npc.gameObject.AddComponent<Animator>();
+            npc.npcOutline = npc.gameObject.AddComponent<Outline>();
+            npc.visualBody = Go("VisualBody", t);
+            var hair = Go("HairTypes", npc.visualBody.transform).transform;
+            var shirts = Go("ShirtTypes", npc.visualBody.transform).transform;
+            npc.playerHairTypes = Wear("Hair", hair, Scenes.Stage.ClothesCount).ConvertAll(g => g.transform);
+            npc.playerShirtTypes = Wear("Shirt", shirts, Scenes.Stage.ClothesCount).ConvertAll(g => g.transform);
+            npc.scavHitBehavior = Add<ScavengersHitBehavior>("ScavHitBehavior", t).Fill();
+            npc.Set("pauseTimeMin", 1f).Set("pauseTimemax", 4f);
             npc.Fill();
+            var box = npc.gameObject.AddComponent<CapsuleCollider>();
         }
 
         public static void Noble(GameObject root, bool king)
         {
             root.tag = "Noble";
+            var agent = root.AddComponent<NavMeshAgent>();
             var n = root.AddComponent<NobleNPCBehavior>();
             n.isKing = king;
+            n.health = king ? 5 : 3;
+            n.hpNumberDisplay = Add<TMPro.TextMeshPro>("HpNumberDisplay", root.transform);
             n.Fill();
+            root.AddComponent<CapsuleCollider>().isTrigger = true;
         }
 
         public static void Celebrity(GameObject root)
         {
             root.tag = "NPC";
-            root.AddComponent<NavMeshAgent>();
+            var agent = root.AddComponent<NavMeshAgent>();
             var c = root.AddComponent<CelebritySetup>();
-            c.npcAgent = root.GetComponent<NavMeshAgent>();
-            c.Fill();
+            c.rings = new List<GameObject> { Go("Ring", root.transform) };
+            c.celebs = new List<GameObject> { Go("Celeb0", root.transform, false), Go("Celeb1", root.transform, false), Go("Celeb2", root.transform, false) };
+            Crowd(c, agent);
         }
 
         public static void Item(GameObject root)
         {
             root.tag = "Item";
-            root.AddComponent<ItemEntity>().Fill();
+            var item = root.AddComponent<ItemEntity>();
+            item.itemsList = new List<GameObject>();
+            foreach (var name in new[] { "Diamond", "Coin", "SheriffHat", "Bread", "Blood" })
+            {
+                item.itemsList.Add(Go(name, root.transform, false));
+            }
+            item.beam = Go("Beam", root.transform, false);
+            item.Fill();
+            var box = root.AddComponent<SphereCollider>();
+            box.isTrigger = true;
+            box.radius = 0.75f;
         }
     }
 }

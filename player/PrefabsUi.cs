@@ -24,6 +24,18 @@ namespace Player
             return Get("P_UI_ScoreboardEntry", root => root.AddComponent<UIScoreboardEntry>().Fill());
         }
 
+        /// <summary>The icicle a hider launches: it freezes the player it hits.</summary>
+        public static GameObject Icicle()
+        {
+            return Get("P_Icicle", root =>
+            {
+                root.tag = "Icicle";
+                root.AddComponent<IcicleItem>().Fill();
+                var c = root.AddComponent<SphereCollider>();
+                c.isTrigger = true;
+            });
+        }
+
         public static GameObject KickEntry()
         {
             return ScoreboardEntry();
