@@ -90,6 +90,41 @@ namespace Player
             return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
         }
 
+        /// <summary>
+        /// Gives each empty serialized field the one of the values that fits its type, as a scene
+        /// wires a component to its neighbours; named pairs ("field", value) go to that field only.
+        /// </summary>
+        public static T Link<T>(this T component, params object[] values) where T : Component
+        {
+            for (var t = component.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
+            {
+                foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+                {
+                    if (!Serialized(f) || f.GetValue(component) != null)
+                    {
+                        continue;
+                    }
+                    foreach (var v in values)
+                    {
+                        if (v is ValueTuple<string, object> named)
+                        {
+                            if (named.Item1 == f.Name)
+                            {
+                                f.SetValue(component, named.Item2);
+                                break;
+                            }
+                        }
+                        else if (v != null && !(v is GameObject) && !(v is Transform) && f.FieldType.IsInstanceOfType(v))
+                        {
+                            f.SetValue(component, v);
+                            break;
+                        }
+                    }
+                }
+            }
+            return component;
+        }
+
         /// <summary>The UI name of a field: "_closeButton" and "p_closeButton" give "CloseButton".</summary>
         public static string NameOf(string field)
         {
@@ -101,7 +136,42 @@ namespace Player
             return n.Length == 0 ? field : char.ToUpperInvariant(n[0]) + n.Substring(1);
         }
 
-        static readonly HashSet<string> Skip = new HashSet<string>();
+        /// <summary>
+        /// What the engine's serializer gives every serialized field of the game's components that
+        /// the scene leaves empty: an empty list, array or string rather than null.
+        /// </summary>
+        public static void Defaults(IEnumerable<Component> components)
+        {
+            foreach (var c in components)
+            {
+                if (c == null || c.GetType().Assembly == typeof(GameObject).Assembly)
+                {
+                    continue;
+                }
+                for (var t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
+                {
+                    foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+                    {
+                        if (!Serialized(f) || f.GetValue(c) != null)
+                        {
+                            continue;
+                        }
+                        if (f.FieldType == typeof(string))
+                        {
+                            f.SetValue(c, "");
+                        }
+                        else if (f.FieldType.IsArray)
+                        {
+                            f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                        }
+                        else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+                        {
+                            f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                        }
+                    }
+                }
+            }
+        }
 
         /// <summary>
         /// Gives every unassigned scene reference of a component (texts, buttons, sliders, toggles,
@@ -169,9 +239,10 @@ namespace Player
         public static Component Ui(Type type, string name, Transform parent)
         {
             var go = Go(name, parent);
+            var rect = go.AddComponent<RectTransform>();
             if (type == typeof(RectTransform))
             {
-                return go.GetComponent<RectTransform>() ?? go.AddComponent<RectTransform>();
+                return rect;
             }
             var c = go.GetComponent(type) ?? go.AddComponent(type);
             if (c is Button b && b.targetGraphic == null)
@@ -200,7 +271,7 @@ namespace Player
 
         public static TextMeshProUGUI Text(string name, Transform parent, string text = "")
         {
-            var t = Add<TextMeshProUGUI>(name, parent);
+            var t = (TextMeshProUGUI)Ui(typeof(TextMeshProUGUI), name, parent);
             t.text = text;
             return t;
         }

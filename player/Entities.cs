@@ -33,6 +33,7 @@ namespace Player
             {
                 var o = Add<UIItemSelectOption>("ItemOption" + (i + 1), menu.transform, false);
                 o.background = o.gameObject.AddComponent<Image>();
+                o.gameObject.AddComponent<Animator>();
                 o.itemImage = Add<Image>("ItemImage", o.transform);
                 options.Add(o);
             }
@@ -44,12 +45,13 @@ namespace Player
         {
             var camera = Add<Camera>("PlayerCamera", parent);
             var volume = camera.gameObject.AddComponent<PostProcessVolume>();
+            volume.profile = Scenes.Stage.Profile();
             return (camera, volume);
         }
 
-        static T Action<T>(string name, Transform parent) where T : Component
+        static T Action<T>(string name, Transform parent, object[] links) where T : Component
         {
-            return Add<T>(name, parent, false).Fill();
+            return Add<T>(name, parent, false).Link(links).Fill();
         }
 
         public static void Hider(GameObject root)
@@ -113,15 +115,32 @@ namespace Player
             h.playerMouths = Prefabs.Mouths(h.playerModel.transform);
             h.itemSelectMenu = ItemMenu(t, PlayerItemAction.PlayerType.Hider);
             h.statusIcon = Go("StatusIcon", t, false);
+            h.hiderPlayerInfoDisplay = Go("HiderPlayerInfoDisplay", t, false);
+            Add<TMPro.TextMeshPro>("HiderNameTag", h.hiderPlayerInfoDisplay.transform);
             h.actionPrompt = Go("ActionPrompt", t, false);
-            h.diamondGrabAction = Action<HiderDiamondGrabAction>("DiamondGrabAction", t);
-            h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t);
-            h.deathRaceModeAction = Action<HiderDeathRaceAction>("DeathRaceAction", t);
-            h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t);
-            h.scavengersAction = Action<HiderScavengersAction>("ScavengersAction", t);
-            h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t);
-            h.gooseAction = Action<GooseAttack>("GooseAction", t);
-            h.breadAction = Action<BreadAction>("BreadAction", t);
+            var icons = new Image[10];
+            var hud = Go("HiderHud", t);
+            hud.AddComponent<Canvas>();
+            for (int i = 0; i < icons.Length; i++)
+            {
+                icons[i] = Add<Image>("ShotIcon" + i, hud.transform, false);
+            }
+            var prompt = Text("ActionPromptText", hud.transform);
+            prompt.gameObject.SetActive(false);
+            object[] links =
+            {
+                move, input, camera, volume, rig, root.GetComponent<Photon.Bolt.BoltEntity>(), items, anim.myAnimator, prompt,
+                ("cameraRig", (object)rig.gameObject), ("parentPosition", t), ("shotIcons", icons), ("deadProf", Scenes.Stage.Profile()),
+                ("invisibleProf", Scenes.Stage.Profile()), ("playerAnim", anim.myAnimator), ("graphics", h.playerModel), ("parentHolder", root),
+            };
+            h.diamondGrabAction = Action<HiderDiamondGrabAction>("DiamondGrabAction", t, links);
+            h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t, links);
+            h.deathRaceModeAction = Action<HiderDeathRaceAction>("DeathRaceAction", t, links);
+            h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t, links);
+            h.scavengersAction = Action<HiderScavengersAction>("ScavengersAction", t, links);
+            h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links);
+            h.gooseAction = Action<GooseAttack>("GooseAction", t, links);
+            h.breadAction = Action<BreadAction>("BreadAction", t, links);
             h.scavHitDetector = Add<ScavengersHitBehavior>("ScavHitDetector", t).Fill();
             h.Set("_localHeadHunter", h.headHuntersAction);
             items.hiderAssassinAction = h.assassinModeAction;
@@ -185,7 +204,11 @@ namespace Player
             var ammo = Add<WatcherAmmoManager>("AmmoManager", t, false);
             ammo.maxAmmo = 5;
             ammo.rechargeRate = 3;
-            ammo.shotIcons = new Image[0];
+            ammo.shotIcons = new Image[12];
+            for (int i = 0; i < ammo.shotIcons.Length; i++)
+            {
+                ammo.shotIcons[i] = Add<Image>("AmmoIcon" + i, ammo.transform, false);
+            }
             ammo.ammoAnimator = ammo.gameObject.AddComponent<Animator>();
             shoot.ammoManager = ammo;
             shoot.animator = root.AddComponent<Animator>();

@@ -57,6 +57,7 @@ namespace Player
             {
                 var root = new GameObject(name);
                 build(root);
+                Build.Defaults(root.GetComponentsInChildren<Component>(true));
                 prefab = EngineLoop.MakePrefab(root);
                 Made[name] = prefab;
             }

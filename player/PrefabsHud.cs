@@ -37,6 +37,8 @@ namespace Player
                 bar.PlayerNameText = Text("ScoreBarName", bar.transform);
                 bar.scoreText = Text("ScoreBarScore", bar.transform);
                 bar.gameObject.AddComponent<Animator>();
+                bar.gameObject.AddComponent<RectTransform>();
+                bar.gameObject.AddComponent<Image>();
                 bar.gameObject.SetActive(false);
                 bars[i] = bar;
             }

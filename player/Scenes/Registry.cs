@@ -11,17 +11,26 @@ namespace Player.Scenes
         public static void RegisterAll()
         {
             Prefabs.MakeAll();
-            SceneManager.RegisterScene("U_Preload", Preload.Build);
-            SceneManager.RegisterScene("U_MainMenu", MainMenu.Build);
+            Register("U_Preload", Preload.Build);
+            Register("U_MainMenu", MainMenu.Build);
             foreach (var stage in MainMenu.Stages)
             {
                 foreach (var suffix in Suffixes)
                 {
                     string scene = stage + suffix;
-                    SceneManager.RegisterScene(scene, () => Stage.Build(stage, suffix));
+                    Register(scene, () => Stage.Build(stage, suffix));
                 }
             }
-            SceneManager.RegisterScene("U_WinnerDisplayScreen", Winner.Build);
+            Register("U_WinnerDisplayScreen", Winner.Build);
+        }
+
+        static void Register(string scene, System.Action build)
+        {
+            SceneManager.RegisterScene(scene, () =>
+            {
+                build();
+                Player.Build.Defaults(UnityEngine.Object.FindObjectsOfType<UnityEngine.Component>(true));
+            });
         }
     }
 }

@@ -34,6 +34,7 @@ namespace Player.Scenes
         {
             var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
             profile.settings.Add(ScriptableObject.CreateInstance<Blur>());
+            profile.settings.Add(ScriptableObject.CreateInstance<ColorGrading>());
             return profile;
         }
 
