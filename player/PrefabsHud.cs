@@ -27,7 +27,7 @@ namespace Player
             });
         }
 
-        static UIScoreDisplayComponent[] ScoreBars(Transform parent)
+        public static UIScoreDisplayComponent[] ScoreBars(Transform parent)
         {
             var bars = new UIScoreDisplayComponent[8];
             for (int i = 0; i < bars.Length; i++)
