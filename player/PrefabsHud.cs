@@ -76,7 +76,11 @@ namespace Player
                 score.roundNumberDisplay = Text("RoundNumberDisplay", score.transform);
                 ui.scoreScreen = score.gameObject;
 
-                ui.winnerScreen = Go("WinnerScreen", t, false);
+                var winner = Add<UIWinnerDisplayScreen>("WinnerScreen", t, false);
+                winner.scoreDisplays = ScoreBars(winner.transform);
+                winner.continueText = Text("WinnerContinueText", winner.transform);
+                winner.Fill("gameManager");
+                ui.winnerScreen = winner.gameObject;
                 ui.roundStartCountdownDisplay = Go("RoundStartCountdownDisplay", t, false);
                 ui.myCountdownAni = ui.roundStartCountdownDisplay.AddComponent<Animator>();
                 ui.disconnectDisplay = Go("DisconnectDisplay", t, false);

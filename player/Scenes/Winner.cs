@@ -37,11 +37,6 @@ namespace Player.Scenes
 
             var canvas = Go("WinnerCanvas");
             canvas.AddComponent<Canvas>();
-            var screen = Add<UIWinnerDisplayScreen>("WinnerDisplayScreen", canvas.transform);
-            screen.scoreDisplays = Prefabs.ScoreBars(screen.transform);
-            screen.continueText = Text("WinnerContinueText", screen.transform);
-            screen.gameManager = NetworkGameManager.Instance;
-            screen.Fill();
 
             var ceremony = Add<UIWinnerCeremony>("WinnerCeremony", canvas.transform, false);
             manager.winnerCeremonyDisplay = ceremony.gameObject;
