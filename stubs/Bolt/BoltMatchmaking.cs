@@ -220,10 +220,11 @@ namespace Photon.Bolt.Matchmaking
             _listClock.Restart();
             var files = ReadAll(Region()).Where(x => x.IsVisible).OrderBy(x => x.Created).ToList();
             string signature = string.Join("|", files.Select(x => x.Id + ":" + x.ConnectionsCurrent + ":" + x.IsOpen + ":" + string.Join(",", x.Properties.OrderBy(p => p.Key).Select(p => p.Key + "=" + p.Value))));
-            if (signature == _listSignature)
+            if (signature == _listSignature && !BoltNetwork.ListenerAdded)
             {
                 return;
             }
+            BoltNetwork.ListenerAdded = false;
             _listSignature = signature;
             var map = new Map<Guid, UdpSession>();
             foreach (var file in files)

@@ -84,6 +84,7 @@ namespace Photon.Bolt
         private static IProtocolToken _loadingToken;
 
         internal static PhotonPlatform Platform;
+        internal static bool ListenerAdded;
         internal static int Port { get { return _listener == null ? 0 : ((IPEndPoint)_listener.LocalEndpoint).Port; } }
 
         static BoltNetwork()
@@ -145,6 +146,7 @@ namespace Photon.Bolt
             if (global != null && !_listeners.Contains(global))
             {
                 _listeners.Add(global);
+                ListenerAdded = true;
             }
         }
 
@@ -273,6 +275,16 @@ namespace Photon.Bolt
                 _listener.Stop();
             }
             BoltMatchmaking.Stop();
+            _mode = Mode.None;
+            _clients.Clear();
+            _pending.Clear();
+            _localEvents.Clear();
+            _later.Clear();
+            _server = null;
+            _serverPeer = null;
+            _listener = null;
+            _loading = false;
+            _currentScene = null;
             foreach (var entity in _entities.Values.ToList())
             {
                 Detach(entity);
@@ -282,16 +294,6 @@ namespace Photon.Bolt
                 }
             }
             _entities.Clear();
-            _clients.Clear();
-            _pending.Clear();
-            _localEvents.Clear();
-            _later.Clear();
-            _server = null;
-            _serverPeer = null;
-            _listener = null;
-            _mode = Mode.None;
-            _loading = false;
-            _currentScene = null;
             if (_behaviours != null)
             {
                 UnityEngine.Object.Destroy(_behaviours);

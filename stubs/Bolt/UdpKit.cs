@@ -85,13 +85,6 @@ namespace UdpKit
         public override string ToString() { return Address + ":" + Port; }
     }
 
-    public enum UdpConnectionDisconnectReason
-    {
-        Disconnected,
-        Timeout,
-        MaxCcuExceeded
-    }
-
     public enum UdpSessionError
     {
         DoesNotExist,
@@ -141,5 +134,15 @@ namespace UdpKit
 
         public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator() { return _items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+}
+
+namespace Photon.Bolt
+{
+    public enum UdpConnectionDisconnectReason
+    {
+        Disconnected,
+        Timeout,
+        MaxCcuExceeded
     }
 }

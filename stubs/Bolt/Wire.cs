@@ -72,16 +72,24 @@ namespace Photon.Bolt.Utils
             }
         }
 
+        /// <summary>
+        /// Sends what is queued, then ends the stream; the socket closes when the other side ends too.
+        /// </summary>
         public void Close()
         {
+            if (_closed)
+            {
+                return;
+            }
             _closed = true;
             try
             {
-                _client.Close();
+                _client.Client.Shutdown(SocketShutdown.Send);
             }
             catch (Exception)
             {
             }
+            System.Threading.Tasks.Task.Delay(2000).ContinueWith(_ => _client.Close());
         }
 
         private void ReadLoop()
@@ -89,12 +97,8 @@ namespace Photon.Bolt.Utils
             try
             {
                 var header = new byte[4];
-                while (!_closed)
+                while (ReadExactly(header))
                 {
-                    if (!ReadExactly(header))
-                    {
-                        break;
-                    }
                     var frame = new byte[BitConverter.ToInt32(header, 0)];
                     if (!ReadExactly(frame))
                     {
@@ -107,6 +111,7 @@ namespace Photon.Bolt.Utils
             {
             }
             _closed = true;
+            _client.Close();
         }
 
         private bool ReadExactly(byte[] buffer)

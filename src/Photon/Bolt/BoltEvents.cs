@@ -215,7 +215,7 @@ namespace Photon.Bolt
     {
         public static ScavengersPickFruitEvent Create(GlobalTargets targets = GlobalTargets.Everyone, ReliabilityModes reliability = ReliabilityModes.ReliableOrdered) { return Create<ScavengersPickFruitEvent>(targets); }
         public BoltEntity Player { get { return Get<BoltEntity>("Player"); } set { Set("Player", value); } }
-        public int FruitPicked { get { return Get<int>("FruitPicked"); } set { Set("FruitPicked", value); } }
+        public string FruitPicked { get { return Get<string>("FruitPicked"); } set { Set("FruitPicked", value); } }
         protected override void Dispatch(object listener) { (listener as IScavengersPickFruitEventListener)?.OnEvent(this); }
     }
 
@@ -254,7 +254,7 @@ namespace Photon.Bolt
     public class TimerUpdateEvent : Event
     {
         public static TimerUpdateEvent Create(GlobalTargets targets = GlobalTargets.Everyone, ReliabilityModes reliability = ReliabilityModes.ReliableOrdered) { return Create<TimerUpdateEvent>(targets); }
-        public float CurrentRoundTime { get { return Get<float>("CurrentRoundTime"); } set { Set("CurrentRoundTime", value); } }
+        public int CurrentRoundTime { get { return Get<int>("CurrentRoundTime"); } set { Set("CurrentRoundTime", value); } }
         protected override void Dispatch(object listener) { (listener as ITimerUpdateEventListener)?.OnEvent(this); }
     }
 

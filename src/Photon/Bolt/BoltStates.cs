@@ -21,9 +21,9 @@ namespace Photon.Bolt
         int PlayerScore { get; set; }
         int PlayerPrevScore { get; set; }
         int Winner { get; set; }
-        string MatchBonus1 { get; set; }
-        string MatchBonus2 { get; set; }
-        string MatchBonus3 { get; set; }
+        float MatchBonus1 { get; set; }
+        float MatchBonus2 { get; set; }
+        float MatchBonus3 { get; set; }
         NetworkTransform PlayerTransform { get; }
     }
 
@@ -45,9 +45,9 @@ namespace Photon.Bolt
         public int PlayerScore { get { return Get<int>("PlayerScore"); } set { Set("PlayerScore", value); } }
         public int PlayerPrevScore { get { return Get<int>("PlayerPrevScore"); } set { Set("PlayerPrevScore", value); } }
         public int Winner { get { return Get<int>("Winner"); } set { Set("Winner", value); } }
-        public string MatchBonus1 { get { return Get<string>("MatchBonus1"); } set { Set("MatchBonus1", value); } }
-        public string MatchBonus2 { get { return Get<string>("MatchBonus2"); } set { Set("MatchBonus2", value); } }
-        public string MatchBonus3 { get { return Get<string>("MatchBonus3"); } set { Set("MatchBonus3", value); } }
+        public float MatchBonus1 { get { return Get<float>("MatchBonus1"); } set { Set("MatchBonus1", value); } }
+        public float MatchBonus2 { get { return Get<float>("MatchBonus2"); } set { Set("MatchBonus2", value); } }
+        public float MatchBonus3 { get { return Get<float>("MatchBonus3"); } set { Set("MatchBonus3", value); } }
         public NetworkTransform PlayerTransform { get { return GetTransform("PlayerTransform"); } }
     }
 
