@@ -732,6 +732,11 @@ namespace Photon.Bolt
 
         // ---------------------------------------------------------------- entities
 
+        public static BoltEntity Instantiate(PrefabId prefabId)
+        {
+            return Instantiate(prefabId, (IProtocolToken)null);
+        }
+
         public static BoltEntity Instantiate(PrefabId prefabId, IProtocolToken token)
         {
             if (!_prefabs.TryGetValue(prefabId, out var entry))

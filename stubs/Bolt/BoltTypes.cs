@@ -59,13 +59,12 @@ namespace Photon.Bolt
         public uint ConnectionId { get; private set; }
         public IProtocolToken AcceptToken { get; internal set; }
         public IProtocolToken DisconnectToken { get; internal set; }
-        public UdpEndPoint RemoteEndPoint { get { return Peer.RemoteEndPoint; } }
 
         public void Disconnect(IProtocolToken token, UdpConnectionDisconnectReason reason)
         {
             BoltNetwork.DisconnectConnection(this, token, reason);
         }
 
-        public override string ToString() { return "[Connection " + ConnectionId + " " + RemoteEndPoint + "]"; }
+        public override string ToString() { return "[Connection " + ConnectionId + "]"; }
     }
 }

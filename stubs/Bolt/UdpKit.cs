@@ -65,7 +65,7 @@ namespace UdpKit
     public struct UdpEndPoint : IEquatable<UdpEndPoint>
     {
         public readonly UdpIPv4Address Address;
-        public readonly ushort Port;
+        internal readonly ushort Port;
 
         public UdpEndPoint(UdpIPv4Address address, ushort port)
         {
@@ -103,10 +103,10 @@ namespace UdpKit
     /// </summary>
     public class UdpSession
     {
-        public Guid Id { get; internal set; }
+        internal Guid Id;
         public string HostName { get; internal set; }
         public int ConnectionsCurrent { get; internal set; }
-        public int ConnectionsMax { get; internal set; }
+        internal int ConnectionsMax;
         internal UdpEndPoint EndPoint;
         internal string Region;
         internal long Created;
