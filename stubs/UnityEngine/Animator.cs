@@ -63,6 +63,16 @@ namespace UnityEngine
 
         public void StopPlayback() => _playback = false;
 
+        public void Rebind()
+        {
+            _parameters.Clear();
+            _state = null;
+        }
+
+        public void Update(float deltaTime)
+        {
+        }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { _name = _state, _normalizedTime = Time.time - _stateTime };
     }

@@ -3,8 +3,17 @@ using System;
 
 namespace UnityEngine
 {
+    [Flags]
+    public enum DepthTextureMode
+    {
+        None = 0,
+        Depth = 1,
+        DepthNormals = 2,
+    }
+
     public sealed class Camera : Behaviour
     {
+        public DepthTextureMode depthTextureMode;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;

@@ -34,6 +34,11 @@ namespace UnityEngine
             }
         }
 
+        public void Normalize()
+        {
+            this = normalized;
+        }
+
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
 
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
