@@ -172,10 +172,6 @@ namespace Photon.Bolt.Matchmaking
             {
                 error = UdpSessionError.IsClosed;
             }
-            else if (file.ConnectionsMax > 0 && file.ConnectionsCurrent >= file.ConnectionsMax)
-            {
-                error = UdpSessionError.IsFull;
-            }
             else
             {
                 try

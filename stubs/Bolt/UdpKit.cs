@@ -88,7 +88,6 @@ namespace UdpKit
     public enum UdpSessionError
     {
         DoesNotExist,
-        IsFull,
         IsClosed,
         AlreadyExists
     }
