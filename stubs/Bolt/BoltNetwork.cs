@@ -207,7 +207,7 @@ namespace Photon.Bolt
             else
             {
                 _mode = Mode.Client;
-                _localPeerId = 0;
+                _localPeerId = 0x80000000u | (uint)Environment.ProcessId;
             }
             _behaviours = new GameObject("BoltGlobalBehaviours");
             UnityEngine.Object.DontDestroyOnLoad(_behaviours);
