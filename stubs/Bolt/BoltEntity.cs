@@ -149,6 +149,11 @@ namespace Photon.Bolt
 
         protected NetworkTransform GetTransform(string name)
         {
+            return TransformFor(name);
+        }
+
+        internal NetworkTransform TransformFor(string name)
+        {
             if (!Transforms.TryGetValue(name, out var transform))
             {
                 Transforms[name] = transform = new NetworkTransform(name);

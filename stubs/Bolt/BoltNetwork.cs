@@ -602,14 +602,9 @@ namespace Photon.Bolt
                     string name = reader.R.ReadString();
                     var position = reader.Vector();
                     var rotation = reader.Rotation();
-                    if (entity != null && entity.Live && !entity.Owner && entity.State.Transforms.TryGetValue(name, out var transform))
+                    if (entity != null && entity.Live && !entity.Owner && entity.State != null)
                     {
-                        transform.Apply(position, rotation);
-                    }
-                    else if (entity != null && entity.Live && !entity.Owner && name == "")
-                    {
-                        entity.transform.localPosition = position;
-                        entity.transform.localRotation = rotation;
+                        entity.State.TransformFor(name).Apply(position, rotation);
                     }
                     Relay(from, frame);
                     break;
@@ -882,6 +877,14 @@ namespace Photon.Bolt
             writer.Rotation(entity.transform.rotation);
             writer.Token(entity.AttachToken);
             writer.Values(entity.State != null ? entity.State.Snapshot() : new Dictionary<string, object>());
+            var bound = entity.State == null ? new List<NetworkTransform>() : entity.State.Transforms.Values.Where(x => x.Target != null).ToList();
+            writer.W.Write(bound.Count);
+            foreach (var transform in bound)
+            {
+                writer.W.Write(transform.Name);
+                writer.Vector(transform.Target.localPosition);
+                writer.Rotation(transform.Target.localRotation);
+            }
             return writer.ToArray();
         }
 
@@ -894,6 +897,11 @@ namespace Photon.Bolt
             var rotation = reader.Rotation();
             var token = reader.Token();
             var snapshot = reader.Values();
+            var transforms = new List<(string, Vector3, Quaternion)>();
+            for (int count = reader.R.ReadInt32(); count > 0; count--)
+            {
+                transforms.Add((reader.R.ReadString(), reader.Vector(), reader.Rotation()));
+            }
             if (_entities.ContainsKey(id) || !_prefabs.TryGetValue(prefabId, out var entry))
             {
                 return;
@@ -903,6 +911,13 @@ namespace Photon.Bolt
                 return;
             }
             var entity = Spawn(id, prefabId, false, IsServer ? from : _server, token, position, rotation, sceneSeq);
+            if (entity.State != null)
+            {
+                foreach (var (name, localPosition, localRotation) in transforms)
+                {
+                    entity.State.TransformFor(name).Apply(localPosition, localRotation);
+                }
+            }
             Attach(entity, snapshot);
             Relay(from, frame);
         }
