@@ -74,10 +74,6 @@ namespace Photon.Bolt
         public TState state { get { return (TState)(object)entity.State; } }
     }
 
-    public abstract class EntityEventListenerBase<TState> : EntityBehaviour<TState> where TState : IState
-    {
-    }
-
     public interface IState
     {
         Animator Animator { get; }
