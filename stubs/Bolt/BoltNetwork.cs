@@ -80,6 +80,7 @@ namespace Photon.Bolt
         private static string _currentScene;
         private static IProtocolToken _currentSceneToken;
         private static bool _loading;
+        private static bool _loaded;
         private static string _loadingScene;
         private static IProtocolToken _loadingToken;
 
@@ -195,6 +196,7 @@ namespace Photon.Bolt
             _currentScene = null;
             _currentSceneToken = null;
             _loading = false;
+            _loaded = false;
             _nextEntity = 0;
             if (server)
             {
@@ -284,6 +286,7 @@ namespace Photon.Bolt
             _serverPeer = null;
             _listener = null;
             _loading = false;
+            _loaded = false;
             _currentScene = null;
             foreach (var entity in _entities.Values.ToList())
             {
@@ -327,6 +330,10 @@ namespace Photon.Bolt
                 return;
             }
             _frame++;
+            if (_loaded)
+            {
+                FinishSceneLoad();
+            }
             if (_startDonePending)
             {
                 _startDonePending = false;
@@ -697,6 +704,7 @@ namespace Photon.Bolt
         private static void BeginSceneLoad(string scene, IProtocolToken token)
         {
             _loading = true;
+            _loaded = false;
             _loadingScene = scene;
             _loadingToken = token;
             Raise(l => l.SceneLoadLocalBegin(scene, token));
@@ -714,15 +722,25 @@ namespace Photon.Bolt
             SceneManager.LoadScene(scene);
         }
 
+        /// <summary>
+        /// The load is done once every sceneLoaded handler has run; SceneLoadLocalDone follows at the
+        /// start of the next frame.
+        /// </summary>
         private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
-            if (!IsRunning || !_loading || scene.name != _loadingScene)
+            if (IsRunning && _loading && scene.name == _loadingScene)
             {
-                return;
+                _loaded = true;
             }
+        }
+
+        private static void FinishSceneLoad()
+        {
             _loading = false;
+            _loaded = false;
+            string scene = _loadingScene;
             var token = _loadingToken;
-            Raise(l => l.SceneLoadLocalDone(scene.name, token));
+            Raise(l => l.SceneLoadLocalDone(scene, token));
         }
 
         // ---------------------------------------------------------------- entities
