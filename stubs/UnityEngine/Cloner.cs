@@ -188,7 +188,13 @@ namespace UnityEngine
             }
             if (type.IsValueType)
             {
-                return v;
+                if (type.Assembly == typeof(Object).Assembly || type.IsPrimitive || (type.Namespace ?? "").StartsWith("System", StringComparison.Ordinal))
+                {
+                    return v;
+                }
+                object boxed = Create(type);
+                CopyFields(v, boxed, map);
+                return boxed;
             }
             if (v is Delegate d)
             {

@@ -311,50 +311,9 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode
-    {
-        Force = 0,
-        Impulse = 1,
-        VelocityChange = 2,
-        Acceleration = 5,
-    }
-
     public sealed class Rigidbody : Component
     {
         public bool isKinematic;
         public bool useGravity = true;
-        public float mass = 1f;
-        public Vector3 velocity;
-        public Vector3 angularVelocity;
-
-        public Vector3 position
-        {
-            get => transform.position;
-            set => transform.position = value;
-        }
-
-        public Quaternion rotation
-        {
-            get => transform.rotation;
-            set => transform.rotation = value;
-        }
-
-        public void MovePosition(Vector3 position) => transform.position = position;
-
-        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
-
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            if (mode == ForceMode.VelocityChange)
-            {
-                velocity += force;
-            }
-            else if (mode == ForceMode.Impulse)
-            {
-                velocity += force / Math.Max(mass, 1e-6f);
-            }
-        }
     }
 }

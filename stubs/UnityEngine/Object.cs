@@ -32,7 +32,7 @@ namespace UnityEngine
 
         public override string ToString() => $"{name} ({GetType().FullName})";
 
-        public override bool Equals(object other) => other is Object o ? this == o : other == null && _destroyed;
+        public override bool Equals(object other) => ReferenceEquals(this, other) || other == null && _destroyed;
 
         public override int GetHashCode() => _id;
 

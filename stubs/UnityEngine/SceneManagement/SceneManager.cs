@@ -70,7 +70,7 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        internal static string NameOf(int handle) => handle >= 1 && handle <= s_scenes.Count ? s_scenes[handle - 1].name : "";
+        internal static string NameOf(int handle) => handle == -1 ? "DontDestroyOnLoad" : handle >= 1 && handle <= s_scenes.Count ? s_scenes[handle - 1].name : "";
 
         internal static bool IsLoaded(int handle) => s_loaded.Contains(handle);
 
