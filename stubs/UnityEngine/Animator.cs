@@ -9,15 +9,7 @@ namespace UnityEngine
         internal string _name;
         internal float _normalizedTime;
 
-        public float normalizedTime => _normalizedTime;
-
-        public float length => 1f;
-
         public bool IsName(string name) => _name == name || _name != null && _name.EndsWith("." + name, StringComparison.Ordinal);
-    }
-
-    public class RuntimeAnimatorController : Object
-    {
     }
 
     public sealed class Animator : Behaviour
@@ -27,24 +19,11 @@ namespace UnityEngine
         [NonSerialized] private float _stateTime;
         [NonSerialized] private bool _playback = true;
 
-        public float speed = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController;
-
         public void SetBool(string name, bool value) => _parameters[name] = value;
 
         public bool GetBool(string name) => _parameters.TryGetValue(name, out object v) && v is bool b && b;
 
-        public void SetFloat(string name, float value) => _parameters[name] = value;
-
-        public float GetFloat(string name) => _parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-
-        public void SetInteger(string name, int value) => _parameters[name] = value;
-
-        public int GetInteger(string name) => _parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-
         public void SetTrigger(string name) => _parameters[name] = true;
-
-        public void ResetTrigger(string name) => _parameters[name] = false;
 
         public void Play(string stateName) => Play(stateName, -1, 0f);
 
@@ -56,10 +35,6 @@ namespace UnityEngine
             _stateTime = Time.time - Math.Max(0f, normalizedTime);
             _playback = true;
         }
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName, -1, 0f);
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => Play(stateName, layer, 0f);
 
         public void StopPlayback() => _playback = false;
 
@@ -79,26 +54,12 @@ namespace UnityEngine
 
     public sealed class Animation : Behaviour
     {
-        [NonSerialized] private string _playing;
-
-        public AnimationClip clip;
-
-        public bool isPlaying => _playing != null;
+        [NonSerialized] internal bool _playing;
 
         public bool Play()
         {
-            _playing = clip != null ? clip.name : "";
+            _playing = true;
             return true;
         }
-
-        public bool Play(string animation)
-        {
-            _playing = animation;
-            return true;
-        }
-
-        public void Stop() => _playing = null;
-
-        public bool IsPlaying(string name) => _playing == name;
     }
 }

@@ -108,14 +108,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
         public static void Save()
         {
             var lines = new List<string>();

@@ -99,8 +99,6 @@ namespace UnityEngine
             set => _layer = value;
         }
 
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.SceneOf(this);
-
         public bool CompareTag(string tag) => _tag == tag;
 
         public void SetActive(bool value)

@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         private static readonly HashSet<Type> s_assetTypes = new HashSet<Type>
         {
-            typeof(AudioClip), typeof(Sprite), typeof(Material), typeof(Texture), typeof(Texture2D), typeof(AnimationClip),
+            typeof(AudioClip), typeof(Sprite), typeof(Material), typeof(AnimationClip),
         };
 
         private static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();

@@ -16,10 +16,7 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float timeSinceLevelLoad => time - s_levelLoadTime;
         public static float realtimeSinceStartup => (float)(s_clock.Elapsed.TotalSeconds * s_speed);
-
-        private static float s_levelLoadTime;
 
         private static float ReadSpeed()
         {
@@ -35,11 +32,6 @@ namespace UnityEngine
             deltaTime = step * timeScale;
             time += deltaTime;
             fixedDeltaTime = step;
-        }
-
-        internal static void LevelLoaded()
-        {
-            s_levelLoadTime = time;
         }
     }
 }
