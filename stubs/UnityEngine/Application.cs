@@ -60,8 +60,6 @@ namespace UnityEngine
 
         public static int vSyncCount { get; set; } = 1;
 
-        public static int GetQualityLevel() => s_level;
-
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
             s_level = index;

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        public float length { get; internal set; }
+        internal float _length;
     }
 
     public sealed class Sprite : Object

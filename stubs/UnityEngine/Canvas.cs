@@ -1,26 +1,11 @@
 // Stand-in for the Unity engine's Canvas and CanvasGroup (UnityEngine).
 namespace UnityEngine
 {
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
-        WorldSpace = 2,
-    }
-
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
-        public bool overrideSorting;
     }
 
     public sealed class CanvasGroup : Behaviour
     {
-        public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's Component (UnityEngine).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -26,8 +25,6 @@ namespace UnityEngine
             set => _gameObject.tag = value;
         }
 
-        public bool CompareTag(string tag) => _gameObject.CompareTag(tag);
-
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
 
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
@@ -36,25 +33,11 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 
-        public void GetComponents<T>(List<T> results) => _gameObject.GetComponents(results);
-
-        public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>(false);
-
-        public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
-
-        public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>(false);
+        public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
 
-        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>(false);
-
-        public T GetComponentInParent<T>(bool includeInactive) => _gameObject.GetComponentInParent<T>(includeInactive);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName) => _gameObject.SendMessage(methodName, null);
-
-        public void SendMessage(string methodName, object value) => _gameObject.SendMessage(methodName, value);
+        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component

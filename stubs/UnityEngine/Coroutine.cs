@@ -37,14 +37,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -67,7 +59,7 @@ namespace UnityEngine
             waitTime = time;
         }
 
-        public float waitTime { get; set; }
+        private float waitTime { get; }
 
         public override bool keepWaiting
         {
@@ -99,25 +91,12 @@ namespace UnityEngine
         public override bool keepWaiting => !_predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => _predicate();
-    }
-
     internal static class Coroutines
     {
         private const int NextFrame = 0;
         private const int Seconds = 1;
         private const int OtherCoroutine = 2;
-        private const int EndOfFrame = 3;
-        private const int Operation = 4;
+        private const int Operation = 3;
 
         private static readonly List<Coroutine> s_running = new List<Coroutine>();
 
@@ -183,9 +162,6 @@ namespace UnityEngine
                         co._kind = Seconds;
                         co._until = Time.time + w._seconds;
                         return;
-                    case WaitForEndOfFrame _:
-                        co._kind = EndOfFrame;
-                        return;
                     case Coroutine other:
                         co._kind = OtherCoroutine;
                         co._waitFor = other;
@@ -204,12 +180,8 @@ namespace UnityEngine
             }
         }
 
-        private static bool Ready(Coroutine co, bool endOfFrame)
+        private static bool Ready(Coroutine co)
         {
-            if (endOfFrame)
-            {
-                return co._kind == EndOfFrame;
-            }
             switch (co._kind)
             {
                 case NextFrame:
@@ -225,7 +197,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void Run(bool endOfFrame)
+        internal static void Run()
         {
             if (s_running.Count == 0)
             {
@@ -242,7 +214,7 @@ namespace UnityEngine
                     co._done = true;
                     continue;
                 }
-                if (Ready(co, endOfFrame))
+                if (Ready(co))
                 {
                     Advance(co);
                 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's effect components: ParticleSystem, LineRenderer, TrailRenderer, Light (UnityEngine).
+// Stand-in for the Unity engine's ParticleSystem and particle collision events (UnityEngine).
 using System;
 using System.Collections.Generic;
 
@@ -10,32 +10,13 @@ namespace UnityEngine
 
         public bool isPlaying => _playing;
 
-        public bool isStopped => !_playing;
-
         public void Play() => _playing = true;
 
-        public void Play(bool withChildren) => _playing = true;
-
         public void Stop() => _playing = false;
-
-        public void Stop(bool withChildren) => _playing = false;
-
-        public void Pause() => _playing = false;
-
-        public void Clear()
-        {
-        }
-
-        public void Emit(int count)
-        {
-        }
     }
 
     public struct ParticleCollisionEvent
     {
-        public Vector3 intersection { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Vector3 velocity { get; internal set; }
         public Component colliderComponent { get; internal set; }
     }
 
@@ -46,51 +27,5 @@ namespace UnityEngine
             collisionEvents.Clear();
             return 0;
         }
-    }
-
-    public sealed class LineRenderer : Renderer
-    {
-        [NonSerialized] private Vector3[] _positions = new Vector3[2];
-
-        public float startWidth = 1f;
-        public float endWidth = 1f;
-        public Color startColor = Color.white;
-        public Color endColor = Color.white;
-        public bool useWorldSpace = true;
-
-        public int positionCount
-        {
-            get => _positions.Length;
-            set => Array.Resize(ref _positions, Math.Max(0, value));
-        }
-
-        public void SetPosition(int index, Vector3 position) => _positions[index] = position;
-
-        public Vector3 GetPosition(int index) => _positions[index];
-    }
-
-    public sealed class TrailRenderer : Renderer
-    {
-        public float time = 5f;
-        public bool emitting = true;
-
-        public void Clear()
-        {
-        }
-    }
-
-    public enum LightType
-    {
-        Spot = 0,
-        Directional = 1,
-        Point = 2,
-    }
-
-    public sealed class Light : Behaviour
-    {
-        public LightType type = LightType.Point;
-        public Color color = Color.white;
-        public float intensity = 1f;
-        public float range = 10f;
     }
 }

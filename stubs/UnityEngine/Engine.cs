@@ -120,13 +120,13 @@ namespace UnityEngine
             }
         }
 
-        internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+        internal static IEnumerable<Object> FindAll(Type type)
         {
             if (typeof(GameObject).IsAssignableFrom(type))
             {
                 foreach (GameObject go in Objects.ToArray())
                 {
-                    if (!go._destroyed && (includeInactive || go.activeInHierarchy))
+                    if (!go._destroyed && go.activeInHierarchy)
                     {
                         yield return go;
                     }
@@ -135,13 +135,13 @@ namespace UnityEngine
             }
             foreach (GameObject go in Objects.ToArray())
             {
-                if (go._destroyed || !includeInactive && !go.activeInHierarchy)
+                if (go._destroyed || !go.activeInHierarchy)
                 {
                     continue;
                 }
                 foreach (Component c in go._components.ToArray())
                 {
-                    if (!c._destroyed && type.IsInstanceOfType(c) && (includeInactive || !(c is Behaviour b) || b._enabled || c is Transform))
+                    if (!c._destroyed && type.IsInstanceOfType(c))
                     {
                         yield return c;
                     }

@@ -29,11 +29,10 @@ namespace UnityEngine
             Engine.RunPhase(1);
             Raise(EngineTick);
             Invokes.Run();
-            Coroutines.Run(false);
+            Coroutines.Run();
             Engine.RunPhase(2);
             Physics.UpdateTriggers();
             Engine.RunGUI();
-            Coroutines.Run(true);
             Engine.ProcessDestroys();
             SceneManagement.SceneManager.ProcessPendingLoad();
             Raise(AfterFrame);

@@ -99,8 +99,6 @@ namespace UnityEngine
             set => _layer = value;
         }
 
-        public bool CompareTag(string tag) => _tag == tag;
-
         public void SetActive(bool value)
         {
             if (_activeSelf == value || _destroyed)
@@ -135,16 +133,6 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(componentType, true);
             AttachComponent(c);
             Placeholders.Fill(c);
-            foreach (RequireComponent req in (RequireComponent[])Attribute.GetCustomAttributes(componentType, typeof(RequireComponent), true))
-            {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (t != null && GetComponent(t) == null)
-                    {
-                        AddComponent(t);
-                    }
-                }
-            }
             if (c is Behaviour b && activeInHierarchy)
             {
                 Engine.ActivateComponent(b);
@@ -186,13 +174,7 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            CollectComponents(results, typeof(T));
-        }
-
-        internal void CollectComponents<T>(List<T> list, Type type)
+        private void CollectComponents<T>(List<T> list, Type type)
         {
             foreach (Component c in _components)
             {
@@ -203,22 +185,11 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-
-        public T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>()
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = GetComponentsInChildren<T>(false);
             return all.Length > 0 ? all[0] : default;
         }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            var list = new List<Component>();
-            CollectInChildren(list, type, false, true);
-            return list.Count > 0 ? list[0] : null;
-        }
-
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -227,7 +198,7 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        internal void CollectInChildren<T>(List<T> list, Type type, bool includeInactive, bool isRoot)
+        private void CollectInChildren<T>(List<T> list, Type type, bool includeInactive, bool isRoot)
         {
             if (!includeInactive && !(isRoot ? activeInHierarchy || _isPrefab && ActiveIgnoringPrefab : _activeSelf))
             {
@@ -240,14 +211,12 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-
-        public T GetComponentInParent<T>(bool includeInactive)
+        public T GetComponentInParent<T>()
         {
             for (Transform t = _transform; t != null; t = t._parent)
             {
                 GameObject go = t._gameObject;
-                if (includeInactive || go.activeInHierarchy || go._isPrefab)
+                if (go.activeInHierarchy || go._isPrefab)
                 {
                     object c = go.GetComponent(typeof(T));
                     if (c != null)
@@ -257,32 +226,6 @@ namespace UnityEngine
                 }
             }
             return default;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = _transform; t != null; t = t._parent)
-            {
-                if (includeInactive || t._gameObject.activeInHierarchy)
-                {
-                    t._gameObject.CollectComponents(list, typeof(T));
-                }
-            }
-            return list.ToArray();
-        }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
-
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (Component c in _components.ToArray())
-            {
-                if (c is MonoBehaviour mb && !mb._destroyed)
-                {
-                    mb.CallByName(methodName, value);
-                }
-            }
         }
 
         public static GameObject Find(string name)
@@ -314,20 +257,6 @@ namespace UnityEngine
                 t = t._parent;
             }
             return !rooted || t == null;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.Objects)
-            {
-                if (go._tag == tag && go.activeInHierarchy)
-                {
-                    return go;
-                }
-            }
-            return null;
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -47,8 +47,7 @@ namespace UnityEngine
     {
         public static string ToHtmlStringRGB(Color color)
         {
-            Color32 c = color;
-            return $"{c.r:X2}{c.g:X2}{c.b:X2}";
+            return $"{Color.ToByte(color.r):X2}{Color.ToByte(color.g):X2}{Color.ToByte(color.b):X2}";
         }
     }
 }

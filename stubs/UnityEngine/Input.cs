@@ -12,12 +12,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
         private static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
-        private static string s_pendingString = "";
-
-        public static Vector3 mousePosition { get; set; }
-
-        public static string inputString { get; private set; } = "";
-
         internal static IEnumerable<KeyCode> KeysDownThisFrame => s_down;
 
         public static void SetKey(KeyCode key, bool down)
@@ -25,18 +19,6 @@ namespace UnityEngine
             if (down && s_held.Add(key))
             {
                 s_pendingDown.Add(key);
-                if (key >= KeyCode.Space && key <= KeyCode.Z && key != KeyCode.Delete)
-                {
-                    s_pendingString += ((char)(int)key).ToString();
-                }
-                else if (key == KeyCode.Return || key == KeyCode.KeypadEnter)
-                {
-                    s_pendingString += "\n";
-                }
-                else if (key == KeyCode.Backspace)
-                {
-                    s_pendingString += "\b";
-                }
             }
             else if (!down && s_held.Remove(key))
             {
@@ -56,8 +38,6 @@ namespace UnityEngine
             s_up.UnionWith(s_pendingUp);
             s_pendingDown.Clear();
             s_pendingUp.Clear();
-            inputString = s_pendingString;
-            s_pendingString = "";
         }
 
         public static bool GetKey(KeyCode key) => s_held.Contains(key);
@@ -66,21 +46,9 @@ namespace UnityEngine
 
         public static bool GetKeyUp(KeyCode key) => s_up.Contains(key);
 
-        public static bool GetKey(string name) => GetKey(Parse(name));
-
-        public static bool GetKeyDown(string name) => GetKeyDown(Parse(name));
-
-        public static bool GetKeyUp(string name) => GetKeyUp(Parse(name));
-
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
 
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-
         public static bool anyKey => s_held.Count > 0;
-
-        public static bool anyKeyDown => s_down.Count > 0;
 
         public static float GetAxis(string axisName) => ReadAxis(axisName);
 
@@ -114,29 +82,6 @@ namespace UnityEngine
             s_down.Clear();
             s_up.Clear();
         }
-
-        private static KeyCode Parse(string name)
-        {
-            name = name.Trim();
-            switch (name.ToLowerInvariant())
-            {
-                case "space": return KeyCode.Space;
-                case "return": case "enter": return KeyCode.Return;
-                case "escape": case "esc": return KeyCode.Escape;
-                case "tab": return KeyCode.Tab;
-                case "left": return KeyCode.LeftArrow;
-                case "right": return KeyCode.RightArrow;
-                case "up": return KeyCode.UpArrow;
-                case "down": return KeyCode.DownArrow;
-                case "left shift": return KeyCode.LeftShift;
-                case "right shift": return KeyCode.RightShift;
-            }
-            if (name.Length == 1 && char.IsDigit(name[0]))
-            {
-                return KeyCode.Alpha0 + (name[0] - '0');
-            }
-            return Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None;
-        }
     }
 
     public enum CursorLockMode
@@ -153,10 +98,8 @@ namespace UnityEngine
         public static CursorLockMode lockState { get; set; }
     }
 
-    public enum EventType
+    internal enum EventType
     {
-        MouseDown = 0,
-        MouseUp = 1,
         KeyDown = 4,
         KeyUp = 5,
         Repaint = 7,
@@ -167,12 +110,10 @@ namespace UnityEngine
     {
         public static Event current { get; internal set; } = new Event();
 
-        public EventType type { get; internal set; } = EventType.Layout;
+        internal EventType type { get; set; } = EventType.Layout;
 
         public KeyCode keyCode { get; internal set; }
 
         public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
-
-        public bool isMouse => type == EventType.MouseDown || type == EventType.MouseUp;
     }
 }

@@ -12,10 +12,6 @@ namespace UnityEngine
         [NonSerialized] internal bool _started;
         [NonSerialized] internal LifeMethods _life;
 
-        public bool useGUILayout { get; set; }
-
-        public static void print(object message) => Debug.Log(message);
-
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
 
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -51,22 +47,5 @@ namespace UnityEngine
         public bool IsInvoking() => Invokes.IsInvoking(this, null);
 
         public bool IsInvoking(string methodName) => Invokes.IsInvoking(this, methodName);
-
-        internal void CallByName(string methodName, object value)
-        {
-            MethodInfo m = LifeMethods.FindMethod(GetType(), methodName);
-            if (m == null)
-            {
-                return;
-            }
-            try
-            {
-                m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException ?? e);
-            }
-        }
     }
 }

@@ -28,7 +28,7 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID() => _id;
+        internal int GetInstanceID() => _id;
 
         public override string ToString() => $"{name} ({GetType().FullName})";
 
@@ -63,30 +63,13 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Cloner.Clone(original, null, false, (position, rotation));
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Cloner.Clone(original, parent, true, (position, rotation));
-
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Cloner.Clone(original, null, false, (position, rotation));
-
         public static void Destroy(Object obj) => Destroy(obj, 0f);
 
         public static void Destroy(Object obj, float t)
         {
-            if (IsNull(obj))
-            {
-                return;
-            }
-            Engine.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
             if (!IsNull(obj))
             {
-                Engine.DestroyNow(obj);
+                Engine.ScheduleDestroy(obj, t);
             }
         }
 
@@ -99,33 +82,23 @@ namespace UnityEngine
             }
         }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
-
-        public static Object FindObjectOfType(Type type, bool includeInactive)
+        public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (Object o in Engine.FindAll(type, includeInactive))
+            foreach (Object o in Engine.FindAll(typeof(T)))
             {
-                return o;
+                return (T)o;
             }
             return null;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        public static T[] FindObjectsOfType<T>() where T : Object
         {
             var list = new List<T>();
-            foreach (Object o in Engine.FindAll(typeof(T), includeInactive))
+            foreach (Object o in Engine.FindAll(typeof(T)))
             {
                 list.Add((T)o);
             }
             return list.ToArray();
         }
-
-        public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.FindAll(type, false)).ToArray();
     }
 }

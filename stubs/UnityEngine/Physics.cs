@@ -4,47 +4,25 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum QueryTriggerInteraction
-    {
-        UseGlobal = 0,
-        Ignore = 1,
-        Collide = 2,
-    }
-
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        internal float distance;
+        internal Collider collider;
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int IgnoreRaycastLayer = 1 << 2;
-        public const int AllLayers = -1;
-
-        public static bool queriesHitTriggers { get; set; } = true;
+        private const int DefaultRaycastLayers = ~(1 << 2);
 
         internal static readonly List<Collider> Colliders = new List<Collider>();
         private static readonly Dictionary<(Collider, Collider), bool> s_touching = new Dictionary<(Collider, Collider), bool>();
 
-        public static bool Raycast(Vector3 origin, Vector3 direction) =>
-            Raycast(origin, direction, out RaycastHit _, Mathf.Infinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal);
-
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) =>
-            Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal);
+            Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) =>
-            Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal);
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) =>
-            Raycast(origin, direction, out hitInfo, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal);
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
             bool found = false;
@@ -53,29 +31,20 @@ namespace UnityEngine
             {
                 return false;
             }
-            bool triggers = queryTriggerInteraction == QueryTriggerInteraction.Collide
-                || queryTriggerInteraction == QueryTriggerInteraction.UseGlobal && queriesHitTriggers;
             foreach (Collider c in Colliders)
             {
-                if (!c.IsLive || (layerMask & (1 << c._gameObject._layer)) == 0 || c.isTrigger && !triggers)
+                if (!c.IsLive || (layerMask & (1 << c._gameObject._layer)) == 0)
                 {
                     continue;
                 }
-                if (c.Intersect(origin, dir, out float distance, out Vector3 normal) && distance <= maxDistance && (!found || distance < hitInfo.distance))
+                if (c.Intersect(origin, dir, out float distance) && distance <= maxDistance && (!found || distance < hitInfo.distance))
                 {
                     found = true;
-                    hitInfo = new RaycastHit { point = origin + dir * distance, normal = normal, distance = distance, collider = c };
+                    hitInfo = new RaycastHit { point = origin + dir * distance, distance = distance, collider = c };
                 }
             }
             return found;
         }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray.origin, ray.direction, out hitInfo);
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance);
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) =>
-            Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
 
         internal static void UpdateTriggers()
         {
@@ -140,8 +109,8 @@ namespace UnityEngine
             {
                 return false;
             }
-            Rigidbody ra = a.attachedRigidbody;
-            if (ra != null && ra == b.attachedRigidbody)
+            Rigidbody ra = a.AttachedRigidbody;
+            if (ra != null && ra == b.AttachedRigidbody)
             {
                 return false;
             }
@@ -158,7 +127,7 @@ namespace UnityEngine
         {
             GameObject target = self._gameObject;
             Deliver(target, other, kind);
-            Rigidbody rb = self.attachedRigidbody;
+            Rigidbody rb = self.AttachedRigidbody;
             if (rb != null && rb._gameObject != target)
             {
                 Deliver(rb._gameObject, other, kind);
@@ -188,24 +157,7 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName)
         {
-            int i = Array.IndexOf(s_names, layerName);
-            return string.IsNullOrEmpty(layerName) ? -1 : i;
-        }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_names.Length ? s_names[layer] : "";
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l >= 0)
-                {
-                    mask |= 1 << l;
-                }
-            }
-            return mask;
+            return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(s_names, layerName);
         }
     }
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
 
     public class TextEditor
     {
-        internal static string Clipboard = "";
-
         public string text { get; set; } = "";
 
         public void SelectAll()
@@ -30,7 +28,6 @@ namespace UnityEngine
 
         public void Copy()
         {
-            Clipboard = text;
             System.Console.Out.WriteLine("Copied to clipboard: " + text);
         }
     }

@@ -3,17 +3,10 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random _random = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            _random = new System.Random(seed);
-        }
-
-        public static float value => (float)_random.NextDouble();
+        private static readonly System.Random s_random = new System.Random();
 
         public static float Range(float minInclusive, float maxInclusive) =>
-            minInclusive + (float)_random.NextDouble() * (maxInclusive - minInclusive);
+            minInclusive + (float)s_random.NextDouble() * (maxInclusive - minInclusive);
 
         public static int Range(int minInclusive, int maxExclusive)
         {
@@ -21,7 +14,7 @@ namespace UnityEngine
             {
                 return minInclusive;
             }
-            return _random.Next(minInclusive, maxExclusive);
+            return s_random.Next(minInclusive, maxExclusive);
         }
 
         public static Vector3 insideUnitSphere
@@ -31,21 +24,6 @@ namespace UnityEngine
                 while (true)
                 {
                     var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f)
-                    {
-                        return v;
-                    }
-                }
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
                     if (v.sqrMagnitude <= 1f)
                     {
                         return v;

@@ -5,9 +5,7 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
-
-        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
+        public override string ToString() => $"{width} x {height}";
     }
 
     public static class Screen
@@ -18,12 +16,12 @@ namespace UnityEngine
 
         public static Resolution[] resolutions => new[]
         {
-            new Resolution { width = 1280, height = 720, refreshRate = 60 },
-            new Resolution { width = 1600, height = 900, refreshRate = 60 },
-            new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+            new Resolution { width = 1280, height = 720 },
+            new Resolution { width = 1600, height = 900 },
+            new Resolution { width = 1920, height = 1080 },
         };
 
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = width, height = height };
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Time (UnityEngine).
+// Stand-in for the Unity engine's Time: game time advanced one fixed step per frame (UnityEngine).
 using System;
 using System.Diagnostics;
 
@@ -11,12 +11,9 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => (float)(s_clock.Elapsed.TotalSeconds * s_speed);
+        internal static int frameCount { get; private set; }
 
         private static float ReadSpeed()
         {
@@ -27,11 +24,8 @@ namespace UnityEngine
         internal static void BeginFrame(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
-            unscaledTime += step;
             deltaTime = step * timeScale;
             time += deltaTime;
-            fixedDeltaTime = step;
         }
     }
 }

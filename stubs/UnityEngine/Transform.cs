@@ -66,12 +66,6 @@ namespace UnityEngine
             set => _localScale = value;
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => _localRotation.eulerAngles;
-            set => _localRotation = Quaternion.Euler(value);
-        }
-
         public Vector3 position
         {
             get => _parent == null ? _localPosition : _parent.TransformPoint(_localPosition);
@@ -90,36 +84,13 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value);
         }
 
-        public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
+        internal Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
-        public Vector3 forward
-        {
-            get => rotation * Vector3.forward;
-            set => rotation = Quaternion.LookRotation(value);
-        }
+        public Vector3 forward => rotation * Vector3.forward;
 
-        public Vector3 right
-        {
-            get => rotation * Vector3.right;
-            set => rotation = FromToRotation(Vector3.right, value);
-        }
+        public Vector3 right => rotation * Vector3.right;
 
-        public Vector3 up
-        {
-            get => rotation * Vector3.up;
-            set => rotation = FromToRotation(Vector3.up, value);
-        }
-
-        private static Quaternion FromToRotation(Vector3 from, Vector3 to)
-        {
-            Vector3 axis = Vector3.Cross(from, to);
-            float angle = Vector3.Angle(from, to);
-            if (axis.sqrMagnitude < 1e-12f)
-            {
-                axis = Math.Abs(from.x) < 0.9f ? Vector3.Cross(from, Vector3.right) : Vector3.Cross(from, Vector3.up);
-            }
-            return Quaternion.AngleAxis(angle, axis);
-        }
+        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -127,7 +98,7 @@ namespace UnityEngine
             return _parent == null ? p : _parent.TransformPoint(p);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        internal Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 p = _parent == null ? point : _parent.InverseTransformPoint(point);
             p = Quaternion.Inverse(_localRotation) * (p - _localPosition);
@@ -136,11 +107,7 @@ namespace UnityEngine
 
         private static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-
-        public void SetParent(Transform parent) => SetParent(parent, true);
+        internal Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
@@ -185,12 +152,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
-
         public Transform Find(string n)
         {
             Transform t = this;
@@ -214,7 +175,7 @@ namespace UnityEngine
             return t;
         }
 
-        public bool IsChildOf(Transform parent)
+        internal bool IsChildOf(Transform parent)
         {
             for (Transform t = this; t != null; t = t._parent)
             {
@@ -226,57 +187,25 @@ namespace UnityEngine
             return false;
         }
 
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
+        public void LookAt(Transform target) => LookAt(target.position);
 
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null)
-            {
-                return;
-            }
-            _parent._children.Remove(this);
-            _parent._children.Insert(Mathf.Clamp(index, 0, _parent._children.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in _children.ToArray())
-            {
-                c.SetParent(null, true);
-            }
-        }
-
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        public void LookAt(Vector3 worldPosition)
         {
             Vector3 d = worldPosition - position;
             if (d.sqrMagnitude > 1e-12f)
             {
-                rotation = Quaternion.LookRotation(d, worldUp);
+                rotation = Quaternion.LookRotation(d);
             }
         }
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
-        public void Translate(Vector3 translation, Space relativeTo)
+        public void Translate(Vector3 translation)
         {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
+            position += TransformDirection(translation);
         }
 
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
+        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
         {
-            Quaternion q = Quaternion.Euler(eulers);
+            Quaternion q = Quaternion.Euler(xAngle, yAngle, zAngle);
             if (relativeTo == Space.Self)
             {
                 _localRotation = _localRotation * q;
@@ -284,24 +213,6 @@ namespace UnityEngine
             else
             {
                 rotation = q * rotation;
-            }
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self)
-            {
-                _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
-            }
-            else
-            {
-                rotation = Quaternion.AngleAxis(angle, axis) * rotation;
             }
         }
 
@@ -336,39 +247,10 @@ namespace UnityEngine
         }
     }
 
-    [Serializable]
-    public struct Rect
-    {
-        public float x;
-        public float y;
-        public float width;
-        public float height;
-
-        public Rect(float x, float y, float width, float height)
-        {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
-        }
-
-        public Vector2 size => new Vector2(width, height);
-        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-        public float xMin => x;
-        public float yMin => y;
-        public float xMax => x + width;
-        public float yMax => y + height;
-
-        public bool Contains(Vector2 point) => point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
-    }
-
     public class RectTransform : Transform
     {
         internal Vector2 _anchoredPosition;
         internal Vector2 _sizeDelta = new Vector2(100f, 100f);
-        internal Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
-        internal Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
-        internal Vector2 _pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -385,25 +267,5 @@ namespace UnityEngine
             get => _sizeDelta;
             set => _sizeDelta = value;
         }
-
-        public Vector2 anchorMin
-        {
-            get => _anchorMin;
-            set => _anchorMin = value;
-        }
-
-        public Vector2 anchorMax
-        {
-            get => _anchorMax;
-            set => _anchorMax = value;
-        }
-
-        public Vector2 pivot
-        {
-            get => _pivot;
-            set => _pivot = value;
-        }
-
-        public Rect rect => new Rect(-_pivot.x * _sizeDelta.x, -_pivot.y * _sizeDelta.y, _sizeDelta.x, _sizeDelta.y);
     }
 }

@@ -6,16 +6,11 @@ namespace UnityEngine.AI
 {
     public struct NavMeshHit
     {
-        public Vector3 position { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public bool hit { get; set; }
+        public Vector3 position { get; internal set; }
     }
 
     public static class NavMesh
     {
-        public const int AllAreas = -1;
-
         private static Bounds? s_area;
 
         public static void SetWalkableArea(Bounds area)
@@ -39,10 +34,10 @@ namespace UnityEngine.AI
             float d = Vector3.Distance(p, sourcePosition);
             if (d > maxDistance)
             {
-                hit = new NavMeshHit { position = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity), distance = float.PositiveInfinity };
+                hit = new NavMeshHit { position = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity) };
                 return false;
             }
-            hit = new NavMeshHit { position = p, normal = Vector3.up, distance = d, hit = true };
+            hit = new NavMeshHit { position = p };
             return true;
         }
     }
@@ -52,14 +47,6 @@ namespace UnityEngine.AI
         internal static readonly List<NavMeshAgent> Agents = new List<NavMeshAgent>();
 
         public float speed = 3.5f;
-        public float angularSpeed = 120f;
-        public float acceleration = 8f;
-        public float stoppingDistance;
-        public bool autoBraking = true;
-        public bool updateRotation = true;
-        public bool updatePosition = true;
-        public float radius = 0.5f;
-        public float height = 2f;
 
         [NonSerialized] private Vector3 _destination;
         [NonSerialized] private bool _hasPath;
@@ -76,10 +63,6 @@ namespace UnityEngine.AI
         internal override void OnUnregister() => Agents.Remove(this);
 
         private bool Active => _enabled && !_destroyed && _gameObject.activeInHierarchy;
-
-        public bool isOnNavMesh => Active;
-
-        public bool pathPending => false;
 
         public bool hasPath => _hasPath;
 
@@ -103,7 +86,7 @@ namespace UnityEngine.AI
             set => _velocity = value;
         }
 
-        public bool SetDestination(Vector3 target)
+        private bool SetDestination(Vector3 target)
         {
             if (!Active)
             {
@@ -119,19 +102,6 @@ namespace UnityEngine.AI
         {
             _hasPath = false;
             _velocity = Vector3.zero;
-        }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            _hasPath = false;
-            _velocity = Vector3.zero;
-            return true;
-        }
-
-        public void Move(Vector3 offset)
-        {
-            transform.position += offset;
         }
 
         private static void TickAll()
@@ -157,24 +127,18 @@ namespace UnityEngine.AI
             Vector3 pos = t.position;
             Vector3 to = _destination - pos;
             float dist = to.magnitude;
-            if (dist <= Math.Max(stoppingDistance, 1e-3f))
+            if (dist <= 1e-3f)
             {
                 _velocity = Vector3.zero;
-                if (dist <= 1e-3f)
-                {
-                    _hasPath = false;
-                }
+                _hasPath = false;
                 return;
             }
             float step = Math.Min(speed * dt, dist);
             Vector3 dir = to / dist;
-            if (updatePosition)
-            {
-                t.position = pos + dir * step;
-            }
+            t.position = pos + dir * step;
             _velocity = dir * speed;
             Vector3 flat = new Vector3(dir.x, 0f, dir.z);
-            if (updateRotation && flat.sqrMagnitude > 1e-6f)
+            if (flat.sqrMagnitude > 1e-6f)
             {
                 t.rotation = Quaternion.LookRotation(flat);
             }

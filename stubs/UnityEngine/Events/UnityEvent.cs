@@ -18,8 +18,6 @@ namespace UnityEngine.Events
         internal readonly List<Delegate> _listeners = new List<Delegate>();
 
         public void RemoveAllListeners() => _listeners.Clear();
-
-        public int GetPersistentEventCount() => 0;
     }
 
     [Serializable]

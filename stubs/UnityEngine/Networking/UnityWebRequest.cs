@@ -37,17 +37,13 @@ namespace UnityEngine.Networking
             this.url = url;
         }
 
-        public string url { get; }
+        private string url { get; }
 
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
 
         public Result result { get; private set; }
 
         public string error { get; private set; }
-
-        public long responseCode { get; private set; }
-
-        public bool isDone => _done;
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
 
@@ -72,7 +68,6 @@ namespace UnityEngine.Networking
                 s_client ??= new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
                 using (HttpResponseMessage response = await s_client.GetAsync(uri))
                 {
-                    responseCode = (long)response.StatusCode;
                     downloadHandler.text = await response.Content.ReadAsStringAsync();
                     if (response.IsSuccessStatusCode)
                     {
@@ -80,7 +75,7 @@ namespace UnityEngine.Networking
                     }
                     else
                     {
-                        Fail(Result.ProtocolError, "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase);
+                        Fail(Result.ProtocolError, "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase);
                     }
                 }
             }
