@@ -31,7 +31,7 @@ namespace UnityEngine
             }
             GameObject src = original as GameObject ?? ((Component)original)._gameObject;
             GameObject root = CopyTree(src, map);
-            foreach (KeyValuePair<object, object> pair in map)
+            foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
             {
                 if (pair.Key is Component c)
                 {
