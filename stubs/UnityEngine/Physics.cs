@@ -136,6 +136,10 @@ namespace UnityEngine
 
         private static void Deliver(GameObject target, Collider other, int kind)
         {
+            if (!target.activeInHierarchy)
+            {
+                return;
+            }
             foreach (Component c in target._components.ToArray())
             {
                 if (c is MonoBehaviour mb && !mb._destroyed && mb._awoken)
