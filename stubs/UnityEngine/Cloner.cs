@@ -31,7 +31,7 @@ namespace UnityEngine
             }
             GameObject src = original as GameObject ?? ((Component)original)._gameObject;
             GameObject root = CopyTree(src, map);
-            foreach (KeyValuePair<object, object> pair in map)
+            foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
             {
                 if (pair.Key is Component c)
                 {
@@ -188,7 +188,13 @@ namespace UnityEngine
             }
             if (type.IsValueType)
             {
-                return v;
+                if (type.Assembly == typeof(Object).Assembly || type.IsPrimitive || (type.Namespace ?? "").StartsWith("System", StringComparison.Ordinal))
+                {
+                    return v;
+                }
+                object boxed = Create(type);
+                CopyFields(v, boxed, map);
+                return boxed;
             }
             if (v is Delegate d)
             {
