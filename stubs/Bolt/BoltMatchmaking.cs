@@ -207,20 +207,28 @@ namespace Photon.Bolt.Matchmaking
             JoinSession(ToSession(candidates[_random.Next(candidates.Count)]), token);
         }
 
+        /// <summary>
+        /// Raises SessionListUpdated when the region's sessions change, and for a listener that was
+        /// added (once it has had a frame to start).
+        /// </summary>
         internal static void PollSessionList()
         {
-            if (_listClock.IsRunning && _listClock.ElapsedMilliseconds < 500)
+            bool fresh = BoltNetwork.ListenerAddedFrame >= 0 && BoltNetwork.Frame > BoltNetwork.ListenerAddedFrame + 1;
+            if (!fresh && _listClock.IsRunning && _listClock.ElapsedMilliseconds < 500)
             {
                 return;
             }
             _listClock.Restart();
             var files = ReadAll(Region()).Where(x => x.IsVisible).OrderBy(x => x.Created).ToList();
             string signature = string.Join("|", files.Select(x => x.Id + ":" + x.ConnectionsCurrent + ":" + x.IsOpen + ":" + string.Join(",", x.Properties.OrderBy(p => p.Key).Select(p => p.Key + "=" + p.Value))));
-            if (signature == _listSignature && !BoltNetwork.ListenerAdded)
+            if (signature == _listSignature && !fresh)
             {
                 return;
             }
-            BoltNetwork.ListenerAdded = false;
+            if (fresh)
+            {
+                BoltNetwork.ListenerAddedFrame = -1;
+            }
             _listSignature = signature;
             var map = new Map<Guid, UdpSession>();
             foreach (var file in files)

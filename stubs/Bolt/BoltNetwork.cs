@@ -85,7 +85,7 @@ namespace Photon.Bolt
         private static IProtocolToken _loadingToken;
 
         internal static PhotonPlatform Platform;
-        internal static bool ListenerAdded;
+        internal static int ListenerAddedFrame = -1;
         internal static int Port { get { return _listener == null ? 0 : ((IPEndPoint)_listener.LocalEndpoint).Port; } }
 
         static BoltNetwork()
@@ -147,7 +147,7 @@ namespace Photon.Bolt
             if (global != null && !_listeners.Contains(global))
             {
                 _listeners.Add(global);
-                ListenerAdded = true;
+                ListenerAddedFrame = _frame;
             }
         }
 
@@ -192,6 +192,7 @@ namespace Photon.Bolt
                 return;
             }
             _frame = 0;
+            ListenerAddedFrame = 0;
             _sceneSeq = 0;
             _currentScene = null;
             _currentSceneToken = null;
