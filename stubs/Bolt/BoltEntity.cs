@@ -48,7 +48,7 @@ namespace Photon.Bolt
         {
             get
             {
-                if (_entity == null)
+                if (ReferenceEquals(_entity, null))
                 {
                     _entity = GetComponentInParent<BoltEntity>();
                 }
@@ -71,7 +71,14 @@ namespace Photon.Bolt
 
     public abstract class EntityBehaviour<TState> : EntityBehaviour where TState : IState
     {
-        public TState state { get { return (TState)(object)entity.State; } }
+        public TState state
+        {
+            get
+            {
+                var owner = entity;
+                return ReferenceEquals(owner, null) ? default(TState) : (TState)(object)owner.State;
+            }
+        }
     }
 
     public interface IState

@@ -76,6 +76,11 @@ namespace Photon.Bolt.Matchmaking
         private static readonly Stopwatch _listClock = new Stopwatch();
         private static readonly System.Random _random = new System.Random();
 
+        static BoltMatchmaking()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (sender, args) => Stop();
+        }
+
         public static UdpSession CurrentSession
         {
             get

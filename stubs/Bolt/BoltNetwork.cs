@@ -75,6 +75,8 @@ namespace Photon.Bolt
         private static readonly List<GlobalEventListenerBase> _listeners = new List<GlobalEventListenerBase>();
         private static readonly Queue<Event> _localEvents = new Queue<Event>();
         private static readonly List<Action> _later = new List<Action>();
+        private static readonly List<Action> _shutdownDone = new List<Action>();
+        private static float _shutdownDoneAt;
         private static GameObject _behaviours;
         private static int _sceneSeq;
         private static string _currentScene;
@@ -244,10 +246,14 @@ namespace Photon.Bolt
 
         public static void ShutdownImmediate()
         {
-            ShutdownWith(UdpConnectionDisconnectReason.Disconnected);
+            ShutdownWith(UdpConnectionDisconnectReason.Disconnected, 0f);
         }
 
-        private static void ShutdownWith(UdpConnectionDisconnectReason reason)
+        /// <summary>
+        /// Closes every link at once; the callbacks registered in BoltShutdownBegin run when the
+        /// shutdown is done, a second of game time later (at once for ShutdownImmediate).
+        /// </summary>
+        private static void ShutdownWith(UdpConnectionDisconnectReason reason, float duration = 1f)
         {
             if (!IsRunning)
             {
@@ -303,16 +309,19 @@ namespace Photon.Bolt
                 UnityEngine.Object.Destroy(_behaviours);
                 _behaviours = null;
             }
-            foreach (var callback in done)
-            {
-                Later(callback);
-            }
+            _shutdownDone.AddRange(done);
+            _shutdownDoneAt = Time.time + duration;
         }
 
         // ---------------------------------------------------------------- the frame loop
 
         private static void Poll()
         {
+            if (_shutdownDone.Count > 0 && Time.time >= _shutdownDoneAt)
+            {
+                _later.AddRange(_shutdownDone);
+                _shutdownDone.Clear();
+            }
             var later = _later.ToArray();
             _later.Clear();
             foreach (var action in later)
