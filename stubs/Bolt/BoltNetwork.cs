@@ -393,7 +393,7 @@ namespace Photon.Bolt
             }
             foreach (var pending in _pending.ToList())
             {
-                while (IsServer && pending.Peer.TryReceive(out var frame))
+                while (IsServer && _pending.Contains(pending) && pending.Peer.TryReceive(out var frame))
                 {
                     var reader = new FrameReader(frame);
                     if (reader.Type == Msg.ConnectRequest)
