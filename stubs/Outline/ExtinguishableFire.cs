@@ -5,6 +5,10 @@ public class ExtinguishableFire : MonoBehaviour
 {
     public void Extinguish()
     {
+        foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>())
+        {
+            system.Stop();
+        }
         enabled = false;
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the screen (a renderer stand-in, UnityEngine.UI): the active UI written out as text, one widget a line.
-using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using TMPro;
@@ -17,7 +16,7 @@ namespace UnityEngine.UI
             var sb = new StringBuilder();
             foreach (GameObject go in Engine.Objects.ToArray())
             {
-                if (!go._destroyed && go._transform._parent == null)
+                if (go != null && go.transform.parent == null)
                 {
                     Write(go, sb);
                 }
@@ -27,11 +26,11 @@ namespace UnityEngine.UI
 
         private static void Write(GameObject go, StringBuilder sb)
         {
-            if (go._destroyed || !go.activeInHierarchy)
+            if (go == null || !go.activeInHierarchy)
             {
                 return;
             }
-            foreach (Component c in go._components.ToArray())
+            foreach (Component c in go.GetComponents<Component>())
             {
                 string line = Describe(c);
                 if (line != null)
@@ -39,15 +38,16 @@ namespace UnityEngine.UI
                     sb.Append(line).Append('\n');
                 }
             }
-            foreach (Transform child in go._transform._children.ToArray())
+            Transform t = go.transform;
+            for (int i = 0; i < t.childCount; i++)
             {
-                Write(child._gameObject, sb);
+                Write(t.GetChild(i).gameObject, sb);
             }
         }
 
         private static string Describe(Component c)
         {
-            if (c._destroyed)
+            if (c == null)
             {
                 return null;
             }
