@@ -1,11 +1,12 @@
 // Stand-in for TextMesh Pro's TMP_InputField (TMPro): a one-line text field with its edit and submit events.
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_InputField : Selectable
+    public class TMP_InputField : Selectable, IPointerClickHandler
     {
         [SerializeField] private string m_Text = "";
         [SerializeField] private UnityEvent<string> m_OnValueChanged = new UnityEvent<string>();
@@ -65,6 +66,14 @@ namespace TMPro
             }
             _focused = false;
             m_OnEndEdit.Invoke(m_Text);
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && interactable)
+            {
+                Select();
+            }
         }
 
         internal override void OnSelected()

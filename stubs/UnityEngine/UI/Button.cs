@@ -1,9 +1,10 @@
-// Stand-in for Unity's Button (UnityEngine.UI): a clickable widget whose onClick event the player invokes.
+// Stand-in for Unity's Button (UnityEngine.UI): a clickable widget raising onClick when clicked while usable.
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable
+    public class Button : Selectable, IPointerClickHandler
     {
         [SerializeField] private UnityEvent m_OnClick = new UnityEvent();
 
@@ -11,6 +12,16 @@ namespace UnityEngine.UI
         {
             get { return m_OnClick; }
             set { m_OnClick = value; }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (!isActiveAndEnabled || !interactable)
+            {
+                return;
+            }
+            Select();
+            m_OnClick.Invoke();
         }
     }
 }

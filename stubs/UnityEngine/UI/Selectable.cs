@@ -22,14 +22,9 @@ namespace UnityEngine.UI
 
         public virtual void Select()
         {
-            if (s_Selected == this)
-            {
-                return;
-            }
-
             Selectable previous = s_Selected;
             s_Selected = this;
-            if (previous != null)
+            if (previous != null && previous != this)
             {
                 previous.OnDeselected();
             }
