@@ -14,6 +14,7 @@ namespace TMPro
         [SerializeField] private UnityEvent<string> m_OnSubmit = new UnityEvent<string>();
 
         private bool _focused;
+        private bool _activateNextUpdate;
 
         public UnityEvent<string> onValueChanged
         {
@@ -53,13 +54,19 @@ namespace TMPro
             get { return _focused; }
         }
 
+        // Like the real field, it takes the keyboard at the end of the frame, so the key press that
+        // opened it is not also read as typing.
         public void ActivateInputField()
         {
-            _focused = true;
+            if (isActiveAndEnabled)
+            {
+                _activateNextUpdate = true;
+            }
         }
 
         public void DeactivateInputField()
         {
+            _activateNextUpdate = false;
             if (!_focused)
             {
                 return;
@@ -87,8 +94,14 @@ namespace TMPro
         }
 
         // A focused field takes Enter as "submit" and lets go of the keyboard, as on a real screen.
-        private void Update()
+        private void LateUpdate()
         {
+            if (_activateNextUpdate)
+            {
+                _activateNextUpdate = false;
+                _focused = true;
+                return;
+            }
             if (_focused && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)))
             {
                 m_OnSubmit.Invoke(m_Text);
