@@ -1,4 +1,5 @@
 using UnityEngine;
+using JustActNatural.Core;
 
 /// <summary>
 /// Activates only the model matching myFruit. The other models are never deactivated here, so they
