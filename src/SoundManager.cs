@@ -49,8 +49,7 @@ public class SoundManager : Singleton<SoundManager>
 
         CreateSources();
         sfxSource.pitch = randomPitch ? Random.Range(0.9f, 1.1f) : 1f;
-        sfxSource.clip = clip;
-        sfxSource.Play();
+        sfxSource.PlayOneShot(clip);
     }
 
     /// <summary>
