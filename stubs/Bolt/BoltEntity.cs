@@ -74,10 +74,6 @@ namespace Photon.Bolt
         public TState state { get { return (TState)(object)entity.State; } }
     }
 
-    public abstract class EntityEventListenerBase<TState> : EntityBehaviour<TState> where TState : IState
-    {
-    }
-
     public interface IState
     {
         Animator Animator { get; }
@@ -148,6 +144,11 @@ namespace Photon.Bolt
         }
 
         protected NetworkTransform GetTransform(string name)
+        {
+            return TransformFor(name);
+        }
+
+        internal NetworkTransform TransformFor(string name)
         {
             if (!Transforms.TryGetValue(name, out var transform))
             {

@@ -80,6 +80,7 @@ namespace Photon.Bolt
         private static string _currentScene;
         private static IProtocolToken _currentSceneToken;
         private static bool _loading;
+        private static bool _loaded;
         private static string _loadingScene;
         private static IProtocolToken _loadingToken;
 
@@ -195,6 +196,7 @@ namespace Photon.Bolt
             _currentScene = null;
             _currentSceneToken = null;
             _loading = false;
+            _loaded = false;
             _nextEntity = 0;
             if (server)
             {
@@ -284,6 +286,7 @@ namespace Photon.Bolt
             _serverPeer = null;
             _listener = null;
             _loading = false;
+            _loaded = false;
             _currentScene = null;
             foreach (var entity in _entities.Values.ToList())
             {
@@ -327,6 +330,10 @@ namespace Photon.Bolt
                 return;
             }
             _frame++;
+            if (_loaded)
+            {
+                FinishSceneLoad();
+            }
             if (_startDonePending)
             {
                 _startDonePending = false;
@@ -602,14 +609,9 @@ namespace Photon.Bolt
                     string name = reader.R.ReadString();
                     var position = reader.Vector();
                     var rotation = reader.Rotation();
-                    if (entity != null && entity.Live && !entity.Owner && entity.State.Transforms.TryGetValue(name, out var transform))
+                    if (entity != null && entity.Live && !entity.Owner && entity.State != null)
                     {
-                        transform.Apply(position, rotation);
-                    }
-                    else if (entity != null && entity.Live && !entity.Owner && name == "")
-                    {
-                        entity.transform.localPosition = position;
-                        entity.transform.localRotation = rotation;
+                        entity.State.TransformFor(name).Apply(position, rotation);
                     }
                     Relay(from, frame);
                     break;
@@ -702,6 +704,7 @@ namespace Photon.Bolt
         private static void BeginSceneLoad(string scene, IProtocolToken token)
         {
             _loading = true;
+            _loaded = false;
             _loadingScene = scene;
             _loadingToken = token;
             Raise(l => l.SceneLoadLocalBegin(scene, token));
@@ -719,15 +722,25 @@ namespace Photon.Bolt
             SceneManager.LoadScene(scene);
         }
 
+        /// <summary>
+        /// The load is done once every sceneLoaded handler has run; SceneLoadLocalDone follows at the
+        /// start of the next frame.
+        /// </summary>
         private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
-            if (!IsRunning || !_loading || scene.name != _loadingScene)
+            if (IsRunning && _loading && scene.name == _loadingScene)
             {
-                return;
+                _loaded = true;
             }
+        }
+
+        private static void FinishSceneLoad()
+        {
             _loading = false;
+            _loaded = false;
+            string scene = _loadingScene;
             var token = _loadingToken;
-            Raise(l => l.SceneLoadLocalDone(scene.name, token));
+            Raise(l => l.SceneLoadLocalDone(scene, token));
         }
 
         // ---------------------------------------------------------------- entities
@@ -882,6 +895,14 @@ namespace Photon.Bolt
             writer.Rotation(entity.transform.rotation);
             writer.Token(entity.AttachToken);
             writer.Values(entity.State != null ? entity.State.Snapshot() : new Dictionary<string, object>());
+            var bound = entity.State == null ? new List<NetworkTransform>() : entity.State.Transforms.Values.Where(x => x.Target != null).ToList();
+            writer.W.Write(bound.Count);
+            foreach (var transform in bound)
+            {
+                writer.W.Write(transform.Name);
+                writer.Vector(transform.Target.localPosition);
+                writer.Rotation(transform.Target.localRotation);
+            }
             return writer.ToArray();
         }
 
@@ -894,6 +915,11 @@ namespace Photon.Bolt
             var rotation = reader.Rotation();
             var token = reader.Token();
             var snapshot = reader.Values();
+            var transforms = new List<(string, Vector3, Quaternion)>();
+            for (int count = reader.R.ReadInt32(); count > 0; count--)
+            {
+                transforms.Add((reader.R.ReadString(), reader.Vector(), reader.Rotation()));
+            }
             if (_entities.ContainsKey(id) || !_prefabs.TryGetValue(prefabId, out var entry))
             {
                 return;
@@ -903,6 +929,13 @@ namespace Photon.Bolt
                 return;
             }
             var entity = Spawn(id, prefabId, false, IsServer ? from : _server, token, position, rotation, sceneSeq);
+            if (entity.State != null)
+            {
+                foreach (var (name, localPosition, localRotation) in transforms)
+                {
+                    entity.State.TransformFor(name).Apply(localPosition, localRotation);
+                }
+            }
             Attach(entity, snapshot);
             Relay(from, frame);
         }
