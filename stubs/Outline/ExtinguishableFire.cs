@@ -5,7 +5,7 @@ public class ExtinguishableFire : MonoBehaviour
 {
     public void Extinguish()
     {
-        foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>())
+        foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>(false))
         {
             system.Stop();
         }

@@ -21,5 +21,12 @@ namespace UnityEngine
             _playing = true;
             _startTime = Time.time;
         }
+
+        public AudioClip lastOneShot { get; private set; }
+
+        public void PlayOneShot(AudioClip shot)
+        {
+            lastOneShot = shot;
+        }
     }
 }
