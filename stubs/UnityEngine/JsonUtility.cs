@@ -196,7 +196,18 @@ namespace UnityEngine
         {
             if (type.IsEnum)
             {
-                return n is JsonValue ev && ev.TryGetValue(out long l) ? Enum.ToObject(type, l) : existing;
+                if (n is JsonValue ev)
+                {
+                    if (ev.TryGetValue(out long l))
+                    {
+                        return Enum.ToObject(type, l);
+                    }
+                    if (ev.TryGetValue(out string name) && Enum.TryParse(type, name, true, out object parsed))
+                    {
+                        return parsed;
+                    }
+                }
+                return existing;
             }
             if (type == typeof(string))
             {
