@@ -227,6 +227,10 @@ namespace UnityEngine
                 {
                     return pv.TryGetValue(out int c) ? (char)c : existing;
                 }
+                if (type != typeof(float) && type != typeof(double) && pv.TryGetValue(out long whole))
+                {
+                    return Convert.ChangeType(whole, type, System.Globalization.CultureInfo.InvariantCulture);
+                }
                 return pv.TryGetValue(out double d) ? Convert.ChangeType(d, type, System.Globalization.CultureInfo.InvariantCulture) : existing;
             }
             if (typeof(Object).IsAssignableFrom(type))
