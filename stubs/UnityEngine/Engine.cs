@@ -168,6 +168,10 @@ namespace UnityEngine
             {
                 Debug.LogException(e.InnerException ?? e);
             }
+            catch (ArgumentException e)
+            {
+                Debug.LogException(e);
+            }
             return null;
         }
 
