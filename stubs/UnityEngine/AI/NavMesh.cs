@@ -22,7 +22,7 @@ namespace UnityEngine.AI
         {
             if (!s_area.HasValue)
             {
-                return p;
+                return new Vector3(p.x, 0f, p.z);
             }
             Bounds a = s_area.Value;
             return new Vector3(Mathf.Clamp(p.x, a.min.x, a.max.x), a.center.y, Mathf.Clamp(p.z, a.min.z, a.max.z));
