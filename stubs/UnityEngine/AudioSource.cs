@@ -28,5 +28,12 @@ namespace UnityEngine
         {
             _lastPlayed = clip;
         }
+
+        public AudioClip lastOneShot { get; private set; }
+
+        public void PlayOneShot(AudioClip shot)
+        {
+            lastOneShot = shot;
+        }
     }
 }
