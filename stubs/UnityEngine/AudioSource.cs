@@ -12,7 +12,6 @@ namespace UnityEngine
 
         [NonSerialized] private bool _playing;
         [NonSerialized] private float _startTime;
-        [NonSerialized] internal AudioClip _lastPlayed;
 
         public bool isPlaying =>
             _playing && (loop || Time.time <= _startTime + Math.Max(clip != null ? clip._length : 0f, EngineLoop.FrameStep));
@@ -21,12 +20,6 @@ namespace UnityEngine
         {
             _playing = true;
             _startTime = Time.time;
-            _lastPlayed = clip;
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-            _lastPlayed = clip;
         }
 
         public AudioClip lastOneShot { get; private set; }
