@@ -120,13 +120,13 @@ namespace UnityEngine
             }
         }
 
-        internal static IEnumerable<Object> FindAll(Type type)
+        internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
         {
             if (typeof(GameObject).IsAssignableFrom(type))
             {
                 foreach (GameObject go in Objects.ToArray())
                 {
-                    if (!go._destroyed && go.activeInHierarchy)
+                    if (!go._destroyed && (includeInactive || go.activeInHierarchy))
                     {
                         yield return go;
                     }
@@ -135,7 +135,7 @@ namespace UnityEngine
             }
             foreach (GameObject go in Objects.ToArray())
             {
-                if (go._destroyed || !go.activeInHierarchy)
+                if (go._destroyed || !includeInactive && !go.activeInHierarchy)
                 {
                     continue;
                 }

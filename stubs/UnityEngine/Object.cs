@@ -84,17 +84,19 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (Object o in Engine.FindAll(typeof(T)))
+            foreach (Object o in Engine.FindAll(typeof(T), false))
             {
                 return (T)o;
             }
             return null;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
+        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
+
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
         {
             var list = new List<T>();
-            foreach (Object o in Engine.FindAll(typeof(T)))
+            foreach (Object o in Engine.FindAll(typeof(T), includeInactive))
             {
                 list.Add((T)o);
             }

@@ -135,7 +135,7 @@ namespace UnityEngine
 
         internal static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
-        internal static Quaternion Inverse(Quaternion q)
+        public static Quaternion Inverse(Quaternion q)
         {
             float n = Dot(q, q);
             return n < 1e-12f ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
