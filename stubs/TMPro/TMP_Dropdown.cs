@@ -21,7 +21,6 @@ namespace TMPro
             public string text
             {
                 get { return m_Text; }
-                set { m_Text = value; }
             }
         }
 
@@ -32,13 +31,11 @@ namespace TMPro
         public List<OptionData> options
         {
             get { return m_Options; }
-            set { m_Options = value; }
         }
 
         public UnityEvent<int> onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public int value

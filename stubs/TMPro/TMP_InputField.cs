@@ -1,12 +1,11 @@
 // Stand-in for TextMesh Pro's TMP_InputField (TMPro): a one-line text field with its edit and submit events.
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_InputField : Selectable, IPointerClickHandler
+    public class TMP_InputField : Selectable
     {
         [SerializeField] private string m_Text = "";
         [SerializeField] private UnityEvent<string> m_OnValueChanged = new UnityEvent<string>();
@@ -19,19 +18,16 @@ namespace TMPro
         public UnityEvent<string> onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public UnityEvent<string> onEndEdit
         {
             get { return m_OnEndEdit; }
-            set { m_OnEndEdit = value; }
         }
 
         public UnityEvent<string> onSubmit
         {
             get { return m_OnSubmit; }
-            set { m_OnSubmit = value; }
         }
 
         public string text
@@ -73,14 +69,6 @@ namespace TMPro
             }
             _focused = false;
             m_OnEndEdit.Invoke(m_Text);
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled && interactable)
-            {
-                Select();
-            }
         }
 
         internal override void OnSelected()

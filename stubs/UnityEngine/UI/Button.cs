@@ -1,27 +1,15 @@
-// Stand-in for Unity's Button (UnityEngine.UI): a clickable widget raising onClick when clicked while usable.
+// Stand-in for Unity's Button (UnityEngine.UI): a clickable widget whose onClick event the player invokes.
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [SerializeField] private UnityEvent m_OnClick = new UnityEvent();
 
         public UnityEvent onClick
         {
             get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (!isActiveAndEnabled || !interactable)
-            {
-                return;
-            }
-            Select();
-            m_OnClick.Invoke();
         }
     }
 }
