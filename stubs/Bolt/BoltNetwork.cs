@@ -75,15 +75,19 @@ namespace Photon.Bolt
         private static readonly List<GlobalEventListenerBase> _listeners = new List<GlobalEventListenerBase>();
         private static readonly Queue<Event> _localEvents = new Queue<Event>();
         private static readonly List<Action> _later = new List<Action>();
+        private static readonly List<Action> _shutdownDone = new List<Action>();
+        private static float _shutdownDoneAt;
         private static GameObject _behaviours;
         private static int _sceneSeq;
         private static string _currentScene;
         private static IProtocolToken _currentSceneToken;
         private static bool _loading;
+        private static bool _loaded;
         private static string _loadingScene;
         private static IProtocolToken _loadingToken;
 
         internal static PhotonPlatform Platform;
+        internal static int ListenerAddedFrame = -1;
         internal static int Port { get { return _listener == null ? 0 : ((IPEndPoint)_listener.LocalEndpoint).Port; } }
 
         static BoltNetwork()
@@ -145,6 +149,7 @@ namespace Photon.Bolt
             if (global != null && !_listeners.Contains(global))
             {
                 _listeners.Add(global);
+                ListenerAddedFrame = _frame;
             }
         }
 
@@ -189,10 +194,12 @@ namespace Photon.Bolt
                 return;
             }
             _frame = 0;
+            ListenerAddedFrame = 0;
             _sceneSeq = 0;
             _currentScene = null;
             _currentSceneToken = null;
             _loading = false;
+            _loaded = false;
             _nextEntity = 0;
             if (server)
             {
@@ -205,7 +212,7 @@ namespace Photon.Bolt
             else
             {
                 _mode = Mode.Client;
-                _localPeerId = 0;
+                _localPeerId = 0x80000000u | (uint)Environment.ProcessId;
             }
             _behaviours = new GameObject("BoltGlobalBehaviours");
             UnityEngine.Object.DontDestroyOnLoad(_behaviours);
@@ -239,10 +246,14 @@ namespace Photon.Bolt
 
         public static void ShutdownImmediate()
         {
-            ShutdownWith(UdpConnectionDisconnectReason.Disconnected);
+            ShutdownWith(UdpConnectionDisconnectReason.Disconnected, 0f);
         }
 
-        private static void ShutdownWith(UdpConnectionDisconnectReason reason)
+        /// <summary>
+        /// Closes every link at once; the callbacks registered in BoltShutdownBegin run when the
+        /// shutdown is done, a second of game time later (at once for ShutdownImmediate).
+        /// </summary>
+        private static void ShutdownWith(UdpConnectionDisconnectReason reason, float duration = 1f)
         {
             if (!IsRunning)
             {
@@ -273,6 +284,17 @@ namespace Photon.Bolt
                 _listener.Stop();
             }
             BoltMatchmaking.Stop();
+            _mode = Mode.None;
+            _clients.Clear();
+            _pending.Clear();
+            _localEvents.Clear();
+            _later.Clear();
+            _server = null;
+            _serverPeer = null;
+            _listener = null;
+            _loading = false;
+            _loaded = false;
+            _currentScene = null;
             foreach (var entity in _entities.Values.ToList())
             {
                 Detach(entity);
@@ -282,31 +304,24 @@ namespace Photon.Bolt
                 }
             }
             _entities.Clear();
-            _clients.Clear();
-            _pending.Clear();
-            _localEvents.Clear();
-            _later.Clear();
-            _server = null;
-            _serverPeer = null;
-            _listener = null;
-            _mode = Mode.None;
-            _loading = false;
-            _currentScene = null;
             if (_behaviours != null)
             {
                 UnityEngine.Object.Destroy(_behaviours);
                 _behaviours = null;
             }
-            foreach (var callback in done)
-            {
-                Later(callback);
-            }
+            _shutdownDone.AddRange(done);
+            _shutdownDoneAt = Time.time + duration;
         }
 
         // ---------------------------------------------------------------- the frame loop
 
         private static void Poll()
         {
+            if (_shutdownDone.Count > 0 && Time.time >= _shutdownDoneAt)
+            {
+                _later.AddRange(_shutdownDone);
+                _shutdownDone.Clear();
+            }
             var later = _later.ToArray();
             _later.Clear();
             foreach (var action in later)
@@ -325,6 +340,10 @@ namespace Photon.Bolt
                 return;
             }
             _frame++;
+            if (_loaded)
+            {
+                FinishSceneLoad();
+            }
             if (_startDonePending)
             {
                 _startDonePending = false;
@@ -374,7 +393,7 @@ namespace Photon.Bolt
             }
             foreach (var pending in _pending.ToList())
             {
-                while (IsServer && pending.Peer.TryReceive(out var frame))
+                while (IsServer && _pending.Contains(pending) && pending.Peer.TryReceive(out var frame))
                 {
                     var reader = new FrameReader(frame);
                     if (reader.Type == Msg.ConnectRequest)
@@ -600,14 +619,9 @@ namespace Photon.Bolt
                     string name = reader.R.ReadString();
                     var position = reader.Vector();
                     var rotation = reader.Rotation();
-                    if (entity != null && entity.Live && !entity.Owner && entity.State.Transforms.TryGetValue(name, out var transform))
+                    if (entity != null && entity.Live && !entity.Owner && entity.State != null)
                     {
-                        transform.Apply(position, rotation);
-                    }
-                    else if (entity != null && entity.Live && !entity.Owner && name == "")
-                    {
-                        entity.transform.localPosition = position;
-                        entity.transform.localRotation = rotation;
+                        entity.State.TransformFor(name).Apply(position, rotation);
                     }
                     Relay(from, frame);
                     break;
@@ -700,6 +714,7 @@ namespace Photon.Bolt
         private static void BeginSceneLoad(string scene, IProtocolToken token)
         {
             _loading = true;
+            _loaded = false;
             _loadingScene = scene;
             _loadingToken = token;
             Raise(l => l.SceneLoadLocalBegin(scene, token));
@@ -717,18 +732,33 @@ namespace Photon.Bolt
             SceneManager.LoadScene(scene);
         }
 
+        /// <summary>
+        /// The load is done once every sceneLoaded handler has run; SceneLoadLocalDone follows at the
+        /// start of the next frame.
+        /// </summary>
         private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
-            if (!IsRunning || !_loading || scene.name != _loadingScene)
+            if (IsRunning && _loading && scene.name == _loadingScene)
             {
-                return;
+                _loaded = true;
             }
+        }
+
+        private static void FinishSceneLoad()
+        {
             _loading = false;
+            _loaded = false;
+            string scene = _loadingScene;
             var token = _loadingToken;
-            Raise(l => l.SceneLoadLocalDone(scene.name, token));
+            Raise(l => l.SceneLoadLocalDone(scene, token));
         }
 
         // ---------------------------------------------------------------- entities
+
+        public static BoltEntity Instantiate(PrefabId prefabId)
+        {
+            return Instantiate(prefabId, (IProtocolToken)null);
+        }
 
         public static BoltEntity Instantiate(PrefabId prefabId, IProtocolToken token)
         {
@@ -875,6 +905,14 @@ namespace Photon.Bolt
             writer.Rotation(entity.transform.rotation);
             writer.Token(entity.AttachToken);
             writer.Values(entity.State != null ? entity.State.Snapshot() : new Dictionary<string, object>());
+            var bound = entity.State == null ? new List<NetworkTransform>() : entity.State.Transforms.Values.Where(x => x.Target != null).ToList();
+            writer.W.Write(bound.Count);
+            foreach (var transform in bound)
+            {
+                writer.W.Write(transform.Name);
+                writer.Vector(transform.Target.localPosition);
+                writer.Rotation(transform.Target.localRotation);
+            }
             return writer.ToArray();
         }
 
@@ -887,6 +925,11 @@ namespace Photon.Bolt
             var rotation = reader.Rotation();
             var token = reader.Token();
             var snapshot = reader.Values();
+            var transforms = new List<(string, Vector3, Quaternion)>();
+            for (int count = reader.R.ReadInt32(); count > 0; count--)
+            {
+                transforms.Add((reader.R.ReadString(), reader.Vector(), reader.Rotation()));
+            }
             if (_entities.ContainsKey(id) || !_prefabs.TryGetValue(prefabId, out var entry))
             {
                 return;
@@ -896,6 +939,13 @@ namespace Photon.Bolt
                 return;
             }
             var entity = Spawn(id, prefabId, false, IsServer ? from : _server, token, position, rotation, sceneSeq);
+            if (entity.State != null)
+            {
+                foreach (var (name, localPosition, localRotation) in transforms)
+                {
+                    entity.State.TransformFor(name).Apply(localPosition, localRotation);
+                }
+            }
             Attach(entity, snapshot);
             Relay(from, frame);
         }

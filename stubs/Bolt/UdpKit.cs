@@ -65,7 +65,7 @@ namespace UdpKit
     public struct UdpEndPoint : IEquatable<UdpEndPoint>
     {
         public readonly UdpIPv4Address Address;
-        public readonly ushort Port;
+        internal readonly ushort Port;
 
         public UdpEndPoint(UdpIPv4Address address, ushort port)
         {
@@ -85,17 +85,9 @@ namespace UdpKit
         public override string ToString() { return Address + ":" + Port; }
     }
 
-    public enum UdpConnectionDisconnectReason
-    {
-        Disconnected,
-        Timeout,
-        MaxCcuExceeded
-    }
-
     public enum UdpSessionError
     {
         DoesNotExist,
-        IsFull,
         IsClosed,
         AlreadyExists
     }
@@ -110,10 +102,10 @@ namespace UdpKit
     /// </summary>
     public class UdpSession
     {
-        public Guid Id { get; internal set; }
+        internal Guid Id;
         public string HostName { get; internal set; }
         public int ConnectionsCurrent { get; internal set; }
-        public int ConnectionsMax { get; internal set; }
+        internal int ConnectionsMax;
         internal UdpEndPoint EndPoint;
         internal string Region;
         internal long Created;
@@ -141,5 +133,15 @@ namespace UdpKit
 
         public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator() { return _items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+}
+
+namespace Photon.Bolt
+{
+    public enum UdpConnectionDisconnectReason
+    {
+        Disconnected,
+        Timeout,
+        MaxCcuExceeded
     }
 }

@@ -60,8 +60,6 @@ namespace UnityEngine
 
         public static int vSyncCount { get; set; } = 1;
 
-        public static int GetQualityLevel() => s_level;
-
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
             s_level = index;
@@ -105,14 +103,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             Values[key] = value.ToString(CultureInfo.InvariantCulture);
-            Save();
-        }
-
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
             Save();
         }
 

@@ -141,7 +141,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go._components.ToArray())
                 {
-                    if (!c._destroyed && type.IsInstanceOfType(c) && (includeInactive || !(c is Behaviour b) || b._enabled || c is Transform))
+                    if (!c._destroyed && type.IsInstanceOfType(c))
                     {
                         yield return c;
                     }
@@ -167,6 +167,10 @@ namespace UnityEngine
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException ?? e);
+            }
+            catch (ArgumentException e)
+            {
+                Debug.LogException(e);
             }
             return null;
         }

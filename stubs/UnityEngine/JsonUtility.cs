@@ -196,7 +196,18 @@ namespace UnityEngine
         {
             if (type.IsEnum)
             {
-                return n is JsonValue ev && ev.TryGetValue(out long l) ? Enum.ToObject(type, l) : existing;
+                if (n is JsonValue ev)
+                {
+                    if (ev.TryGetValue(out long l))
+                    {
+                        return Enum.ToObject(type, l);
+                    }
+                    if (ev.TryGetValue(out string name) && Enum.TryParse(type, name, true, out object parsed))
+                    {
+                        return parsed;
+                    }
+                }
+                return existing;
             }
             if (type == typeof(string))
             {
@@ -215,6 +226,10 @@ namespace UnityEngine
                 if (type == typeof(char))
                 {
                     return pv.TryGetValue(out int c) ? (char)c : existing;
+                }
+                if (type != typeof(float) && type != typeof(double) && pv.TryGetValue(out long whole))
+                {
+                    return Convert.ChangeType(whole, type, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 return pv.TryGetValue(out double d) ? Convert.ChangeType(d, type, System.Globalization.CultureInfo.InvariantCulture) : existing;
             }

@@ -10,7 +10,6 @@ namespace UnityEngine.UI
         public UnityEvent onClick
         {
             get { return m_OnClick; }
-            set { m_OnClick = value; }
         }
     }
 }
