@@ -96,7 +96,7 @@ namespace Player
                 case "debug":
                     foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name.Contains(rest)))
                     {
-                        Console.WriteLine("debug " + t.gameObject.name + " active=" + t.gameObject.activeInHierarchy + " parent=" + (t.parent ? t.parent.name : "-"));
+                        Console.WriteLine("debug " + t.gameObject.name + " active=" + t.gameObject.activeInHierarchy + " parent=" + (t.parent ? t.parent.name : "-") + " at=" + t.position);
                     }
                     break;
                 case "quit":
@@ -243,8 +243,8 @@ namespace Player
         }
 
         /// <summary>
-        /// Turns the local seeker's scope (its look angles) to face the named object, or else the
-        /// main camera.
+        /// Turns the local seeker's scope (its look angles) to face the named object, or the local
+        /// hider's camera rig to the nearest such object, or else the main camera.
         /// </summary>
         static void Aim(string name)
         {
@@ -254,7 +254,7 @@ namespace Player
                 Missing("object", name);
                 return;
             }
-            var seeker = UnityEngine.Object.FindObjectsOfType<InPlainSight.Entity.WatcherShootingController>().FirstOrDefault(w => w.enabled && w.playerCam != null);
+            var seeker = UnityEngine.Object.FindObjectsOfType<InPlainSight.Entity.WatcherShootingController>().FirstOrDefault(w => w.enabled && w.playerCam != null && w.playerCam.gameObject.activeInHierarchy);
             if (seeker != null)
             {
                 var cam = seeker.playerCam.transform;
@@ -265,6 +265,15 @@ namespace Player
                 float y = e.y > 180 ? e.y - 360 : e.y;
                 seeker.Set("xRotation", x).Set("yRotation", y);
                 cam.localRotation = Quaternion.Euler(x, y, 0);
+                return;
+            }
+            var hider = UnityEngine.Object.FindObjectsOfType<InPlainSight.Entity.PlayerCameraController>().FirstOrDefault(c => c.enabled && c.gameObject.activeInHierarchy);
+            if (hider != null)
+            {
+                var rig = hider.cameraRig.position;
+                target = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name == name && t.gameObject.activeInHierarchy).OrderBy(t => (t.position - rig).sqrMagnitude).First();
+                var d = target.position - rig;
+                hider.Set("m_rotationVector", new Vector2(0, (float)(Math.Atan2(d.x, d.z) * 180 / Math.PI)));
                 return;
             }
             var camera = Camera.main;

@@ -49,9 +49,18 @@ namespace Player
             return (camera, volume);
         }
 
-        static T Action<T>(string name, Transform parent, object[] links) where T : Component
+        static T Action<T>(string name, Transform parent, object[] links, float reach = 0) where T : Component
         {
-            return Add<T>(name, parent, false).Link(links).Fill();
+            var action = Add<T>(name, parent, false).Link(links).Fill();
+            if (reach > 0)
+            {
+                // The action's own trigger meets the mode's pickups, nobles and jail; raycasts pass it.
+                action.gameObject.layer = 2;
+                var sphere = action.gameObject.AddComponent<SphereCollider>();
+                sphere.isTrigger = true;
+                sphere.radius = reach;
+            }
+            return action;
         }
 
         public static void Hider(GameObject root)
@@ -133,10 +142,10 @@ namespace Player
                 ("cameraRig", (object)rig.gameObject), ("parentPosition", t), ("shotIcons", icons), ("deadProf", Scenes.Stage.Profile()),
                 ("invisibleProf", Scenes.Stage.Profile()), ("playerAnim", anim.myAnimator), ("graphics", h.playerModel), ("parentHolder", root),
             };
-            h.diamondGrabAction = Action<HiderDiamondGrabAction>("DiamondGrabAction", t, links);
-            h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t, links);
+            h.diamondGrabAction = Action<HiderDiamondGrabAction>("DiamondGrabAction", t, links, 1);
+            h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t, links, 1);
             h.deathRaceModeAction = Action<HiderDeathRaceAction>("DeathRaceAction", t, links);
-            h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t, links);
+            h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t, links, 1);
             h.scavengersAction = Action<HiderScavengersAction>("ScavengersAction", t, links);
             h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links);
             h.gooseAction = Action<GooseAttack>("GooseAction", t, links);

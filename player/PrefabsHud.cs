@@ -22,9 +22,16 @@ namespace Player
         {
             return Get(name, root =>
             {
+                root.AddComponent<RectTransform>();
                 var n = root.AddComponent<UINotification>();
                 n.Fill();
             });
+        }
+
+        /// <summary>The floating points text over a player.</summary>
+        public static GameObject PointsPopup()
+        {
+            return Get("P_PointsPopup", root => root.AddComponent<UIPointsPopup>().Fill());
         }
 
         public static UIScoreDisplayComponent[] ScoreBars(Transform parent)
