@@ -216,7 +216,7 @@ namespace Player
             {
                 if (Prefabs.IsPrefabField(field))
                 {
-                    return Prefabs.Blank(name);
+                    return Prefabs.ForField(field, name);
                 }
                 return Go(name, parent);
             }

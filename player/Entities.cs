@@ -115,6 +115,9 @@ namespace Player
             h.playerMouths = Prefabs.Mouths(h.playerModel.transform);
             h.itemSelectMenu = ItemMenu(t, PlayerItemAction.PlayerType.Hider);
             h.statusIcon = Go("StatusIcon", t, false);
+            var info = Add<UIPointInfoDisplay>("PointsDescriptionDisplay", t, false);
+            info.textDisplay = Text("PointsDescriptionText", info.transform);
+            h.pointsDescriptionDisplay = info.gameObject;
             h.hiderPlayerInfoDisplay = Go("HiderPlayerInfoDisplay", t, false);
             Add<TMPro.TextMeshPro>("HiderNameTag", h.hiderPlayerInfoDisplay.transform);
             h.actionPrompt = Go("ActionPrompt", t, false);
@@ -208,12 +211,20 @@ namespace Player
             for (int i = 0; i < ammo.shotIcons.Length; i++)
             {
                 ammo.shotIcons[i] = Add<Image>("AmmoIcon" + i, ammo.transform, false);
+                ammo.shotIcons[i].gameObject.AddComponent<Animator>();
             }
             ammo.ammoAnimator = ammo.gameObject.AddComponent<Animator>();
             shoot.ammoManager = ammo;
             shoot.animator = root.AddComponent<Animator>();
             shoot.Set("aimBeam", s.aimBeam.AddComponent<LineRenderer>());
+            shoot.needToZoomDisplay = Go("NeedToZoomDisplay", rig.transform, false);
+            shoot.needToZoomDisplay.AddComponent<Animator>();
+            Text("NeedToZoomText", shoot.needToZoomDisplay.transform, "Zoom in to shoot");
+            shoot.zoomOverlay = Go("ZoomOverlay", rig.transform, false);
             shoot.Fill();
+            // Only the owner's copy moves and shoots: EntitySetup and EntityListener turn them on.
+            move.enabled = false;
+            shoot.enabled = false;
 
             items.myPlayerType = PlayerItemAction.PlayerType.Seeker;
             items.cameraVol = volume;

@@ -34,6 +34,15 @@ namespace Player
             MakeEntities();
         }
 
+        /// <summary>Fields holding the floating points text ("+4") that the game spawns where points are won.</summary>
+        static readonly HashSet<string> PopupFields = new HashSet<string> { "_pointsGainedDisplay", "scoreTextEffect", "scoreTextEffectPrefab" };
+
+        /// <summary>The prefab a prefab field gets: the points popup, or a blank effect.</summary>
+        public static GameObject ForField(string field, string name)
+        {
+            return PopupFields.Contains(field) ? PointsPopup() : Blank(name);
+        }
+
         public static bool IsPrefabField(string field)
         {
             return PrefabFields.Contains(field);

@@ -36,6 +36,20 @@ namespace Player
             });
         }
 
+        /// <summary>The floating "+points" text with its icon.</summary>
+        public static GameObject PointsPopup()
+        {
+            return Get("P_PointsPopup", root =>
+            {
+                var text = Add<TMPro.TextMeshPro>("PointsText", root.transform);
+                var popup = root.AddComponent<UIPointsPopup>();
+                popup.textDisplay = text;
+                popup.iconSprite = Add<SpriteRenderer>("PointsIcon", root.transform);
+                popup.Fill();
+                root.AddComponent<CustomPointsTextDisplay>().textDisplay = text;
+            });
+        }
+
         public static GameObject KickEntry()
         {
             return ScoreboardEntry();
