@@ -261,7 +261,7 @@ namespace Player
             npc.scavHitBehavior = Add<ScavengersHitBehavior>("ScavHitBehavior", t).Fill();
             npc.Set("pauseTimeMin", 1f).Set("pauseTimemax", 4f);
             npc.Fill();
-            var box = npc.gameObject.AddComponent<CapsuleCollider>();
+            var box = npc.gameObject.AddComponent<BoxCollider>();
         }
 
         public static void Noble(GameObject root, bool king)

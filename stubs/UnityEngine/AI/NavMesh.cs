@@ -95,6 +95,7 @@ namespace UnityEngine.AI
             }
             _destination = NavMesh.Project(target);
             _hasPath = true;
+            _isStopped = false;
             return true;
         }
 
