@@ -94,7 +94,7 @@ namespace Player
                     Console.WriteLine("=== end ===");
                     break;
                 case "debug":
-                    foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name.Contains(rest)))
+                    foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.gameObject.name.Contains(rest)))
                     {
                         Console.WriteLine("debug " + t.gameObject.name + " active=" + t.gameObject.activeInHierarchy + " parent=" + (t.parent ? t.parent.name : "-") + " at=" + t.position);
                     }
