@@ -214,10 +214,6 @@ namespace Player
             string name = NameOf(field);
             if (type == typeof(GameObject))
             {
-                if (field == "scoreTextEffect" || field == "scoreTextEffectPrefab")
-                {
-                    return Prefabs.PointsPopup();
-                }
                 if (Prefabs.IsPrefabField(field))
                 {
                     return Prefabs.ForField(field, name);

@@ -162,6 +162,8 @@ namespace Player
             setup.localGameObjects = new[] { input.gameObject, rig.gameObject };
             setup.localBehaviours = new Behaviour[] { move, items };
             listener.behavioursToToggle = new Behaviour[] { move };
+            // Off on every copy: the owner's listener turns them on when the round starts.
+            move.enabled = false;
             listener.objectsToTurnOff = new GameObject[0];
             items.Fill();
             move.Fill();
@@ -244,6 +246,8 @@ namespace Player
             setup.localGameObjects = new[] { input.gameObject, rig, ammo.gameObject };
             setup.localBehaviours = new Behaviour[] { move, shoot, items };
             listener.behavioursToToggle = new Behaviour[] { move, shoot };
+            move.enabled = false;
+            shoot.enabled = false;
             listener.objectsToTurnOff = new GameObject[0];
         }
 

@@ -28,12 +28,6 @@ namespace Player
             });
         }
 
-        /// <summary>The floating points text over a player.</summary>
-        public static GameObject PointsPopup()
-        {
-            return Get("P_PointsPopup", root => root.AddComponent<UIPointsPopup>().Fill());
-        }
-
         public static UIScoreDisplayComponent[] ScoreBars(Transform parent)
         {
             var bars = new UIScoreDisplayComponent[8];
