@@ -19,7 +19,7 @@ public class FinishLine : MonoBehaviour
             {
                 other.GetComponentInChildren<HiderEntity>().playerModel.SetActive(false);
             }
-            other.GetComponentInChildren<HiderDeathRaceAction>().EnterFinishLine();
+            other.GetComponentInChildren<HiderEntity>().deathRaceModeAction.EnterFinishLine();
             other.GetComponentInChildren<HiderEntity>().RemoveClothesData();
         }
     }
