@@ -246,9 +246,12 @@ namespace Player
         /// Turns the local seeker's scope (its look angles) to face the named object, or the local
         /// hider's camera rig to the nearest such object, or else the main camera.
         /// </summary>
-        static void Aim(string name)
+        static void Aim(string rest)
         {
-            var target = UnityEngine.Object.FindObjectsOfType<Transform>().LastOrDefault(t => t.gameObject.name == name && t.gameObject.activeInHierarchy);
+            // "aim NAME LABEL" picks the NAME object that carries a text reading LABEL (e.g. a hider's name tag).
+            var (name, label) = Split(rest);
+            var target = UnityEngine.Object.FindObjectsOfType<Transform>().LastOrDefault(t => t.gameObject.name == name && t.gameObject.activeInHierarchy
+                && (label.Length == 0 || t.GetComponentsInChildren<TMP_Text>(true).Any(x => x.text == label)));
             if (target == null)
             {
                 Missing("object", name);
@@ -271,7 +274,7 @@ namespace Player
             if (hider != null)
             {
                 var rig = hider.cameraRig.position;
-                target = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name == name && t.gameObject.activeInHierarchy).OrderBy(t => (t.position - rig).sqrMagnitude).First();
+                target = label.Length > 0 ? target : UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name == name && t.gameObject.activeInHierarchy).OrderBy(t => (t.position - rig).sqrMagnitude).First();
                 var d = target.position - rig;
                 hider.Set("m_rotationVector", new Vector2(0, (float)(Math.Atan2(d.x, d.z) * 180 / Math.PI)));
                 return;

@@ -149,6 +149,7 @@ namespace Player
             h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t, links, 1);
             h.deathRaceModeAction = Action<HiderDeathRaceAction>("DeathRaceAction", t, links);
             h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t, links, 1);
+            ((Image)h.killTheKingAction.Get("_stabKnifeIcon")).gameObject.AddComponent<Animator>();
             h.scavengersAction = Action<HiderScavengersAction>("ScavengersAction", t, links);
             h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links);
             h.gooseAction = Action<GooseAttack>("GooseAction", t, links);
@@ -286,6 +287,7 @@ namespace Player
             n.health = king ? 5 : 3;
             n.hpNumberDisplay = Add<TMPro.TextMeshPro>("HpNumberDisplay", root.transform);
             n.Fill();
+            Crowd(root.AddComponent<NPCEntityController>(), agent);
             root.AddComponent<CapsuleCollider>().isTrigger = true;
         }
 
