@@ -106,11 +106,11 @@ namespace Player
                     }
                     foreach (var v in values)
                     {
-                        if (v is ValueTuple<string, object> named)
+                        if (v is System.Runtime.CompilerServices.ITuple named && named.Length == 2 && named[0] is string key)
                         {
-                            if (named.Item1 == f.Name)
+                            if (key == f.Name && f.FieldType.IsInstanceOfType(named[1]))
                             {
-                                f.SetValue(component, named.Item2);
+                                f.SetValue(component, named[1]);
                                 break;
                             }
                         }
