@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Reflection;
 using TMPro;
@@ -92,7 +93,7 @@ namespace Player
 
         /// <summary>
         /// Gives each empty serialized field the one of the values that fits its type, as a scene
-        /// wires a component to its neighbours; named pairs ("field", value) go to that field only.
+        /// wires a component to its neighbours; named pairs ("field", value) go to that field only, before any typed value.
         /// </summary>
         public static T Link<T>(this T component, params object[] values) where T : Component
         {
@@ -104,7 +105,7 @@ namespace Player
                     {
                         continue;
                     }
-                    foreach (var v in values)
+                    foreach (var v in values.OrderBy(v => v is System.Runtime.CompilerServices.ITuple ? 0 : 1))
                     {
                         if (v is System.Runtime.CompilerServices.ITuple named && named.Length == 2 && named[0] is string key)
                         {

@@ -244,7 +244,7 @@ namespace Player
 
         /// <summary>
         /// Turns the local seeker's scope (its look angles) to face the named object, or the local
-        /// hider's camera rig to the nearest such object, or else the main camera.
+        /// hider's camera rig to the nearest such object but itself, or else the main camera.
         /// </summary>
         static void Aim(string rest)
         {
@@ -274,9 +274,12 @@ namespace Player
             if (hider != null)
             {
                 var rig = hider.cameraRig.position;
-                target = label.Length > 0 ? target : UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name == name && t.gameObject.activeInHierarchy).OrderBy(t => (t.position - rig).sqrMagnitude).First();
+                target = label.Length > 0 ? target : UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name == name && t.gameObject.activeInHierarchy
+                    && t.GetComponent<InPlainSight.Entity.PlayerMovementController>()?.cameraPrefab != hider.gameObject).OrderBy(t => (t.position - rig).sqrMagnitude).FirstOrDefault() ?? target;
                 var d = target.position - rig;
-                hider.Set("m_rotationVector", new Vector2(0, (float)(Math.Atan2(d.x, d.z) * 180 / Math.PI)));
+                var look = target.position - hider.playerCamera.transform.position;
+                float pitch = (float)(-Math.Atan2(look.y, Math.Sqrt(look.x * look.x + look.z * look.z)) * 180 / Math.PI);
+                hider.Set("m_rotationVector", new Vector2(pitch, (float)(Math.Atan2(d.x, d.z) * 180 / Math.PI)));
                 return;
             }
             var camera = Camera.main;

@@ -139,11 +139,14 @@ namespace Player
             }
             var prompt = Text("ActionPromptText", hud.transform);
             prompt.gameObject.SetActive(false);
+            var respawn = Go("RespawnTimerDisplay", hud.transform, false);
+            var countdown = Text("RespawnCountdownText", respawn.transform);
             object[] links =
             {
                 move, input, camera, volume, rig, root.GetComponent<Photon.Bolt.BoltEntity>(), items, anim.myAnimator, prompt,
                 ("cameraRig", (object)rig.gameObject), ("parentPosition", t), ("shotIcons", icons), ("deadProf", Scenes.Stage.Profile()),
                 ("invisibleProf", Scenes.Stage.Profile()), ("playerAnim", anim.myAnimator), ("graphics", h.playerModel), ("parentHolder", root),
+                ("respawnTimerDisplay", respawn), ("respawnCountdownText", countdown),
             };
             h.diamondGrabAction = Action<HiderDiamondGrabAction>("DiamondGrabAction", t, links, 1);
             h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t, links, 1);
