@@ -299,8 +299,19 @@ namespace Player
             root.tag = "NPC";
             var agent = root.AddComponent<NavMeshAgent>();
             var c = root.AddComponent<CelebritySetup>();
-            c.rings = new List<GameObject> { Go("Ring", root.transform) };
-            c.celebs = new List<GameObject> { Go("Celeb0", root.transform, false), Go("Celeb1", root.transform, false), Go("Celeb2", root.transform, false) };
+            // The ring (off until the celebrity shows it to hiders) scores a hider standing in it.
+            var ring = Go("Ring", root.transform, false);
+            ring.AddComponent<CelebrityRingController>().Set("_pointsPerSecond", 1).Fill();
+            var area = ring.AddComponent<SphereCollider>();
+            area.isTrigger = true;
+            area.radius = 3;
+            c.rings = new List<GameObject> { ring };
+            // Two fixed celebrities and five skins for the rest (CloutChasersManager.numOfCelebSkins).
+            c.celebs = new List<GameObject>();
+            for (int i = 0; i < 7; i++)
+            {
+                c.celebs.Add(Go("Celeb" + i, root.transform, false));
+            }
             Crowd(c, agent);
         }
 
