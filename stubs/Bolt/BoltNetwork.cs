@@ -511,7 +511,6 @@ namespace Photon.Bolt
                 bye.Token(token);
                 bye.W.Write((byte)reason);
                 connection.Peer.Send(bye.ToArray());
-                connection.DisconnectToken = token;
                 DropClient(connection, reason);
             }
             else if (IsClient && connection == _server)

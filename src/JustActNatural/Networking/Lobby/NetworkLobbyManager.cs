@@ -155,6 +155,7 @@ namespace JustActNatural.Networking.Lobby
             if (BoltNetwork.IsClient)
             {
                 Singleton<QuatazaLogger>.Instance.Log("Connected to session", QuatazaLog.Network);
+                isQuickSearch = false;
 
                 var photonSession = BoltMatchmaking.CurrentSession as UdpKit.Platform.Photon.PhotonSession;
 
@@ -261,7 +262,7 @@ namespace JustActNatural.Networking.Lobby
         {
             // Quick match skips the popup because its shutdown path goes on to host a new lobby.
             if (isQuickSearch == false)
-                uIManager.popupUI.ShowPopup("Cannot Join: \n Room is full");
+                _disconnectReason = "Cannot Join: \n Room is full";
 
             Singleton<QuatazaLogger>.Instance.Log("Connection Refused: Room is full", QuatazaLog.Network);
             BoltLauncher.Shutdown();
@@ -272,7 +273,7 @@ namespace JustActNatural.Networking.Lobby
             Singleton<QuatazaLogger>.Instance.Log("Session Connect Failed", QuatazaLog.Network);
             BoltLauncher.Shutdown();
             if(isQuickSearch == false && error == UdpSessionError.DoesNotExist)
-                uIManager.popupUI.ShowPopup("Can't find a room with that code. \n<size=70>Are you in the correct region?");
+                _disconnectReason = "Can't find a room with that code. \n<size=70>Are you in the correct region?";
         }
 
         public override void EntityAttached(BoltEntity entity)

@@ -328,6 +328,7 @@ namespace JustActNatural.Networking.Lobby
             // here.
             lobbyManager.roomCode = p_playPrivateCodeField.text;
             lobbyManager.isQuickSearch = true;
+            lobbyManager.isPrivateSearch = false;
             BoltLauncher.StartClient();
             QuatazaLogger.Instance.Log("Starting Client", QuatazaLog.Network);
             LoadingUI("CONNECTING...", "Connecting");

@@ -238,7 +238,7 @@ namespace JustActNatural.Networking.Lobby
             }
 
             _messages.Clear();
-            readyUpToggle.isOn = true;
+            readyUpToggle.isOn = false;
          }
 
         /// <summary>

@@ -122,6 +122,8 @@ namespace JustActNatural.Networking.Lobby
 			SetPointValue("Scav Win", Singleton<DataManager>.Instance.GetPlayerSavedData.GameSettings.PointsScavengersWin);
 			SetPointValue("Kill King Win", Singleton<DataManager>.Instance.GetPlayerSavedData.GameSettings.PointsWinKillTheKing);
 			SetPointValue("Survivor Bonus", Singleton<DataManager>.Instance.GetPlayerSavedData.GameSettings.PointsSurvivorBonus);
+			SetPointValue("Goose Kill", Singleton<DataManager>.Instance.GetPlayerSavedData.GameSettings.PointsGooseKill);
+			SetPointValue("Bread Survivor Bonus", Singleton<DataManager>.Instance.GetPlayerSavedData.GameSettings.PointsBreadSurvivorBonus);
 			pointsSliderDiamondCollect.onValueChanged.AddListener(delegate(float value)
 			{
 				SetPointValue("Diamond Grab", value);
