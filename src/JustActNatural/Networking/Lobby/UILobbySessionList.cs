@@ -170,6 +170,7 @@ namespace JustActNatural.Networking.Lobby
             // The raycast block stops further clicks until OnEnable clears it again.
             _joiningRandomSession.SetActive(true);
             _raycastBlock.SetActive(true);
+            uiLobbyManager.DisplayLobby();
             networkLobbyManager.JoinRandomSession();
         }
 
