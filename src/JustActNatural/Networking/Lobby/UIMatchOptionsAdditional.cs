@@ -99,6 +99,7 @@ namespace JustActNatural.Networking.Lobby
 			// write the same saved flag back.
 			assassinsPermadeathToggle.isOn = Singleton<DataManager>.Instance.GetPlayerSavedData.GameSettings.assassinsPermadeath;
 			headhuntersSeekerToggle.isOn = Singleton<DataManager>.Instance.GetPlayerSavedData.GameSettings.seekerInHeadhunters;
+			adjustToPlayerCountToggle.isOn = Singleton<DataManager>.Instance.GetPlayerSavedData.GameSettings.PointsAdjustToPlayerCount;
 			seekerAmmoSlider.onValueChanged.AddListener(delegate(float value)
 			{
 				SetSeekerAmmo(value);
@@ -124,6 +125,7 @@ namespace JustActNatural.Networking.Lobby
 			SetPointValue("Survivor Bonus", Singleton<DataManager>.Instance.GetPlayerSavedData.GameSettings.PointsSurvivorBonus);
 			SetPointValue("Goose Kill", Singleton<DataManager>.Instance.GetPlayerSavedData.GameSettings.PointsGooseKill);
 			SetPointValue("Bread Survivor Bonus", Singleton<DataManager>.Instance.GetPlayerSavedData.GameSettings.PointsBreadSurvivorBonus);
+			SetExtraNPCs(Singleton<DataManager>.Instance.GetPlayerSavedData.GameSettings.ExtraNpcs);
 			pointsSliderDiamondCollect.onValueChanged.AddListener(delegate(float value)
 			{
 				SetPointValue("Diamond Grab", value);
