@@ -1,0 +1,263 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class LobbyTests
+{
+    static string Session(string sessions, string host)
+    {
+        return Directory.GetFiles(sessions, "*.json", SearchOption.AllDirectories).Select(File.ReadAllText)
+            .Single(s => s.Contains("\"Name\":\"" + host + "\""));
+    }
+
+    /// <summary>The screen a number of game seconds on (for messages shown a few seconds).</summary>
+    static string After(GameProcess game, float seconds)
+    {
+        game.Send("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        return game.Screen();
+    }
+
+    static string WaitForNo(GameProcess game, string text)
+    {
+        var clock = Stopwatch.StartNew();
+        string screen = game.Screen();
+        while (screen.Contains(text) && clock.Elapsed.TotalSeconds < 30)
+        {
+            Thread.Sleep(200);
+            screen = game.Screen();
+        }
+        Assert.DoesNotContain(text, screen);
+        return screen;
+    }
+
+    static void Host(GameProcess game, string button)
+    {
+        game.WaitForScreen("MainPlayButton");
+        game.Send("click MainPlayButton", "click PlayHostButton", "click " + button);
+        game.WaitForScreen("PlayerCountText: \"1 / 8\"");
+    }
+
+    static void Find(GameProcess game)
+    {
+        game.Send("click PlayFindButton");
+        game.WaitForScreen("SessionName:");
+    }
+
+    static void OpenOptions(GameProcess game, string tab)
+    {
+        game.Send("click MatchOptionsButton", "click " + tab);
+    }
+
+    [Fact]
+    public void B1_HostAPublicAndAPrivateGame()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions);
+        using var bob = new GameProcess("Bob", null, sessions);
+        Host(alice, "PlayHostPublicButton");
+        Host(bob, "PlayHostPrivateButton");
+
+        string a = alice.Screen();
+        Assert.Contains("Alice", a);
+        Assert.Contains("RoomCodeText: \"PUBLIC\"", a);
+        Assert.Contains("\"Private\":\"0\",\"Started\":\"0\",\"MaxPlayers\":\"8\",\"Password\":\"\"", Session(sessions, "Alice"));
+
+        string b = bob.Screen();
+        Assert.Contains("Bob", b);
+        string code = Regex.Match(b, "RoomCodeText: \"([A-Z0-9]{5})\"").Groups[1].Value;
+        Assert.NotEqual("", code);
+        Assert.Contains("\"Private\":\"1\",\"Started\":\"0\",\"MaxPlayers\":\"8\",\"Password\":\"" + code + "\"", Session(sessions, "Bob"));
+        Assert.Contains("\"GameMode\":\"Diamond Grab\"", Session(sessions, "Bob"));
+    }
+
+    [Fact]
+    public void B2_FindAndJoin()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions);
+        using var bob = new GameProcess("Bob", null, sessions);
+        // With no room open, quick match hosts one.
+        alice.WaitForScreen("MainPlayButton");
+        alice.Send("click MainPlayButton", "click QuickMatchButton");
+        alice.WaitForScreen("RoomCodeText: \"PUBLIC\"");
+
+        bob.WaitForScreen("MainPlayButton");
+        bob.Send("click MainPlayButton");
+        Find(bob);
+        bob.Send("type SearchSession bo");
+        Assert.DoesNotContain("SessionName: \"Alice\"", bob.Screen());
+        bob.Send("type SearchSession AL");
+        bob.WaitForScreen("SessionName: \"Alice\"");
+        bob.Send("type SearchSession ", "click FilterButton", "click DgToggle", "click FilterSaveButton");
+        OpenOptions(alice, "PanelGameButton");
+        alice.Send("set MaxPlayersSlider 7", "click PanelCloseButton");
+        Assert.Contains("TotalSessionsText: \"1\"", WaitForNo(bob, "SessionName:"));
+        bob.Send("click FilterButton", "click DgToggle", "click FilterSaveButton");
+        OpenOptions(alice, "PanelGameButton");
+        alice.Send("set MaxPlayersSlider 8", "click PanelCloseButton");
+        bob.WaitForScreen("SessionSlots: \"1/8\"");
+
+        bob.Send("click JoinButton");
+        bob.WaitForScreen("<color=grey>   Host");
+        alice.WaitForScreen("PlayerCountText: \"2 / 8\"");
+
+        bob.Send("click ReturnButton");
+        bob.WaitForScreen("PlayFindButton");
+        Find(bob);
+        bob.Send("click RandomButton", "click RandomSessionConfirm");
+        string lobby = bob.WaitForScreen("<color=grey>   Host");
+        Assert.Contains("PlayerCountText: \"2 / 8\"", lobby);
+
+        bob.Send("click ReturnButton");
+        bob.WaitForScreen("PlayFindButton");
+        Find(bob);
+        bob.Send("click RegionButton", "click UsaButton", "wait 7", "click RegionSaveButton");
+        string us = bob.WaitForScreen("RegionText: \"USA\"");
+        Assert.DoesNotContain("SessionName: \"Alice\"", us);
+        Assert.Contains("TotalSessionsText: \"0\"", us);
+    }
+
+    [Fact]
+    public void B2_AWrongCodeAndAFullRoomAreRefusedWithTheirReason()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions);
+        using var bob = new GameProcess("Bob", null, sessions);
+        using var carol = new GameProcess("Carol", null, sessions);
+        Host(alice, "PlayHostPublicButton");
+
+        carol.WaitForScreen("MainPlayButton");
+        carol.Send("click MainPlayButton", "type PlayPrivateCodeField qqqqq", "click PlayFindPrivateButton");
+        Assert.Contains("Can't find a room with that code.", After(carol, 2));
+        // Quick match after a wrong code still looks for an open room.
+        carol.Send("click QuickMatchButton");
+        carol.WaitForScreen("PlayerCountText: \"2 / 8\"");
+
+        OpenOptions(alice, "PanelGameButton");
+        alice.Send("set MaxPlayersSlider 2", "click PanelCloseButton");
+        bob.WaitForScreen("MainPlayButton");
+        bob.Send("click MainPlayButton");
+        Find(bob);
+        bob.Send("click JoinButton");
+        Assert.Contains("Cannot Join: \\n Room is full", After(bob, 2.5f));
+
+        // Leaving a room found by quick match goes back to the menu.
+        carol.Send("click ReturnButton", "wait 4");
+        string menu = carol.WaitForScreen("PlayFindButton");
+        Assert.DoesNotContain("RoomCodeText", menu);
+    }
+
+    [Fact]
+    public void B3_Lobby()
+    {
+        string sessions = GameProcess.NewFolder();
+        string aliceDir = GameProcess.NewFolder();
+        string save = Path.Combine(aliceDir, "default", "save.json");
+        using (var first = new GameProcess("Alice", aliceDir, sessions))
+        {
+            first.WaitForScreen("MainPlayButton");
+        }
+        File.WriteAllText(save, File.ReadAllText(save).Replace("\"TotalGamesWon\": 0,", "\"TotalGamesWon\": 7,"));
+
+        using var alice = new GameProcess("Alice", aliceDir, sessions);
+        using var bob = new GameProcess("Bob", null, sessions);
+        Host(alice, "PlayHostPublicButton");
+        bob.WaitForScreen("MainPlayButton");
+        bob.Send("click MainPlayButton");
+        Find(bob);
+        bob.Send("click JoinButton");
+        Assert.Contains("<color=grey>   Host", bob.WaitForScreen("PlayerCountText: \"2 / 8\""));
+        Assert.Contains("Bob", alice.WaitForScreen("PlayerCountText: \"2 / 8\""));
+
+        bob.Send("click ReadyUpToggle");
+        alice.WaitForScreen("ReadyIconText: \"READY\"");
+        // The first profile button on Bob's screen is on Alice's row.
+        bob.Send("click ProfileButton");
+        string profile = bob.WaitForScreen("PlayerCountry:");
+        Assert.Contains("TotalGamesWon: \"7\"", profile);
+
+        bob.Send("type ChatInputField you moron", "click ChatSendButton", "type ChatInputField hello there", "click ChatSendButton");
+        alice.Send("wait 1");
+        string chat = alice.Screen();
+        Assert.Contains("MessageText: \"Bob: hello there\"", chat);
+        Assert.DoesNotContain("moron", chat);
+
+        OpenOptions(alice, "PanelGameButton");
+        alice.Send("click GamemodeRightButton", "set MaxPlayersSlider 6",
+            "click PanelExtraButton", "set PointsSliderGooseKill 7", "set ExtraNPCsSlider 12", "click PanelCloseButton", "wait 1");
+        bob.WaitForScreen("PlayerCountText: \"2 / 6\"");
+        Assert.DoesNotContain("\"GameMode\":\"Diamond Grab\"", Session(sessions, "Alice"));
+        Assert.Contains("\"PointsGooseKill\": 7,", File.ReadAllText(save));
+        Assert.Contains("\"ExtraNpcs\": 12,", File.ReadAllText(save));
+
+        alice.Send("click KickButton");
+        Assert.Contains("You have been kicked from lobby", After(bob, 2));
+        alice.WaitForScreen("PlayerCountText: \"1 / 6\"");
+
+        // The host leaving afterwards is not told it was kicked.
+        alice.Send("click ReturnButton");
+        string left = After(alice, 2);
+        Assert.Contains("PlayFindButton", left);
+        Assert.DoesNotContain("kicked", left);
+    }
+
+    [Fact]
+    public void B3_TheHostsExtraOptionsComeBackFromTheSaveAndResetRestoresThem()
+    {
+        string dir = GameProcess.NewFolder();
+        string save = Path.Combine(dir, "default", "save.json");
+        using (var alice = new GameProcess("Alice", dir))
+        {
+            Host(alice, "PlayHostPublicButton");
+            OpenOptions(alice, "PanelExtraButton");
+            alice.Send("set PointsSliderGooseKill 7", "set PointsSliderBreadSurvivorBonus 9", "set ExtraNPCsSlider 12", "click PanelCloseButton");
+        }
+        using (var alice = new GameProcess("Alice", dir))
+        {
+            Host(alice, "PlayHostPublicButton");
+            OpenOptions(alice, "PanelExtraButton");
+            string extra = alice.WaitForScreen("PointsSliderGooseKill");
+            Assert.Contains("slider PointsSliderGooseKill: 7", extra);
+            Assert.Contains("slider PointsSliderBreadSurvivorBonus: 9", extra);
+            Assert.Contains("slider ExtraNPCsSlider: 12", extra);
+            Assert.Contains("toggle AdjustToPlayerCountToggle: on", extra);
+            alice.Send("click ResetDefaultButton");
+            alice.WaitForScreen("slider PointsSliderGooseKill: 3");
+        }
+        Assert.Contains("\"PointsGooseKill\": 3,", File.ReadAllText(save));
+        Assert.Contains("\"ExtraNpcs\": 0,", File.ReadAllText(save));
+    }
+
+    [Fact]
+    public void B4_LeaveAndLoseTheHost()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var bob = new GameProcess("Bob", null, sessions);
+        using (var alice = new GameProcess("Alice", null, sessions))
+        {
+            Host(alice, "PlayHostPublicButton");
+            bob.WaitForScreen("MainPlayButton");
+            bob.Send("click MainPlayButton");
+            Find(bob);
+            bob.Send("click JoinButton");
+            bob.WaitForScreen("PlayerCountText: \"2 / 8\"");
+
+            bob.Send("click ReturnButton");
+            Assert.Contains("PopupText: \"DISCONNECTING...\"", After(bob, 0.5f));
+            bob.WaitForScreen("PlayFindButton");
+            alice.WaitForScreen("PlayerCountText: \"1 / 8\"");
+
+            // Back in, the ready toggle starts off again.
+            Find(bob);
+            bob.Send("click JoinButton");
+            Assert.Contains("toggle ReadyUpToggle: off", bob.WaitForScreen("PlayerCountText: \"2 / 8\""));
+        }
+        // The host's game has quit.
+        string lost = After(bob, 2);
+        Assert.Contains("Connection Error: Timeout", lost);
+        Assert.Contains("PlayFindButton", lost);
+    }
+}
