@@ -41,6 +41,17 @@ namespace Player
             return menu;
         }
 
+        /// <summary>The HUD's item slot: icon, cooldown and the use key.</summary>
+        static void ItemDisplay(Transform parent, PlayerItemAction items)
+        {
+            var d = Add<UIItemDisplay>("ItemDisplay", parent);
+            d.itemIcon = Add<Image>("ItemIcon", d.transform);
+            d.cooldownBar = Add<Image>("ItemCooldownBar", d.transform);
+            d.itemActionKeyDisplay = Text("ItemActionKeyDisplay", d.transform);
+            d.itemIconAnimator = d.gameObject.AddComponent<Animator>();
+            d.playerItemAction = items;
+        }
+
         static (Camera Camera, PostProcessVolume Volume) PlayerCamera(Transform parent)
         {
             var camera = Add<Camera>("PlayerCamera", parent);
@@ -122,8 +133,9 @@ namespace Player
             Add<TMPro.TextMeshPro>("HiderNameTag", h.hiderPlayerInfoDisplay.transform);
             h.actionPrompt = Go("ActionPrompt", t, false);
             var icons = new Image[10];
-            var hud = Go("HiderHud", t);
+            var hud = Go("HiderHud", t, false);
             hud.AddComponent<Canvas>();
+            ItemDisplay(hud.transform, items);
             for (int i = 0; i < icons.Length; i++)
             {
                 icons[i] = Add<Image>("ShotIcon" + i, hud.transform, false);
@@ -150,13 +162,16 @@ namespace Player
             h.outline = root.AddComponent<Outline>();
             h.Fill();
 
-            setup.localGameObjects = new[] { input.gameObject, rig.gameObject };
+            setup.localGameObjects = new[] { input.gameObject, rig.gameObject, hud };
             setup.localBehaviours = new Behaviour[] { move, items };
-            listener.behavioursToToggle = new Behaviour[] { move };
+            listener.behavioursToToggle = new Behaviour[] { move, items };
             listener.objectsToTurnOff = new GameObject[0];
             items.Fill();
             move.Fill();
             effects.Fill();
+            // Only the owner's copy moves and uses items: EntityListener turns them on at the round's start.
+            move.enabled = false;
+            items.enabled = false;
         }
 
         public static void Seeker(GameObject root)
@@ -232,9 +247,13 @@ namespace Player
             items.Set("_playerCam", camera).Set("_cameraRig", rig);
             items.Fill();
 
-            setup.localGameObjects = new[] { input.gameObject, rig, ammo.gameObject };
+            var hud = Go("SeekerHud", t, false);
+            hud.AddComponent<Canvas>();
+            ItemDisplay(hud.transform, items);
+            setup.localGameObjects = new[] { input.gameObject, rig, ammo.gameObject, hud };
             setup.localBehaviours = new Behaviour[] { move, shoot, items };
-            listener.behavioursToToggle = new Behaviour[] { move, shoot };
+            listener.behavioursToToggle = new Behaviour[] { move, shoot, items };
+            items.enabled = false;
             listener.objectsToTurnOff = new GameObject[0];
         }
 
