@@ -218,7 +218,10 @@ namespace Player
                 {
                     return Prefabs.ForField(field, name);
                 }
-                return Go(name, parent);
+                // Scene objects of this kind are animated panels and icons: the game plays their Animator.
+                var go = Go(name, parent);
+                go.AddComponent<Animator>();
+                return go;
             }
             if (Array.IndexOf(UiTypes, type) < 0)
             {
@@ -232,7 +235,12 @@ namespace Player
             {
                 type = typeof(TextMeshProUGUI);
             }
-            return Ui(type, name, parent);
+            var made = Ui(type, name, parent);
+            if (made is Image)
+            {
+                made.gameObject.AddComponent<Animator>();
+            }
+            return made;
         }
 
         /// <summary>A UI object of the given kind with what it needs to work (a button's label and image).</summary>

@@ -142,8 +142,10 @@ namespace Player
             }
             var prompt = Text("ActionPromptText", hud.transform);
             prompt.gameObject.SetActive(false);
+            var fruit = Add<UIScavengersHiderFruitCollected>("FruitCollectedDisplay", hud.transform).Fill();
             object[] links =
             {
+                fruit,
                 move, input, camera, volume, rig, root.GetComponent<Photon.Bolt.BoltEntity>(), items, anim.myAnimator, prompt,
                 ("cameraRig", (object)rig.gameObject), ("parentPosition", t), ("shotIcons", icons), ("deadProf", Scenes.Stage.Profile()),
                 ("invisibleProf", Scenes.Stage.Profile()), ("playerAnim", anim.myAnimator), ("graphics", h.playerModel), ("parentHolder", root),

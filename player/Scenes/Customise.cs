@@ -67,7 +67,7 @@ namespace Player.Scenes
                 option.myIndex = u.ItemID;
                 option.UnlockData = u;
                 option.newUnlockNotification = Go("NewUnlock", toggle.transform, false);
-                Text("Label", toggle.transform, u.UnlockableName);
+                Text(toggle.gameObject.name + "Label", toggle.transform, u.UnlockableName);
             }
             return a;
         }
@@ -96,7 +96,7 @@ namespace Player.Scenes
                 option.iconSelectParent = s;
                 option.isUnlockableIcon = !u.UnlockedDefault;
                 option._unlockData = u;
-                Text("Label", toggle.transform, u.UnlockableName);
+                Text(toggle.gameObject.name + "Label", toggle.transform, u.UnlockableName);
             }
             foreach (var u in GameAssets.UnlocksOf(UnlockType.NameCard))
             {
@@ -106,7 +106,7 @@ namespace Player.Scenes
                 option.iconSelectParent = s;
                 option.isUnlockableIcon = !u.UnlockedDefault;
                 option.Set("_unlockableData", u);
-                Text("Label", toggle.transform, u.UnlockableName);
+                Text(toggle.gameObject.name + "Label", toggle.transform, u.UnlockableName);
             }
             return s;
         }

@@ -20,6 +20,7 @@ namespace Player.Scenes
         public static UIOptionsMenu Options(Transform parent, string name, bool inMatch, bool active = true)
         {
             var o = Add<UIOptionsMenu>(name, parent, active);
+            o.gameObject.AddComponent<Animator>();
             o.mainOptionsDisplay = Go("MainOptionsDisplay", o.transform);
             var main = o.mainOptionsDisplay.transform;
             o.sfxVolSlider = Slider("SfxVolSlider", main, 0, 1, 0.1f, false);

@@ -213,6 +213,7 @@ namespace Player.Scenes
             for (int i = 0; i < 4; i++)
             {
                 var d = Add<UIKillTheKingHealthDisplay>("TargetHealthDisplay" + i, canvas.transform, false);
+                d.gameObject.AddComponent<Animator>();
                 d.Fill();
                 m.targetsHealthDisplays.Add(d.gameObject);
             }

@@ -41,6 +41,7 @@ namespace Player.Scenes
             var ceremony = Add<UIWinnerCeremony>("WinnerCeremony", canvas.transform, false);
             manager.winnerCeremonyDisplay = ceremony.gameObject;
             ceremony.dialogBox = Go("DialogBox", ceremony.transform);
+            ceremony.dialogBox.AddComponent<Animator>();
             ceremony.dialogText = Text("DialogText", ceremony.dialogBox.transform);
             ceremony.bonusTitleText = Text("BonusTitleText", ceremony.transform);
             ceremony.host = Go("CeremonyHost", ceremony.transform);
