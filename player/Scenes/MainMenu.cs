@@ -51,7 +51,7 @@ namespace Player.Scenes
             cameraManager.uILobbyManager = lobby;
 
             Stage.Manager("StageManager", GameAssets.Mode(GameModeData.GameModeType.DIAMONDGRAB), 0);
-            Stage.Floor(new Vector3(10, 0, 0), new Vector3(60, 1, 40));
+            Stage.Floor(new Vector3(10, -0.5f, 0), new Vector3(60, 1, 40));
 
             var network = Add<NetworkLobbyManager>("NetworkLobbyManager");
             network.uIManager = lobby;

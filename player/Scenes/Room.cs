@@ -33,7 +33,8 @@ namespace Player.Scenes
             room.itemSelectDisplay = Go("ItemSelectDisplay", room.transform, false);
 
             var xp = Add<XPProgressBarDisplay>("ProgressBarDisplay", room.transform, false);
-            xp.Set("targetXps", new[] { 1000, 2500, 5000, 10000, 20000 });
+            // The EXP thresholds of the Experience unlockables in Data/Unlockables.json.
+            xp.Set("targetXps", new[] { 1000, 2500, 5000, 10000 });
             xp.unlockDisplay = Go("UnlockDisplay", xp.transform, false);
             xp.Fill();
             room.progressBarDisplay = xp;
