@@ -33,8 +33,8 @@ namespace Player.Scenes
             room.itemSelectDisplay = Go("ItemSelectDisplay", room.transform, false);
 
             var xp = Add<XPProgressBarDisplay>("ProgressBarDisplay", room.transform, false);
-            // The EXP thresholds of the Experience unlockables in Data/Unlockables.json.
-            xp.Set("targetXps", new[] { 1000, 2500, 5000, 10000 });
+            // The bar's thresholds are the EXP targets of the experience unlocks.
+            xp.Set("targetXps", GameAssets.Unlocks.Where(u => u.Condition == UnlockCondition.Experience).Select(u => u.TargetValue).Distinct().OrderBy(v => v).ToArray());
             xp.unlockDisplay = Go("UnlockDisplay", xp.transform, false);
             xp.Fill();
             room.progressBarDisplay = xp;
