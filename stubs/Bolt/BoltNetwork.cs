@@ -75,6 +75,8 @@ namespace Photon.Bolt
         private static readonly List<GlobalEventListenerBase> _listeners = new List<GlobalEventListenerBase>();
         private static readonly Queue<Event> _localEvents = new Queue<Event>();
         private static readonly List<Action> _later = new List<Action>();
+        private static readonly List<Action> _shutdownDone = new List<Action>();
+        private static float _shutdownDoneAt;
         private static GameObject _behaviours;
         private static int _sceneSeq;
         private static string _currentScene;
@@ -85,7 +87,7 @@ namespace Photon.Bolt
         private static IProtocolToken _loadingToken;
 
         internal static PhotonPlatform Platform;
-        internal static bool ListenerAdded;
+        internal static int ListenerAddedFrame = -1;
         internal static int Port { get { return _listener == null ? 0 : ((IPEndPoint)_listener.LocalEndpoint).Port; } }
 
         static BoltNetwork()
@@ -147,7 +149,7 @@ namespace Photon.Bolt
             if (global != null && !_listeners.Contains(global))
             {
                 _listeners.Add(global);
-                ListenerAdded = true;
+                ListenerAddedFrame = _frame;
             }
         }
 
@@ -192,6 +194,7 @@ namespace Photon.Bolt
                 return;
             }
             _frame = 0;
+            ListenerAddedFrame = 0;
             _sceneSeq = 0;
             _currentScene = null;
             _currentSceneToken = null;
@@ -243,10 +246,14 @@ namespace Photon.Bolt
 
         public static void ShutdownImmediate()
         {
-            ShutdownWith(UdpConnectionDisconnectReason.Disconnected);
+            ShutdownWith(UdpConnectionDisconnectReason.Disconnected, 0f);
         }
 
-        private static void ShutdownWith(UdpConnectionDisconnectReason reason)
+        /// <summary>
+        /// Closes every link at once; the callbacks registered in BoltShutdownBegin run when the
+        /// shutdown is done, a second of game time later (at once for ShutdownImmediate).
+        /// </summary>
+        private static void ShutdownWith(UdpConnectionDisconnectReason reason, float duration = 1f)
         {
             if (!IsRunning)
             {
@@ -302,16 +309,19 @@ namespace Photon.Bolt
                 UnityEngine.Object.Destroy(_behaviours);
                 _behaviours = null;
             }
-            foreach (var callback in done)
-            {
-                Later(callback);
-            }
+            _shutdownDone.AddRange(done);
+            _shutdownDoneAt = Time.time + duration;
         }
 
         // ---------------------------------------------------------------- the frame loop
 
         private static void Poll()
         {
+            if (_shutdownDone.Count > 0 && Time.time >= _shutdownDoneAt)
+            {
+                _later.AddRange(_shutdownDone);
+                _shutdownDone.Clear();
+            }
             var later = _later.ToArray();
             _later.Clear();
             foreach (var action in later)
@@ -383,7 +393,7 @@ namespace Photon.Bolt
             }
             foreach (var pending in _pending.ToList())
             {
-                while (IsServer && pending.Peer.TryReceive(out var frame))
+                while (IsServer && _pending.Contains(pending) && pending.Peer.TryReceive(out var frame))
                 {
                     var reader = new FrameReader(frame);
                     if (reader.Type == Msg.ConnectRequest)
