@@ -143,9 +143,15 @@ namespace Player
             var prompt = Text("ActionPromptText", hud.transform);
             prompt.gameObject.SetActive(false);
             var fruit = Add<UIScavengersHiderFruitCollected>("FruitCollectedDisplay", hud.transform).Fill();
+            h.scavHitDetector = Add<ScavengersHitBehavior>("ScavHitDetector", t).Fill();
+            var weapon = Go("MeleeWeapon", t, false);
+            var weaponCollider = weapon.AddComponent<BoxCollider>();
+            weaponCollider.isTrigger = true;
+            var gun = Go("SheriffGun", t, false);
+            gun.AddComponent<Animator>();
             object[] links =
             {
-                fruit,
+                fruit, h.scavHitDetector, weaponCollider, ("meleeWeapon", (object)weapon), ("gun", gun),
                 move, input, camera, volume, rig, root.GetComponent<Photon.Bolt.BoltEntity>(), items, anim.myAnimator, prompt,
                 ("cameraRig", (object)rig.gameObject), ("parentPosition", t), ("shotIcons", icons), ("deadProf", Scenes.Stage.Profile()),
                 ("invisibleProf", Scenes.Stage.Profile()), ("playerAnim", anim.myAnimator), ("graphics", h.playerModel), ("parentHolder", root),
@@ -158,7 +164,6 @@ namespace Player
             h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links);
             h.gooseAction = Action<GooseAttack>("GooseAction", t, links);
             h.breadAction = Action<BreadAction>("BreadAction", t, links);
-            h.scavHitDetector = Add<ScavengersHitBehavior>("ScavHitDetector", t).Fill();
             h.Set("_localHeadHunter", h.headHuntersAction);
             items.hiderAssassinAction = h.assassinModeAction;
             h.outline = root.AddComponent<Outline>();
@@ -210,6 +215,9 @@ namespace Player
             s.aimBeam = Go("AimBeam", t, false);
             s.headHuntersBehavior = root.AddComponent<WatcherHeadHuntersBehavior>();
             s.headHuntersBehavior.enabled = false;
+            s.headHuntersBehavior.myItemAction = items;
+            s.headHuntersBehavior.additionalItemUI = Go("SniperVisionUI", t, false);
+            s.headHuntersBehavior.Fill();
             s.Fill();
 
             move.playerInputManager = input;
