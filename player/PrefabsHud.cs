@@ -22,7 +22,7 @@ namespace Player
         {
             return Get(name, root =>
             {
-                var n = root.AddComponent<UINotification>();
+                var n = Ui(root).AddComponent<UINotification>();
                 n.Fill();
             });
         }
@@ -49,7 +49,7 @@ namespace Player
         {
             return Get("P_UI_UIGameManager", root =>
             {
-                root.AddComponent<Canvas>();
+                Ui(root).AddComponent<Canvas>();
                 var t = root.transform;
                 var ui = root.AddComponent<UIGameManager>();
                 ui.timerDisplay = Go("TimerDisplay", t, false);
