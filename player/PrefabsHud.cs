@@ -22,7 +22,7 @@ namespace Player
         {
             return Get(name, root =>
             {
-                var n = Ui(root).AddComponent<UINotification>();
+                var n = UiRoot(root).AddComponent<UINotification>();
                 n.Fill();
             });
         }
@@ -49,7 +49,7 @@ namespace Player
         {
             return Get("P_UI_UIGameManager", root =>
             {
-                Ui(root).AddComponent<Canvas>();
+                UiRoot(root).AddComponent<Canvas>();
                 var t = root.transform;
                 var ui = root.AddComponent<UIGameManager>();
                 ui.timerDisplay = Go("TimerDisplay", t, false);

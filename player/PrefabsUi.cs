@@ -9,7 +9,7 @@ namespace Player
     public static partial class Prefabs
     {
         /// <summary>A UI prefab's root lays out in its canvas: it has a RectTransform.</summary>
-        static GameObject Ui(GameObject root)
+        static GameObject UiRoot(GameObject root)
         {
             root.AddComponent<RectTransform>();
             return root;
@@ -17,18 +17,18 @@ namespace Player
 
         public static GameObject SessionEntry()
         {
-            return Get("P_UI_SessionEntry", root => Ui(root).AddComponent<UILobbySessionEntry>().Fill());
+            return Get("P_UI_SessionEntry", root => UiRoot(root).AddComponent<UILobbySessionEntry>().Fill());
         }
 
         public static GameObject ChatEntry()
         {
-            return Get("P_UI_ChatEntry", root => Ui(root).AddComponent<UILobbyChatEntry>().messageText = Text("MessageText", root.transform));
+            return Get("P_UI_ChatEntry", root => UiRoot(root).AddComponent<UILobbyChatEntry>().messageText = Text("MessageText", root.transform));
         }
 
         /// <summary>A scoreboard row (also the kick list's row): icon, name, score, state and a kick button.</summary>
         public static GameObject ScoreboardEntry()
         {
-            return Get("P_UI_ScoreboardEntry", root => Ui(root).AddComponent<UIScoreboardEntry>().Fill());
+            return Get("P_UI_ScoreboardEntry", root => UiRoot(root).AddComponent<UIScoreboardEntry>().Fill());
         }
 
         /// <summary>The icicle a hider launches: it freezes the player it hits.</summary>
