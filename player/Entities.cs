@@ -131,7 +131,8 @@ namespace Player
             h.pointsDescriptionDisplay = info.gameObject;
             h.hiderPlayerInfoDisplay = Go("HiderPlayerInfoDisplay", t, false);
             Add<TMPro.TextMeshPro>("HiderNameTag", h.hiderPlayerInfoDisplay.transform);
-            h.actionPrompt = Go("ActionPrompt", t, false);
+            h.actionPrompt = Text("ActionPrompt", t).gameObject;
+            h.actionPrompt.SetActive(false);
             var icons = new Image[10];
             var hud = Go("HiderHud", t, false);
             hud.AddComponent<Canvas>();
@@ -164,6 +165,11 @@ namespace Player
             h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links);
             h.gooseAction = Action<GooseAttack>("GooseAction", t, links);
             h.breadAction = Action<BreadAction>("BreadAction", t, links);
+            // A bread player is bitten through this box (a goose's trigger looks for the tag).
+            h.breadAction.gameObject.tag = "Bread";
+            var crust = h.breadAction.gameObject.AddComponent<BoxCollider>();
+            crust.isTrigger = true;
+            h.breadAction.gameObject.AddComponent<MeshRenderer>();
             h.Set("_localHeadHunter", h.headHuntersAction);
             items.hiderAssassinAction = h.assassinModeAction;
             h.outline = root.AddComponent<Outline>();
@@ -310,7 +316,16 @@ namespace Player
             root.tag = "NPC";
             var agent = root.AddComponent<NavMeshAgent>();
             var c = root.AddComponent<CelebritySetup>();
-            c.rings = new List<GameObject> { Go("Ring", root.transform) };
+            c.rings = new List<GameObject>();
+            foreach (var (name, radius, outer) in new[] { ("InnerRing", 2f, false), ("OuterRing", 4f, true) })
+            {
+                var ring = Go(name, root.transform, false);
+                var area = ring.AddComponent<SphereCollider>();
+                area.radius = radius;
+                area.isTrigger = true;
+                ring.AddComponent<CelebrityRingController>().Set("_pointsPerSecond", outer ? 1 : 2).Set("_isOuterRing", outer).Fill();
+                c.rings.Add(ring);
+            }
             c.celebs = new List<GameObject> { Go("Celeb0", root.transform, false), Go("Celeb1", root.transform, false), Go("Celeb2", root.transform, false) };
             Crowd(c, agent);
         }

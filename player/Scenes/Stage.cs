@@ -99,6 +99,30 @@ namespace Player.Scenes
 
             Intro(m);
             Spectator();
+            Features(stage);
+        }
+
+        /// <summary>What a stage has of its own: the space ship's laser console, the city's smoke.</summary>
+        static void Features(string stage)
+        {
+            if (stage == "U_SpaceShip")
+            {
+                var console = Trigger("LaserButton", new Vector3(0, 1, -18), new Vector3(2, 2, 2));
+                var ship = console.AddComponent<SpaceshipBehaviour>();
+                ship.laserButton = console;
+                ship.laser = Go("Laser", new Vector3(0, 5, 0));
+                ship.laser.AddComponent<Animator>();
+                ship.laserBeam = Go("LaserBeam", ship.laser.transform, false);
+                ship.blindedScreen = Go("BlindedScreen", ship.transform, false);
+                ship.buttonInteractionArrow = Go("ButtonInteractionArrow", console.transform);
+                ship.Fill();
+            }
+            if (stage == "U_SushiCity")
+            {
+                var city = Go("SushiCity").AddComponent<SushiCityBehavior>();
+                city.smokePS = Add<ParticleSystem>("Smoke", city.transform);
+                city.secondSmokePS = Add<ParticleSystem>("SecondSmoke", city.transform);
+            }
         }
 
         static void Intro(StageManager m)
