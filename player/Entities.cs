@@ -326,7 +326,8 @@ namespace Player
                 ring.AddComponent<CelebrityRingController>().Set("_pointsPerSecond", outer ? 1 : 2).Set("_isOuterRing", outer).Fill();
                 c.rings.Add(ring);
             }
-            c.celebs = new List<GameObject> { Go("Celeb0", root.transform, false), Go("Celeb1", root.transform, false), Go("Celeb2", root.transform, false) };
+            // Two fixed celebrities and the manager's five random skins.
+            c.celebs = Wear("Celeb", root.transform, 7);
             Crowd(c, agent);
         }
 
