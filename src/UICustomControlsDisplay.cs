@@ -21,6 +21,7 @@ public class UICustomControlsDisplay : MonoBehaviour
     {
         hiderSensitivitySlider.value = InputKeyManager.IKM.hiderCamSensitivity;
         seekerSensitivitySlider.value = InputKeyManager.IKM.seekerCamSensitivity;
+        inverseYToggle.isOn = InputKeyManager.IKM.invertedSeekerControlsOn;
         spaceToZoomToggle.onValueChanged.AddListener(ToggleSpaceToZoom);
         inverseYToggle.onValueChanged.AddListener(OnSeekerInverseToggle);
     }

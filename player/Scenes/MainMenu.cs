@@ -65,7 +65,6 @@ namespace Player.Scenes
             var room = Panel(canvas, "Panel_Lobby", "Panel_Online Menu", panels);
             var next = Panel(canvas, "Panel_Next Update", "Panel_Main Menu", panels);
             var help = Panel(canvas, "Panel_Help", "Panel_Main Menu", panels);
-            var settings = Panel(canvas, "Panel_Settings", "Panel_Main Menu", panels);
             lobby.panels = panels;
 
             // Nav bar: the panel buttons wired in the scene, and the return bar.
@@ -73,7 +72,8 @@ namespace Player.Scenes
             var nav = lobby.navBarButtons.transform;
             lobby.navButtonPlay = Button("NavPlayButton", nav, () => lobby.Call("DisplayPanel", "Panel_Online Menu"), "PLAY");
             lobby.navButtonWorkshop = Button("NavWorkshopButton", nav, "CUSTOMISE");
-            Button("NavOptionsButton", nav, () => lobby.Call("DisplayPanel", "Panel_Settings"), "OPTIONS");
+            var options = Menus.Options(canvas, "OptionsMenu", false, false);
+            Button("NavOptionsButton", nav, () => options.gameObject.SetActive(true), "OPTIONS");
             Button("NavSettingsButton", nav, () => lobby.settingsPanel.SetActive(true), "SETTINGS");
             lobby.nextUpdateButton = Button("NextUpdateButton", nav, "NEXT UPDATE");
             lobby.helpButton = Button("HelpButton", nav, "HELP");
@@ -142,7 +142,6 @@ namespace Player.Scenes
             helpDisplay.mainMenu = Go("HelpMainMenu", helpDisplay.transform);
             helpDisplay.Fill();
 
-            Menus.Options(settings.transform, "OptionsMenu", false);
             lobby.settingsPanel = Menus.Settings(canvas).gameObject;
 
             lobby.serverList = Browser.Build(browser.transform, lobby, network);

@@ -20,6 +20,7 @@ namespace Player.Scenes
         public static UIOptionsMenu Options(Transform parent, string name, bool inMatch, bool active = true)
         {
             var o = Add<UIOptionsMenu>(name, parent, active);
+            o.gameObject.AddComponent<Animator>();
             o.mainOptionsDisplay = Go("MainOptionsDisplay", o.transform);
             var main = o.mainOptionsDisplay.transform;
             o.sfxVolSlider = Slider("SfxVolSlider", main, 0, 1, 0.1f, false);
@@ -112,7 +113,7 @@ namespace Player.Scenes
                 .Set("_invertYToggle", Toggle("InvertYToggle", i))
                 .Set("_newKeyDisplay", Go("NewKeyDisplay", i, false))
                 .Set("_keyAlreadyEnteredDisplay", Go("SettingsKeyAlreadyEnteredDisplay", i, false))
-                .Set("_displayResolutions", new List<string> { "1920x1080", "1600x900", "1280x720" });
+                .Set("_displayResolutions", new List<string> { "1920x1080", "1600x900", "1280x720", "2560x1440" });
             foreach (var key in KeyNames)
             {
                 var b = Button("Input" + key + "Button", i);

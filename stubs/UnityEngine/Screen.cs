@@ -10,9 +10,14 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
+        // The engine keeps the last size and mode for the next start.
+        public static int width { get; private set; } = PlayerPrefs.GetInt("Screen Width", 1920);
+        public static int height { get; private set; } = PlayerPrefs.GetInt("Screen Height", 1080);
+        public static bool fullScreen
+        {
+            get => PlayerPrefs.GetInt("Screen Fullscreen", 1) != 0;
+            set => PlayerPrefs.SetInt("Screen Fullscreen", value ? 1 : 0);
+        }
 
         public static Resolution[] resolutions => new[]
         {
@@ -28,6 +33,8 @@ namespace UnityEngine
             Screen.width = width;
             Screen.height = height;
             fullScreen = fullscreen;
+            PlayerPrefs.SetInt("Screen Width", width);
+            PlayerPrefs.SetInt("Screen Height", height);
         }
     }
 }

@@ -91,6 +91,8 @@ namespace JustActNatural.UI
             _resSetButton.onClick.AddListener(SetSelectedResolution);
 
             _invertYToggle.onValueChanged.AddListener(OnSeekerInverseToggle);
+            _hiderSensitivitySlider.onValueChanged.AddListener(delegate { OnSensitivityChange(); });
+            _seekerSensitivitySlider.onValueChanged.AddListener(delegate { OnSensitivityChange(); });
 
             SetAvailableResolutions();
         }
@@ -111,13 +113,16 @@ namespace JustActNatural.UI
             _sfxSlider.value = DataManager.Instance.GetPlayerSavedData.PlayerSettings.SFXVolume;
             _musicSlider.value = DataManager.Instance.GetPlayerSavedData.PlayerSettings.MusicVolume;
             // An out-of-range saved level keeps the previous index, and no label is changed.
-            SetQualityIndex(DataManager.Instance.GetPlayerSavedData.PlayerSettings.QualityLevel);
+            SetQualityIndex((DataManager.Instance.GetPlayerSavedData.PlayerSettings.QualityLevel - 1) / 2);
             _vsyncToggle.isOn = System.Convert.ToBoolean(DataManager.Instance.GetPlayerSavedData.PlayerSettings.VSyncLevel);
             _motionBlurToggle.isOn = System.Convert.ToBoolean(DataManager.Instance.GetPlayerSavedData.PlayerSettings.FX_MotionBlur);
             _bloomToggle.isOn = System.Convert.ToBoolean(DataManager.Instance.GetPlayerSavedData.PlayerSettings.FX_Bloom);
             _antiAToggle.isOn = System.Convert.ToBoolean(DataManager.Instance.GetPlayerSavedData.PlayerSettings.FX_AA);
             _showNewsToggle.isOn = System.Convert.ToBoolean(DataManager.Instance.GetPlayerSavedData.PlayerSettings.ShowNewsOnStart);
             _fsToggle.isOn = Screen.fullScreen;
+            // Starts from the current size, so closing on the video tab keeps it.
+            _resIndexNew = Mathf.Max(0, _displayResolutions.IndexOf(Screen.currentResolution.width + "x" + Screen.currentResolution.height));
+            _resolutionValue.text = _displayResolutions[_resIndexNew];
 
             // Saved as an int flag, where 0 means off and any other value means on.
             if (DataManager.Instance.GetPlayerSavedData.PlayerSettings.InputInvertedSeekerControls == 0)
@@ -276,8 +281,9 @@ namespace JustActNatural.UI
             if (_qualityIndex == 2)
                 _qualityValue.text = "HIGH";
 
-            QualitySettings.SetQualityLevel(_qualityIndex, false);
-            DataManager.Instance.GetPlayerSavedData.PlayerSettings.QualityLevel = _qualityIndex;
+            // Saved on the options menu's scale: LOW 1, MEDIUM 3, HIGH 5.
+            QualitySettings.SetQualityLevel(_qualityIndex * 2 + 1, false);
+            DataManager.Instance.GetPlayerSavedData.PlayerSettings.QualityLevel = _qualityIndex * 2 + 1;
         }
 
         private void SetQualityIndex(int setting)
