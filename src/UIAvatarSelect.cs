@@ -196,9 +196,8 @@ public class UIAvatarSelect : MonoBehaviour
 
     private void OnDisable()
     {
-        // On non-premium builds the saved outfit updates only when the hat index passes these
-        // cutoffs. The shirt cutoff is 29 and the hat cutoff is 30.
-        if(DataManager.Instance.data.isPremiumBuild || currentAvatarHairIndex >= 29)
+        // On non-premium builds a shirt is saved from index 29 and a hat from index 30.
+        if(DataManager.Instance.data.isPremiumBuild || currentAvatarShirtIndex >= 29)
         {
             DataManager.Instance.GetPlayerSavedData.PlayerSettings.ShirtID = currentAvatarShirtIndex;
         }
