@@ -149,7 +149,7 @@ public class MenuTests
             game.WaitForScreen("MainPlayButton");
             game.Send(host);
             game.WaitForScreen("AvatarSelectButton");
-            game.Send("click AvatarSelectButton", "click HatOption30", "click HatOption31", "hover HatOption31");
+            game.Send("click AvatarSelectButton", "click HatOption31", "hover HatOption31");
             string locked = game.Screen();
             Assert.Contains("UnlockPopupText: \"Win 5 games<color=white> to unlock this outfit.\"", locked);
             Assert.Contains("UnlockProgressCurrent: \"4\"", locked);
@@ -159,7 +159,7 @@ public class MenuTests
             game.Screen();
         }
         string saved = File.ReadAllText(save);
-        Assert.Contains("\"HatID\": 30,", saved);
+        Assert.Contains("\"HatID\": 17,", saved);
         Assert.Contains("\"ShirtID\": 30,", saved);
         Assert.Contains("\"SeekerSkinIndex\": 1,", saved);
         Assert.Contains("\"IconIndex\": 33,", saved);
@@ -174,10 +174,12 @@ public class MenuTests
             string icons = game.Screen();
             Assert.Contains("Icon33: on", icons);
             Assert.Contains("NameCard1: on", icons);
-            game.Send("click IconCloseButton", "click AvatarSelectButton", "debug Hat30", "debug Shirt30", "click SeekerNavButton", "debug SeekerSkin1");
-            Assert.Contains("active=True parent=HairHolder", game.WaitFor("debug Hat30"));
+            game.Send("click IconCloseButton", "click AvatarSelectButton", "debug Shirt30", "click SeekerNavButton", "debug SeekerSkin1");
             Assert.Contains("active=True parent=ShirtHolder", game.WaitFor("debug Shirt30"));
             Assert.Contains("active=True parent=SeekerAvatarDisplay", game.WaitFor("debug SeekerSkin1"));
+            game.Send("click HairNavButton", "wait 0.3", "click HatOption30", "click AvatarCloseButton");
+            game.Screen();
         }
+        Assert.Contains("\"HatID\": 30,", File.ReadAllText(save));
     }
 }
