@@ -54,15 +54,10 @@ namespace Player.Scenes
             a.unlockPopupProgressMaxText = Text("UnlockProgressMax", a.unlockProgressBarDisplay.transform);
             a.unlockProgressBarFill = Add<Image>("UnlockProgressBarFill", a.unlockProgressBarDisplay.transform);
 
-            foreach (var display in new[] { a.hairOptionsDisplay, a.shirtOptionsDisplay, a.seekerOptionsDisplay })
-            {
-                display.AddComponent<ToggleGroup>();
-            }
             foreach (var (u, kind) in GameAssets.Skins)
             {
                 var parent = kind == "hat" ? a.hairOptionsDisplay : kind == "shirt" ? a.shirtOptionsDisplay : a.seekerOptionsDisplay;
                 var toggle = Toggle(char.ToUpperInvariant(kind[0]) + kind.Substring(1) + "Option" + u.ItemID, parent.transform);
-                toggle.group = parent.GetComponent<ToggleGroup>();
                 var option = toggle.gameObject.AddComponent<UIUnlockableSkinOption>();
                 option.myImage = toggle.gameObject.AddComponent<Image>();
                 option.avatarSelectParent = a;
@@ -91,14 +86,11 @@ namespace Player.Scenes
             s.unlockPopupProgressMaxText = Text("IconProgressMax", s.unlockProgressBarDisplay.transform);
             s.unlockProgressBarFill = Add<Image>("IconProgressBarFill", s.unlockProgressBarDisplay.transform);
             Button("IconCloseButton", t, () => s.gameObject.SetActive(false), "CLOSE");
-            var iconGroup = s.gameObject.AddComponent<ToggleGroup>();
-            var cardGroup = free.gameObject.AddComponent<ToggleGroup>();
 
             foreach (var u in GameAssets.UnlocksOf(UnlockType.Icon))
             {
                 var parent = u.Access == UnlockAccess.Premium ? s.premIconSection.transform : u.Access == UnlockAccess.VIP ? s.vipIconSection.transform : free;
                 var toggle = Toggle("Icon" + u.ItemID, parent);
-                toggle.group = iconGroup;
                 toggle.targetGraphic = toggle.gameObject.AddComponent<Image>();
                 var option = toggle.gameObject.AddComponent<UIIconOption>();
                 option.iconSelectParent = s;
@@ -109,7 +101,6 @@ namespace Player.Scenes
             foreach (var u in GameAssets.UnlocksOf(UnlockType.NameCard))
             {
                 var toggle = Toggle("NameCard" + u.ItemID, free);
-                toggle.group = cardGroup;
                 toggle.targetGraphic = toggle.gameObject.AddComponent<Image>();
                 var option = toggle.gameObject.AddComponent<UINameCardOption>();
                 option.iconSelectParent = s;
