@@ -114,6 +114,8 @@ namespace Player.Scenes
                 .Set("_newKeyDisplay", Go("NewKeyDisplay", i, false))
                 .Set("_keyAlreadyEnteredDisplay", Go("SettingsKeyAlreadyEnteredDisplay", i, false))
                 .Set("_displayResolutions", new List<string> { "1920x1080", "1600x900", "1280x720", "2560x1440" });
+            Text("NewKeyText", s.Get("_newKeyDisplay") is GameObject nk ? nk.transform : null, "Press a new key");
+            Text("SettingsKeyAlreadyEnteredText", s.Get("_keyAlreadyEnteredDisplay") is GameObject ka ? ka.transform : null, "That key is already bound");
             foreach (var key in KeyNames)
             {
                 var b = Button("Input" + key + "Button", i);
