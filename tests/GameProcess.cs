@@ -16,10 +16,11 @@ public sealed class GameProcess : IDisposable
 
     public string DataDir { get; }
 
-    public GameProcess(string name, string dataDir = null, string sessionsDir = null)
+    /// <param name="premium">a player who owns the premium DLC, started through the tests' PremiumHost</param>
+    public GameProcess(string name, string dataDir = null, string sessionsDir = null, bool premium = false)
     {
         DataDir = dataDir ?? NewFolder();
-        var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
+        var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, premium ? "PremiumHost.dll" : "Player.dll"))
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 
 [assembly: InternalsVisibleTo("Tests")]
+[assembly: InternalsVisibleTo("PremiumHost")]
 
 namespace HeathenEngineering.SteamworksIntegration
 {
