@@ -41,6 +41,17 @@ namespace Player
             return menu;
         }
 
+        /// <summary>The HUD's item slot: icon, cooldown and the use key.</summary>
+        static void ItemDisplay(Transform parent, PlayerItemAction items)
+        {
+            var d = Add<UIItemDisplay>("ItemDisplay", parent);
+            d.itemIcon = Add<Image>("ItemIcon", d.transform);
+            d.cooldownBar = Add<Image>("ItemCooldownBar", d.transform);
+            d.itemActionKeyDisplay = Text("ItemActionKeyDisplay", d.transform);
+            d.itemIconAnimator = d.gameObject.AddComponent<Animator>();
+            d.playerItemAction = items;
+        }
+
         static (Camera Camera, PostProcessVolume Volume) PlayerCamera(Transform parent)
         {
             var camera = Add<Camera>("PlayerCamera", parent);
@@ -115,20 +126,32 @@ namespace Player
             h.playerMouths = Prefabs.Mouths(h.playerModel.transform);
             h.itemSelectMenu = ItemMenu(t, PlayerItemAction.PlayerType.Hider);
             h.statusIcon = Go("StatusIcon", t, false);
+            var info = Add<UIPointInfoDisplay>("PointsDescriptionDisplay", t, false);
+            info.textDisplay = Text("PointsDescriptionText", info.transform);
+            h.pointsDescriptionDisplay = info.gameObject;
             h.hiderPlayerInfoDisplay = Go("HiderPlayerInfoDisplay", t, false);
             Add<TMPro.TextMeshPro>("HiderNameTag", h.hiderPlayerInfoDisplay.transform);
             h.actionPrompt = Go("ActionPrompt", t, false);
             var icons = new Image[10];
-            var hud = Go("HiderHud", t);
+            var hud = Go("HiderHud", t, false);
             hud.AddComponent<Canvas>();
+            ItemDisplay(hud.transform, items);
             for (int i = 0; i < icons.Length; i++)
             {
                 icons[i] = Add<Image>("ShotIcon" + i, hud.transform, false);
             }
             var prompt = Text("ActionPromptText", hud.transform);
             prompt.gameObject.SetActive(false);
+            var fruit = Add<UIScavengersHiderFruitCollected>("FruitCollectedDisplay", hud.transform).Fill();
+            h.scavHitDetector = Add<ScavengersHitBehavior>("ScavHitDetector", t).Fill();
+            var weapon = Go("MeleeWeapon", t, false);
+            var weaponCollider = weapon.AddComponent<BoxCollider>();
+            weaponCollider.isTrigger = true;
+            var gun = Go("SheriffGun", t, false);
+            gun.AddComponent<Animator>();
             object[] links =
             {
+                fruit, h.scavHitDetector, weaponCollider, ("meleeWeapon", (object)weapon), ("gun", gun),
                 move, input, camera, volume, rig, root.GetComponent<Photon.Bolt.BoltEntity>(), items, anim.myAnimator, prompt,
                 ("cameraRig", (object)rig.gameObject), ("parentPosition", t), ("shotIcons", icons), ("deadProf", Scenes.Stage.Profile()),
                 ("invisibleProf", Scenes.Stage.Profile()), ("playerAnim", anim.myAnimator), ("graphics", h.playerModel), ("parentHolder", root),
@@ -141,19 +164,21 @@ namespace Player
             h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links);
             h.gooseAction = Action<GooseAttack>("GooseAction", t, links);
             h.breadAction = Action<BreadAction>("BreadAction", t, links);
-            h.scavHitDetector = Add<ScavengersHitBehavior>("ScavHitDetector", t).Fill();
             h.Set("_localHeadHunter", h.headHuntersAction);
             items.hiderAssassinAction = h.assassinModeAction;
             h.outline = root.AddComponent<Outline>();
             h.Fill();
 
-            setup.localGameObjects = new[] { input.gameObject, rig.gameObject };
+            setup.localGameObjects = new[] { input.gameObject, rig.gameObject, hud };
             setup.localBehaviours = new Behaviour[] { move, items };
-            listener.behavioursToToggle = new Behaviour[] { move };
+            listener.behavioursToToggle = new Behaviour[] { move, items };
             listener.objectsToTurnOff = new GameObject[0];
             items.Fill();
             move.Fill();
             effects.Fill();
+            // Only the owner's copy moves and uses items: EntityListener turns them on at the round's start.
+            move.enabled = false;
+            items.enabled = false;
         }
 
         public static void Seeker(GameObject root)
@@ -190,6 +215,9 @@ namespace Player
             s.aimBeam = Go("AimBeam", t, false);
             s.headHuntersBehavior = root.AddComponent<WatcherHeadHuntersBehavior>();
             s.headHuntersBehavior.enabled = false;
+            s.headHuntersBehavior.myItemAction = items;
+            s.headHuntersBehavior.additionalItemUI = Go("SniperVisionUI", t, false);
+            s.headHuntersBehavior.Fill();
             s.Fill();
 
             move.playerInputManager = input;
@@ -208,12 +236,20 @@ namespace Player
             for (int i = 0; i < ammo.shotIcons.Length; i++)
             {
                 ammo.shotIcons[i] = Add<Image>("AmmoIcon" + i, ammo.transform, false);
+                ammo.shotIcons[i].gameObject.AddComponent<Animator>();
             }
             ammo.ammoAnimator = ammo.gameObject.AddComponent<Animator>();
             shoot.ammoManager = ammo;
             shoot.animator = root.AddComponent<Animator>();
             shoot.Set("aimBeam", s.aimBeam.AddComponent<LineRenderer>());
+            shoot.needToZoomDisplay = Go("NeedToZoomDisplay", rig.transform, false);
+            shoot.needToZoomDisplay.AddComponent<Animator>();
+            Text("NeedToZoomText", shoot.needToZoomDisplay.transform, "Zoom in to shoot");
+            shoot.zoomOverlay = Go("ZoomOverlay", rig.transform, false);
             shoot.Fill();
+            // Only the owner's copy moves and shoots: EntitySetup and EntityListener turn them on.
+            move.enabled = false;
+            shoot.enabled = false;
 
             items.myPlayerType = PlayerItemAction.PlayerType.Seeker;
             items.cameraVol = volume;
@@ -221,9 +257,13 @@ namespace Player
             items.Set("_playerCam", camera).Set("_cameraRig", rig);
             items.Fill();
 
-            setup.localGameObjects = new[] { input.gameObject, rig, ammo.gameObject };
+            var hud = Go("SeekerHud", t, false);
+            hud.AddComponent<Canvas>();
+            ItemDisplay(hud.transform, items);
+            setup.localGameObjects = new[] { input.gameObject, rig, ammo.gameObject, hud };
             setup.localBehaviours = new Behaviour[] { move, shoot, items };
-            listener.behavioursToToggle = new Behaviour[] { move, shoot };
+            listener.behavioursToToggle = new Behaviour[] { move, shoot, items };
+            items.enabled = false;
             listener.objectsToTurnOff = new GameObject[0];
         }
 

@@ -22,12 +22,12 @@ namespace Player
         {
             return Get(name, root =>
             {
-                var n = root.AddComponent<UINotification>();
+                var n = UiRoot(root).AddComponent<UINotification>();
                 n.Fill();
             });
         }
 
-        static UIScoreDisplayComponent[] ScoreBars(Transform parent)
+        public static UIScoreDisplayComponent[] ScoreBars(Transform parent)
         {
             var bars = new UIScoreDisplayComponent[8];
             for (int i = 0; i < bars.Length; i++)
@@ -49,7 +49,7 @@ namespace Player
         {
             return Get("P_UI_UIGameManager", root =>
             {
-                root.AddComponent<Canvas>();
+                UiRoot(root).AddComponent<Canvas>();
                 var t = root.transform;
                 var ui = root.AddComponent<UIGameManager>();
                 ui.timerDisplay = Go("TimerDisplay", t, false);
@@ -76,7 +76,11 @@ namespace Player
                 score.roundNumberDisplay = Text("RoundNumberDisplay", score.transform);
                 ui.scoreScreen = score.gameObject;
 
-                ui.winnerScreen = Go("WinnerScreen", t, false);
+                var winner = Add<UIWinnerDisplayScreen>("WinnerScreen", t, false);
+                winner.scoreDisplays = ScoreBars(winner.transform);
+                winner.continueText = Text("WinnerContinueText", winner.transform);
+                winner.Fill("gameManager");
+                ui.winnerScreen = winner.gameObject;
                 ui.roundStartCountdownDisplay = Go("RoundStartCountdownDisplay", t, false);
                 ui.myCountdownAni = ui.roundStartCountdownDisplay.AddComponent<Animator>();
                 ui.disconnectDisplay = Go("DisconnectDisplay", t, false);
