@@ -94,9 +94,9 @@ namespace Player
                     Console.WriteLine("=== end ===");
                     break;
                 case "debug":
-                    foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name.Contains(rest)))
+                    foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.gameObject.name.Contains(rest)))
                     {
-                        Console.WriteLine("debug " + t.gameObject.name + " active=" + t.gameObject.activeInHierarchy + " parent=" + (t.parent ? t.parent.name : "-"));
+                        Console.WriteLine("debug " + t.gameObject.name + " active=" + t.gameObject.activeInHierarchy + " parent=" + (t.parent ? t.parent.name : "-") + " at=" + t.position);
                     }
                     break;
                 case "quit":
