@@ -70,9 +70,9 @@ public class UIWinnerCeremony : MonoBehaviour
             bonusTitleText.text = WinnerRewardsManager.Instance._matchBonuses[_rewardSequenceCounter].bonusTitle + " Bonus!";
         }
 
-        // Indices 6, 11 and 16 are the empty placeholder lines; the winner's name or the no-winner
+        // Indices 7, 12 and 17 are the empty placeholder lines; the winner's name or the no-winner
         // message is shown instead.
-        if (_currentDialogIndex == 6 || _currentDialogIndex == 11 || _currentDialogIndex == 16)
+        if (_currentDialogIndex == 7 || _currentDialogIndex == 12 || _currentDialogIndex == 17)
         {
             StartCoroutine(RewardSequence());
             dialogText.text = GetWinner(_rewardSequenceCounter);
@@ -86,7 +86,7 @@ public class UIWinnerCeremony : MonoBehaviour
     }
 
     /// <summary>
-    /// Line order is load-bearing. ContinueDialog hard-codes indices 4/9/14 and 6/11/16, so adding
+    /// Line order is load-bearing. ContinueDialog hard-codes indices 4/9/14 and 7/12/17, so adding
     /// or removing a line shifts them. _matchBonuses must hold at least three entries before Start
     /// runs.
     /// </summary>

@@ -57,7 +57,7 @@ public class WinnerRewardsManager : GlobalEventListener
         _matchBonusValues.Add(_matchBonuses[1].myBonus, 0);
         _matchBonusValues.Add(_matchBonuses[2].myBonus, 0);
 
-        MatchBonusSetEvent evnt = MatchBonusSetEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.Unreliable);
+        MatchBonusSetEvent evnt = MatchBonusSetEvent.Create(GlobalTargets.Everyone, ReliabilityModes.Unreliable);
         evnt.Bonus1 = _matchBonuses[0].bonusTitle;
         evnt.Bonus2 = _matchBonuses[1].bonusTitle;
         evnt.Bonus3 = _matchBonuses[2].bonusTitle;
@@ -77,10 +77,8 @@ public class WinnerRewardsManager : GlobalEventListener
             return;
         }
 
-        // Two null placeholders let Insert at index 1 and 2 succeed whatever order the matches
-        // come in; the matched bonuses end up ahead of the nulls, so indices 0 to 2 hold the three
-        // bonuses.
-        for (int i = 0; i < 2; i++)
+        // Three null placeholders are filled by position, whatever order the matches come in.
+        for (int i = 0; i < 3; i++)
         {
             _matchBonuses.Add(null);
         }
@@ -89,19 +87,19 @@ public class WinnerRewardsManager : GlobalEventListener
         {
             if (bonus.bonusTitle == evnt.Bonus1)
             {
-                _matchBonuses.Insert(0, bonus);
+                _matchBonuses[0] = bonus;
                 continue;
             }
 
             if (bonus.bonusTitle == evnt.Bonus2)
             {
-                _matchBonuses.Insert(1, bonus);
+                _matchBonuses[1] = bonus;
                 continue;
             }
 
             if (bonus.bonusTitle == evnt.Bonus3)
             {
-                _matchBonuses.Insert(2, bonus);
+                _matchBonuses[2] = bonus;
                 continue;
             }
         }

@@ -19,12 +19,6 @@ public class WinnerSceneManager : MonoBehaviour
 
     public List<PlayerEntityController> orderedScores = new List<PlayerEntityController>();
 
-    void Start()
-    {
-        // Runs on scene start: quote, ranking, pedestals and achievements, then the camera pan.
-        StartDisplay();
-    }
-
     public void StartDisplay()
     {
         SetWinnerText();

@@ -38,9 +38,10 @@ namespace Player.Scenes
             var canvas = Go("WinnerCanvas");
             canvas.AddComponent<Canvas>();
 
-            var ceremony = Add<UIWinnerCeremony>("WinnerCeremony", canvas.transform, false);
+            var ceremony = Add<UIWinnerCeremony>("WinnerCeremony", canvas.transform);
             manager.winnerCeremonyDisplay = ceremony.gameObject;
             ceremony.dialogBox = Go("DialogBox", ceremony.transform);
+            ceremony.dialogBox.AddComponent<Animator>();
             ceremony.dialogText = Text("DialogText", ceremony.dialogBox.transform);
             ceremony.bonusTitleText = Text("BonusTitleText", ceremony.transform);
             ceremony.host = Go("CeremonyHost", ceremony.transform);
