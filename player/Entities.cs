@@ -41,6 +41,17 @@ namespace Player
             return menu;
         }
 
+        /// <summary>The HUD's item slot: icon, cooldown and the use key.</summary>
+        static void ItemDisplay(Transform parent, PlayerItemAction items)
+        {
+            var d = Add<UIItemDisplay>("ItemDisplay", parent);
+            d.itemIcon = Add<Image>("ItemIcon", d.transform);
+            d.cooldownBar = Add<Image>("ItemCooldownBar", d.transform);
+            d.itemActionKeyDisplay = Text("ItemActionKeyDisplay", d.transform);
+            d.itemIconAnimator = d.gameObject.AddComponent<Animator>();
+            d.playerItemAction = items;
+        }
+
         static (Camera Camera, PostProcessVolume Volume) PlayerCamera(Transform parent)
         {
             var camera = Add<Camera>("PlayerCamera", parent);
@@ -49,9 +60,18 @@ namespace Player
             return (camera, volume);
         }
 
-        static T Action<T>(string name, Transform parent, object[] links) where T : Component
+        static T Action<T>(string name, Transform parent, object[] links, float reach = 0) where T : Component
         {
-            return Add<T>(name, parent, false).Link(links).Fill();
+            var action = Add<T>(name, parent, false).Link(links).Fill();
+            if (reach > 0)
+            {
+                // The action's own trigger meets the mode's pickups, nobles and jail; raycasts pass it.
+                action.gameObject.layer = 2;
+                var sphere = action.gameObject.AddComponent<SphereCollider>();
+                sphere.isTrigger = true;
+                sphere.radius = reach;
+            }
+            return action;
         }
 
         public static void Hider(GameObject root)
@@ -115,45 +135,61 @@ namespace Player
             h.playerMouths = Prefabs.Mouths(h.playerModel.transform);
             h.itemSelectMenu = ItemMenu(t, PlayerItemAction.PlayerType.Hider);
             h.statusIcon = Go("StatusIcon", t, false);
+            var info = Add<UIPointInfoDisplay>("PointsDescriptionDisplay", t, false);
+            info.textDisplay = Text("PointsDescriptionText", info.transform);
+            h.pointsDescriptionDisplay = info.gameObject;
             h.hiderPlayerInfoDisplay = Go("HiderPlayerInfoDisplay", t, false);
             Add<TMPro.TextMeshPro>("HiderNameTag", h.hiderPlayerInfoDisplay.transform);
             h.actionPrompt = Go("ActionPrompt", t, false);
             var icons = new Image[10];
-            var hud = Go("HiderHud", t);
+            var hud = Go("HiderHud", t, false);
             hud.AddComponent<Canvas>();
+            ItemDisplay(hud.transform, items);
             for (int i = 0; i < icons.Length; i++)
             {
                 icons[i] = Add<Image>("ShotIcon" + i, hud.transform, false);
             }
             var prompt = Text("ActionPromptText", hud.transform);
             prompt.gameObject.SetActive(false);
+            var fruit = Add<UIScavengersHiderFruitCollected>("FruitCollectedDisplay", hud.transform).Fill();
+            h.scavHitDetector = Add<ScavengersHitBehavior>("ScavHitDetector", t).Fill();
+            var weapon = Go("MeleeWeapon", t, false);
+            var weaponCollider = weapon.AddComponent<BoxCollider>();
+            weaponCollider.isTrigger = true;
+            var gun = Go("SheriffGun", t, false);
+            gun.AddComponent<Animator>();
             object[] links =
             {
+                fruit, h.scavHitDetector, weaponCollider, ("meleeWeapon", (object)weapon), ("gun", gun),
                 move, input, camera, volume, rig, root.GetComponent<Photon.Bolt.BoltEntity>(), items, anim.myAnimator, prompt,
                 ("cameraRig", (object)rig.gameObject), ("parentPosition", t), ("shotIcons", icons), ("deadProf", Scenes.Stage.Profile()),
                 ("invisibleProf", Scenes.Stage.Profile()), ("playerAnim", anim.myAnimator), ("graphics", h.playerModel), ("parentHolder", root),
             };
-            h.diamondGrabAction = Action<HiderDiamondGrabAction>("DiamondGrabAction", t, links);
-            h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t, links);
+            h.diamondGrabAction = Action<HiderDiamondGrabAction>("DiamondGrabAction", t, links, 1);
+            h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t, links, 1);
             h.deathRaceModeAction = Action<HiderDeathRaceAction>("DeathRaceAction", t, links);
-            h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t, links);
+            h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t, links, 1);
             h.scavengersAction = Action<HiderScavengersAction>("ScavengersAction", t, links);
             h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links);
             h.gooseAction = Action<GooseAttack>("GooseAction", t, links);
             h.breadAction = Action<BreadAction>("BreadAction", t, links);
-            h.scavHitDetector = Add<ScavengersHitBehavior>("ScavHitDetector", t).Fill();
             h.Set("_localHeadHunter", h.headHuntersAction);
             items.hiderAssassinAction = h.assassinModeAction;
             h.outline = root.AddComponent<Outline>();
             h.Fill();
 
-            setup.localGameObjects = new[] { input.gameObject, rig.gameObject };
+            setup.localGameObjects = new[] { input.gameObject, rig.gameObject, hud };
             setup.localBehaviours = new Behaviour[] { move, items };
-            listener.behavioursToToggle = new Behaviour[] { move };
+            listener.behavioursToToggle = new Behaviour[] { move, items };
+            // Off on every copy: the owner's listener turns them on when the round starts.
+            move.enabled = false;
             listener.objectsToTurnOff = new GameObject[0];
             items.Fill();
             move.Fill();
             effects.Fill();
+            // Only the owner's copy moves and uses items: EntityListener turns them on at the round's start.
+            move.enabled = false;
+            items.enabled = false;
         }
 
         public static void Seeker(GameObject root)
@@ -190,6 +226,9 @@ namespace Player
             s.aimBeam = Go("AimBeam", t, false);
             s.headHuntersBehavior = root.AddComponent<WatcherHeadHuntersBehavior>();
             s.headHuntersBehavior.enabled = false;
+            s.headHuntersBehavior.myItemAction = items;
+            s.headHuntersBehavior.additionalItemUI = Go("SniperVisionUI", t, false);
+            s.headHuntersBehavior.Fill();
             s.Fill();
 
             move.playerInputManager = input;
@@ -208,12 +247,20 @@ namespace Player
             for (int i = 0; i < ammo.shotIcons.Length; i++)
             {
                 ammo.shotIcons[i] = Add<Image>("AmmoIcon" + i, ammo.transform, false);
+                ammo.shotIcons[i].gameObject.AddComponent<Animator>();
             }
             ammo.ammoAnimator = ammo.gameObject.AddComponent<Animator>();
             shoot.ammoManager = ammo;
             shoot.animator = root.AddComponent<Animator>();
             shoot.Set("aimBeam", s.aimBeam.AddComponent<LineRenderer>());
+            shoot.needToZoomDisplay = Go("NeedToZoomDisplay", rig.transform, false);
+            shoot.needToZoomDisplay.AddComponent<Animator>();
+            Text("NeedToZoomText", shoot.needToZoomDisplay.transform, "Zoom in to shoot");
+            shoot.zoomOverlay = Go("ZoomOverlay", rig.transform, false);
             shoot.Fill();
+            // Only the owner's copy moves and shoots: EntitySetup and EntityListener turn them on.
+            move.enabled = false;
+            shoot.enabled = false;
 
             items.myPlayerType = PlayerItemAction.PlayerType.Seeker;
             items.cameraVol = volume;
@@ -221,9 +268,15 @@ namespace Player
             items.Set("_playerCam", camera).Set("_cameraRig", rig);
             items.Fill();
 
-            setup.localGameObjects = new[] { input.gameObject, rig, ammo.gameObject };
+            var hud = Go("SeekerHud", t, false);
+            hud.AddComponent<Canvas>();
+            ItemDisplay(hud.transform, items);
+            setup.localGameObjects = new[] { input.gameObject, rig, ammo.gameObject, hud };
             setup.localBehaviours = new Behaviour[] { move, shoot, items };
-            listener.behavioursToToggle = new Behaviour[] { move, shoot };
+            listener.behavioursToToggle = new Behaviour[] { move, shoot, items };
+            items.enabled = false;
+            move.enabled = false;
+            shoot.enabled = false;
             listener.objectsToTurnOff = new GameObject[0];
         }
 
@@ -250,7 +303,7 @@ namespace Player
             npc.scavHitBehavior = Add<ScavengersHitBehavior>("ScavHitBehavior", t).Fill();
             npc.Set("pauseTimeMin", 1f).Set("pauseTimemax", 4f);
             npc.Fill();
-            var box = npc.gameObject.AddComponent<CapsuleCollider>();
+            var box = npc.gameObject.AddComponent<BoxCollider>();
         }
 
         public static void Noble(GameObject root, bool king)

@@ -37,15 +37,11 @@ namespace Player.Scenes
 
             var canvas = Go("WinnerCanvas");
             canvas.AddComponent<Canvas>();
-            var screen = Add<UIWinnerDisplayScreen>("WinnerDisplayScreen", canvas.transform);
-            screen.scoreDisplays = Prefabs.ScoreBars(screen.transform);
-            screen.continueText = Text("WinnerContinueText", screen.transform);
-            screen.gameManager = NetworkGameManager.Instance;
-            screen.Fill();
 
-            var ceremony = Add<UIWinnerCeremony>("WinnerCeremony", canvas.transform, false);
+            var ceremony = Add<UIWinnerCeremony>("WinnerCeremony", canvas.transform);
             manager.winnerCeremonyDisplay = ceremony.gameObject;
             ceremony.dialogBox = Go("DialogBox", ceremony.transform);
+            ceremony.dialogBox.AddComponent<Animator>();
             ceremony.dialogText = Text("DialogText", ceremony.dialogBox.transform);
             ceremony.bonusTitleText = Text("BonusTitleText", ceremony.transform);
             ceremony.host = Go("CeremonyHost", ceremony.transform);
