@@ -60,9 +60,18 @@ namespace Player
             return (camera, volume);
         }
 
-        static T Action<T>(string name, Transform parent, object[] links) where T : Component
+        static T Action<T>(string name, Transform parent, object[] links, float reach = 0) where T : Component
         {
-            return Add<T>(name, parent, false).Link(links).Fill();
+            var action = Add<T>(name, parent, false).Link(links).Fill();
+            if (reach > 0)
+            {
+                // The action's own trigger meets the mode's pickups, nobles and jail; raycasts pass it.
+                action.gameObject.layer = 2;
+                var sphere = action.gameObject.AddComponent<SphereCollider>();
+                sphere.isTrigger = true;
+                sphere.radius = reach;
+            }
+            return action;
         }
 
         public static void Hider(GameObject root)
@@ -157,10 +166,10 @@ namespace Player
                 ("cameraRig", (object)rig.gameObject), ("parentPosition", t), ("shotIcons", icons), ("deadProf", Scenes.Stage.Profile()),
                 ("invisibleProf", Scenes.Stage.Profile()), ("playerAnim", anim.myAnimator), ("graphics", h.playerModel), ("parentHolder", root),
             };
-            h.diamondGrabAction = Action<HiderDiamondGrabAction>("DiamondGrabAction", t, links);
-            h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t, links);
+            h.diamondGrabAction = Action<HiderDiamondGrabAction>("DiamondGrabAction", t, links, 1);
+            h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t, links, 1);
             h.deathRaceModeAction = Action<HiderDeathRaceAction>("DeathRaceAction", t, links);
-            h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t, links);
+            h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t, links, 1);
             h.scavengersAction = Action<HiderScavengersAction>("ScavengersAction", t, links);
             h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links);
             h.gooseAction = Action<GooseAttack>("GooseAction", t, links);
@@ -178,6 +187,8 @@ namespace Player
             setup.localGameObjects = new[] { input.gameObject, rig.gameObject, hud };
             setup.localBehaviours = new Behaviour[] { move, items };
             listener.behavioursToToggle = new Behaviour[] { move, items };
+            // Off on every copy: the owner's listener turns them on when the round starts.
+            move.enabled = false;
             listener.objectsToTurnOff = new GameObject[0];
             items.Fill();
             move.Fill();
@@ -270,6 +281,8 @@ namespace Player
             setup.localBehaviours = new Behaviour[] { move, shoot, items };
             listener.behavioursToToggle = new Behaviour[] { move, shoot, items };
             items.enabled = false;
+            move.enabled = false;
+            shoot.enabled = false;
             listener.objectsToTurnOff = new GameObject[0];
         }
 
@@ -296,7 +309,7 @@ namespace Player
             npc.scavHitBehavior = Add<ScavengersHitBehavior>("ScavHitBehavior", t).Fill();
             npc.Set("pauseTimeMin", 1f).Set("pauseTimemax", 4f);
             npc.Fill();
-            var box = npc.gameObject.AddComponent<CapsuleCollider>();
+            var box = npc.gameObject.AddComponent<BoxCollider>();
         }
 
         public static void Noble(GameObject root, bool king)

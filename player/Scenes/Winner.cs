@@ -38,7 +38,7 @@ namespace Player.Scenes
             var canvas = Go("WinnerCanvas");
             canvas.AddComponent<Canvas>();
 
-            var ceremony = Add<UIWinnerCeremony>("WinnerCeremony", canvas.transform, false);
+            var ceremony = Add<UIWinnerCeremony>("WinnerCeremony", canvas.transform);
             manager.winnerCeremonyDisplay = ceremony.gameObject;
             ceremony.dialogBox = Go("DialogBox", ceremony.transform);
             ceremony.dialogBox.AddComponent<Animator>();
