@@ -40,7 +40,11 @@ namespace Player.Scenes
             room.progressBarDisplay = xp;
 
             var profile = Add<UIProfilePopup>("ProfilePopup", canvas, false);
-            profile.Fill();
+            // Named apart from the roster rows' texts, so a test can tell them apart.
+            profile.Set("playerName", Text("ProfilePlayerName", profile.transform))
+                .Set("playerCountry", Text("ProfilePlayerXP", profile.transform))
+                .Set("playerIcon", Add<Image>("ProfilePlayerIcon", profile.transform))
+                .Fill();
             Button("ProfileCloseButton", profile.transform, () => profile.gameObject.SetActive(false), "CLOSE");
             room.Set("profilePopup", profile.gameObject);
             room.GetPropfilePopup = profile;
