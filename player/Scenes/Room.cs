@@ -33,13 +33,18 @@ namespace Player.Scenes
             room.itemSelectDisplay = Go("ItemSelectDisplay", room.transform, false);
 
             var xp = Add<XPProgressBarDisplay>("ProgressBarDisplay", room.transform, false);
-            xp.Set("targetXps", new[] { 1000, 2500, 5000, 10000, 20000 });
+            // The bar's thresholds are the EXP targets of the experience unlocks.
+            xp.Set("targetXps", GameAssets.Unlocks.Where(u => u.Condition == UnlockCondition.Experience).Select(u => u.TargetValue).Distinct().OrderBy(v => v).ToArray());
             xp.unlockDisplay = Go("UnlockDisplay", xp.transform, false);
             xp.Fill();
             room.progressBarDisplay = xp;
 
             var profile = Add<UIProfilePopup>("ProfilePopup", canvas, false);
-            profile.Fill();
+            // Named apart from the roster rows' texts, so a test can tell them apart.
+            profile.Set("playerName", Text("ProfilePlayerName", profile.transform))
+                .Set("playerCountry", Text("ProfilePlayerXP", profile.transform))
+                .Set("playerIcon", Add<Image>("ProfilePlayerIcon", profile.transform))
+                .Fill();
             Button("ProfileCloseButton", profile.transform, () => profile.gameObject.SetActive(false), "CLOSE");
             room.Set("profilePopup", profile.gameObject);
             room.GetPropfilePopup = profile;
