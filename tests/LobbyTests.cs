@@ -176,7 +176,8 @@ public class LobbyTests
         alice.WaitForScreen("ReadyIconText: \"READY\"");
         // The first profile button on Bob's screen is on Alice's row.
         bob.Send("click ProfileButton");
-        string profile = bob.WaitForScreen("PlayerCountry:");
+        string profile = bob.WaitForScreen("ProfilePlayerXP:");
+        Assert.Matches("ProfilePlayerName: \"[^\"]*Alice", profile);
         Assert.Contains("TotalGamesWon: \"7\"", profile);
 
         bob.Send("type ChatInputField you moron", "click ChatSendButton", "type ChatInputField hello there", "click ChatSendButton");
