@@ -233,6 +233,30 @@ public class LobbyTests
     }
 
     [Fact]
+    public void B3_TheHostsSeekerPickIsTheSeeker()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions);
+        using var bob = new GameProcess("Bob", null, sessions);
+        using var carol = new GameProcess("Carol", null, sessions);
+        Host(alice, "PlayHostPublicButton");
+        foreach (var (guest, count) in new[] { (bob, "2 / 8"), (carol, "3 / 8") })
+        {
+            guest.WaitForScreen("MainPlayButton");
+            guest.Send("click MainPlayButton");
+            Find(guest);
+            guest.Send("click JoinButton");
+            guest.WaitForScreen("PlayerCountText: \"" + count + "\"");
+            guest.Send("click ReadyUpToggle");
+        }
+        // Carol joined second, so she is player 3.
+        OpenOptions(alice, "PanelExtraButton");
+        alice.Send("click SeekerPlayer3", "click PanelCloseButton", "click ReadyUpToggle", "wait 1", "click StartButton");
+        Assert.Contains("Shoot a hider to score points.", carol.WaitForScreen("IntroDescription2"));
+        Assert.Contains("Grab diamonds to score points.", bob.WaitForScreen("IntroDescription2"));
+    }
+
+    [Fact]
     public void B4_LeaveAndLoseTheHost()
     {
         string sessions = GameProcess.NewFolder();

@@ -144,6 +144,15 @@ namespace Player.Scenes
                 f.SetValue(more, Slider(NameOf(f.Name), more.transform, -10, 20, 0));
             }
             more.seekerAssignPanel = Go("SeekerAssignPanel", more.transform);
+            // The host's seeker pick: 0 leaves it random, else the player's index (the host is 1).
+            for (int i = 0; i <= 8; i++)
+            {
+                var pick = Toggle(i == 0 ? "SeekerRandom" : "SeekerPlayer" + i, more.seekerAssignPanel.transform, i == 0);
+                var option = pick.gameObject.AddComponent<UISeekerPlayerOption>();
+                option.choiceindex = i;
+                option.serverLobbyController = c;
+                option.myNameDisplay = Text("SeekerChoiceText", pick.transform, i == 0 ? "RANDOM" : "PLAYER " + i);
+            }
             more.Fill();
             c.Fill();
             return c;
