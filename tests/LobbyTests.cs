@@ -113,6 +113,14 @@ public class LobbyTests
 
         bob.Send("click ReturnButton");
         bob.WaitForScreen("PlayFindButton");
+        OpenOptions(alice, "PanelGameButton");
+        alice.Send("click PrivateGameToggle", "click PanelCloseButton");
+        string code = Regex.Match(alice.WaitForScreen("MatchOptionsButton"), "RoomCodeText: \"([A-Z0-9]{5})\"").Groups[1].Value;
+        bob.Send("type PlayPrivateCodeField " + code.ToLowerInvariant(), "click PlayFindPrivateButton");
+        bob.WaitForScreen("PlayerCountText: \"2 / 8\"");
+
+        bob.Send("click ReturnButton");
+        bob.WaitForScreen("PlayFindButton");
         Find(bob);
         bob.Send("click RegionButton", "click UsaButton", "wait 7", "click RegionSaveButton");
         string us = bob.WaitForScreen("RegionText: \"USA\"");
