@@ -37,7 +37,7 @@ namespace Player.Scenes
             Add<SoundManager>("SoundManager").Fill();
             Add<ConnectionManager>("ConnectionManager");
             Add<NetworkOptionsManager>("NetworkOptionsManager");
-            Add<AchievementManager>("AchievementManager");
+            Add<AchievementManager>("AchievementManager", dataObject.transform);
 
             var game = Add<NetworkGameManager>("NetworkGameManager");
             game.currentGameMode = GameAssets.Mode(GameModeData.GameModeType.DIAMONDGRAB);

@@ -35,6 +35,7 @@ namespace Player.Scenes
             var xp = Add<XPProgressBarDisplay>("ProgressBarDisplay", room.transform, false);
             xp.Set("targetXps", new[] { 1000, 2500, 5000, 10000, 20000 });
             xp.unlockDisplay = Go("UnlockDisplay", xp.transform, false);
+            Text("UnlockText", xp.unlockDisplay.transform, "NEW UNLOCK!");
             xp.Fill();
             room.progressBarDisplay = xp;
 
@@ -48,6 +49,8 @@ namespace Player.Scenes
             room.lobbyGameController = host.gameObject;
             room.clientGameController = Go("ClientGameController", room.transform, false);
             Text("WaitingForHostText", room.clientGameController.transform, "Waiting for the host to start");
+            Button("AvatarSelectButton", room.clientGameController.transform, () => canvas.Find("AvatarSelect").gameObject.SetActive(true), "CUSTOMISE");
+            Button("IconOptionsButton", room.clientGameController.transform, () => canvas.Find("IconSelect").gameObject.SetActive(true), "ICON");
             var clientChat = room.clientGameController.transform;
             room.chatInputField = (TMP_InputField)Ui(typeof(TMP_InputField), "ChatInputField", room.transform);
             room.chatEventButton = Button("ChatSendButton", room.transform, "SEND");
