@@ -177,6 +177,13 @@ public class XPProgressBarDisplay : MonoBehaviour
         _targetXPIndex++;
         SoundManager.Instance.Play(unlockSFX);
         _previousUnlockvalue = _nextUnlockValue;
+        // The last threshold has no next one: the unlock shows, then the bar closes.
+        if (_targetXPIndex >= targetXps.Length)
+        {
+            yield return new WaitForSeconds(2f);
+            gameObject.SetActive(false);
+            yield break;
+        }
         _nextUnlockValue = targetXps[_targetXPIndex];
         barFill.fillAmount = 0;
         yield return new WaitForSeconds(2f);

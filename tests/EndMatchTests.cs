@@ -175,11 +175,11 @@ public class EndMatchTests
     }
 
     [Fact]
-    public void LobbyXpBarAddsTheMatchAndPublicBonusAndTheUnlockCanBeChosen()
+    public void LobbyXpBarAddsTheMatchAndPublicBonusAndTheLastUnlockCanBeChosen()
     {
         string seekerDir;
         int earned;
-        using (var match = new Match(SaveWith("Alice", ("TotalEXP", 2495)), SaveWith("Bob", ("TotalEXP", 2495))))
+        using (var match = new Match(SaveWith("Alice", ("TotalEXP", 9995)), SaveWith("Bob", ("TotalEXP", 9995))))
         {
             SkipCeremony(match);
             earned = int.Parse(Values(match.Continue(3).Host, "ScoreBarScore")[0]);
@@ -188,16 +188,15 @@ public class EndMatchTests
             Assert.Contains("Points earned from match:</color> +" + earned, bar);
             Assert.Contains("Public Lobby Bonus:</color> +20", bar);
             Assert.Contains("UnlockText: \"NEW UNLOCK!\"", bar);
-            Assert.Contains("CurrentProgressNumText: \"" + (2495 + earned + 20) + "\"", bar);
-            Assert.Contains("TargetProgressNumText: \"/5000\"", bar);
+            Assert.Contains("CurrentProgressNumText: \"" + (9995 + earned + 20) + "\"", bar);
+            Assert.DoesNotContain("XPProgressBarDisplay", bar);
 
-            match.Seeker.Send("click AvatarSelectButton", "click ShirtNavButton", "hover ShirtOption31");
-            match.Seeker.WaitForScreen("Unlocked by completing:Earn 2500 EXP");
-            match.Seeker.Send("click AvatarCloseButton");
-            match.Seeker.WaitForScreen("TitleText: \"Lobby\"");
+            match.Seeker.Send("click IconOptionsButton", "click NameCard8", "wait 1", "screen");
+            match.Seeker.WaitFor("=== end ===");
             seekerDir = match.Seeker.DataDir;
         }
-        Assert.Equal(2495 + earned + 20, Saved(seekerDir, "TotalEXP"));
+        Assert.Equal(8, Saved(seekerDir, "NameCardIndex"));
+        Assert.Equal(9995 + earned + 20, Saved(seekerDir, "TotalEXP"));
     }
 
     [Fact]

@@ -712,6 +712,10 @@ namespace Photon.Bolt
 
         private static void BeginSceneLoad(string scene, IProtocolToken token)
         {
+            while (_localEvents.Count > 0)
+            {
+                EventDispatcher.Raise(_localEvents.Dequeue(), Listeners());
+            }
             _loading = true;
             _loaded = false;
             _loadingScene = scene;
