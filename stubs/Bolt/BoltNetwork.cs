@@ -511,7 +511,6 @@ namespace Photon.Bolt
                 bye.Token(token);
                 bye.W.Write((byte)reason);
                 connection.Peer.Send(bye.ToArray());
-                connection.DisconnectToken = token;
                 DropClient(connection, reason);
             }
             else if (IsClient && connection == _server)
@@ -713,6 +712,10 @@ namespace Photon.Bolt
 
         private static void BeginSceneLoad(string scene, IProtocolToken token)
         {
+            while (_localEvents.Count > 0)
+            {
+                EventDispatcher.Raise(_localEvents.Dequeue(), Listeners());
+            }
             _loading = true;
             _loaded = false;
             _loadingScene = scene;
