@@ -1,0 +1,117 @@
+using System;
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// Game modes, first half: each test hosts one round of a mode and plays it through the typed commands.
+/// </summary>
+public class ModeTests1
+{
+    /// <summary>
+    /// The first player hosts (premium unless the mode is free) the mode reached by that many presses of
+    /// the host panel's arrow from Death Race; the others join and ready up; the host is the seeker and
+    /// sets the given extra options.
+    /// Returns once every player sees the round timer.
+    /// </summary>
+    static GameProcess[] Start(int arrows, int rounds, int roundTime, bool premium, string[] options, params string[] names)
+    {
+        string sessions = GameProcess.NewFolder();
+        var players = names.Select((n, i) => new GameProcess(n, null, sessions, premium && i == 0)).ToArray();
+        var host = players[0];
+        host.WaitForScreen("MainPlayButton");
+        host.Send("click MainPlayButton", "click PlayHostButton");
+        host.Send(Enumerable.Repeat("click ModeRightArrow", arrows).ToArray());
+        host.Send("click PlayHostPublicButton");
+        host.WaitForScreen("PlayerCountText: \"1 / 8\"");
+        for (int i = 1; i < players.Length; i++)
+        {
+            players[i].WaitForScreen("MainPlayButton");
+            players[i].Send("click MainPlayButton", "click QuickMatchButton");
+            players[i].WaitForScreen("PlayerCountText: \"" + (i + 1) + " / 8\"");
+            players[i].Send("click ReadyUpToggle");
+        }
+        host.Send("click MatchOptionsButton", "set MaxRoundsSlider " + rounds, "set RoundTimeSlider " + roundTime, "click PanelExtraButton", "click SeekerPlayer1");
+        host.Send(options);
+        host.Send("click PanelCloseButton", "click ReadyUpToggle", "wait 1", "click StartButton");
+        foreach (var p in players)
+        {
+            p.WaitForScreen("TimerUI");
+        }
+        return players;
+    }
+
+    /// <summary>Walks toward the nearest object of that name, a short step at a time, until the screen shows the text.</summary>
+    static string WalkUntil(GameProcess hider, string target, string text, params string[] eachStep)
+    {
+        for (int i = 0; i < 80; i++)
+        {
+            hider.Send("aim " + target, "key W 0.4", "wait 0.4");
+            hider.Send(eachStep);
+            string screen = hider.Screen();
+            if (screen.Contains(text))
+            {
+                return screen;
+            }
+        }
+        throw new TimeoutException("\"" + text + "\" not seen on the way to " + target);
+    }
+
+    static string Scoreboard(GameProcess game)
+    {
+        game.Send("key Tab 0.3", "wait 0.1");
+        return game.Screen();
+    }
+
+    static void Quit(GameProcess[] players)
+    {
+        foreach (var p in players)
+        {
+            p.Dispose();
+        }
+    }
+
+    [Fact]
+    public void D1_DiamondGrab_AHiderGrabsADiamondAndTheRoundEndsOnTime()
+    {
+        var players = Start(1, 1, 60, false, new string[0], "Alice", "Bob");
+        var (seeker, hider) = (players[0], players[1]);
+        try
+        {
+            WalkUntil(hider, "P_Entity_Item(Clone)", "to pickup");
+            hider.Send("key Space");
+            Assert.Contains("PointsGainedText: \"+3\"", hider.WaitForScreen("PlayerNameText: \"Bob\""));
+            Assert.Contains("PointsGainedText: \"+3\"", seeker.WaitForScreen("PlayerNameText: \"Bob\""));
+            Assert.Matches("PlayerName: \"Bob\"\\s+text  PlayerScore: \"3pts\"", Scoreboard(seeker));
+            Assert.Contains("TimerUI: \"0s\"", seeker.WaitForScreen("FinishDisplay: \"FINISH!\""));
+        }
+        finally
+        {
+            Quit(players);
+        }
+    }
+
+    [Fact]
+    public void D2_DeathRace_PlacesScoreTenAndSevenAndASecondRoundRuns()
+    {
+        var players = Start(0, 2, 120, true, new string[0], "Alice", "Bob", "Carol");
+        var (seeker, bob, carol) = (players[0], players[1], players[2]);
+        try
+        {
+            Assert.Contains("ActionPromptText: \"1st\"", WalkUntil(bob, "FinishLine", "ActionPromptText: \"1st\""));
+            Assert.Contains("PointsGainedText: \"+10\"", carol.WaitForScreen("PlayerNameText: \"Bob\""));
+            Assert.Contains("ActionPromptText: \"2nd\"", WalkUntil(carol, "FinishLine", "ActionPromptText: \"2nd\""));
+            string scores = seeker.WaitForScreen("ContinueText: \"X to continue\"");
+            Assert.Contains("ScoreBarName: \"<color=white>+ 10</color> \\nBob\"", scores);
+            Assert.Contains("ScoreBarName: \"<color=white>+ 7</color> \\nCarol\"", scores);
+
+            seeker.Send("key X");
+            carol.WaitForScreen("ActionPromptText: \"Hold Space to Dash\"");
+            WalkUntil(carol, "FinishLine", "ActionPromptText: \"1st\"");
+            Assert.Matches("PlayerName: \"Carol\"\\s+text  PlayerScore: \"17pts\"", Scoreboard(seeker));
+        }
+        finally
+        {
+            Quit(players);
+        }
+    }
+}
