@@ -114,4 +114,48 @@ public class ModeTests1
             Quit(players);
         }
     }
+
+    /// <summary>The seeker scopes and shoots at the named hider until that hider's scoreboard row reads the state.</summary>
+    static void ShootUntil(GameProcess seeker, GameProcess hider, string name, string state)
+    {
+        for (int i = 0; i < 6; i++)
+        {
+            seeker.Send("mouse 1 1", "wait 0.3", "aim P_Entity_Player_Hider(Clone) " + name, "mouse 0", "wait 2.5");
+            seeker.Screen();
+            if (System.Text.RegularExpressions.Regex.IsMatch(Scoreboard(hider), "PlayerName: \"" + name + "\"\\s+text  PlayerScore: \"\\d+pts\"\\s+text  PlayerState: \"" + state))
+            {
+                return;
+            }
+        }
+        throw new TimeoutException(name + " never " + state);
+    }
+
+    [Fact]
+    public void D3_KillTheKing_StabANobleDownJailBreakAndTheSeekerWinsOnTime()
+    {
+        var players = Start(2, 2, 150, true, new string[0], "Alice", "Bob", "Carol");
+        var (seeker, bob, carol) = (players[0], players[1], players[2]);
+        try
+        {
+            Assert.Contains("MaxNPCsDisplay: \"/10\"", seeker.Screen());
+            WalkUntil(bob, "P_Entity_Noble(Clone)", "HpNumberDisplay: \"2\"", "key Space");
+            Assert.Contains("PlayerNameText: \"Bob\"", seeker.WaitForScreen("HpNumberDisplay: \"2\""));
+            WalkUntil(bob, "P_Entity_Noble(Clone)", "HealthDisplay: \"0\"", "key Space");
+            seeker.WaitForScreen("HealthDisplay: \"0\"");
+
+            ShootUntil(seeker, carol, "Carol", "<color=red>DEAD");
+            WalkUntil(bob, "Jail", "to open jail");
+            bob.Send("key Space");
+            carol.Send("wait 1", "aim JailExit", "key W 2", "wait 2");
+            Assert.Matches("PlayerName: \"Carol\"\\s+text  PlayerScore: \"0pts\"\\s+text  PlayerState: \"ALIVE\"", Scoreboard(carol));
+
+            string before = System.Text.RegularExpressions.Regex.Match(Scoreboard(seeker), "PlayerName: \"Alice\"\\s+text  PlayerScore: \"(-?\\d+)pts\"").Groups[1].Value;
+            string scores = seeker.WaitForScreen("ContinueText: \"X to continue\"", 60);
+            Assert.Contains("ScoreBarName: \"<color=white>+ " + (int.Parse(before) + 10) + "</color> \\nAlice\"", scores);
+        }
+        finally
+        {
+            Quit(players);
+        }
+    }
 }
