@@ -158,4 +158,45 @@ public class ModeTests1
             Quit(players);
         }
     }
+
+    [Fact]
+    public void D4_Assassins_ADaggerKillScoresTheVictimRespawnsCoinsAndBystanders()
+    {
+        var players = Start(3, 1, 300, true, new string[0], "Alice", "Bob");
+        var (alice, bob) = (players[0], players[1]);
+        try
+        {
+            Assert.DoesNotContain("SEEKER", Scoreboard(alice));
+            string seen = null;
+            for (int i = 0; i < 6 && seen == null; i++)
+            {
+                // The dagger is ready 10 s after the last throw.
+                alice.Send("wait 10", "aim P_Entity_Player_Hider(Clone)", "wait 0.1", "aim P_Entity_Player_Hider(Clone)", "mouse 0", "wait 0.5");
+                alice.Screen();
+                bob.Send("wait 0.3");
+                string screen = bob.Screen();
+                seen = screen.Contains("KillerNameText: \"Alice\"") ? screen : null;
+            }
+            Assert.Contains("PlayerNameText: \"Bob\"", seen);
+            Assert.Contains("PointsGainedText: \"+4\"", seen);
+            Assert.Contains("PlayerName: \"Alice\"\ntext  PlayerScore: \"4pts\"", Scoreboard(bob));
+            bob.WaitForScreen("RespawnCountdownText");
+            bob.Send("wait 10");
+            Assert.DoesNotContain("RespawnCountdownText", bob.Screen());
+
+            WalkUntil(bob, "P_Entity_Item(Clone)", "PlayerName: \"Bob\"\ntext  PlayerScore: \"1pts\"", "key Tab 0.3", "wait 0.1");
+            string board = "";
+            for (int i = 0; i < 6 && !board.Contains("PlayerName: \"Bob\"\ntext  PlayerScore: \"-2pts\""); i++)
+            {
+                bob.Send("aim P_Entity_NPC_Assassins(Clone)", "wait 0.1", "aim P_Entity_NPC_Assassins(Clone)", "mouse 0", "wait 0.5");
+                board = Scoreboard(bob);
+                bob.Send("wait 10");
+            }
+            Assert.Contains("PlayerName: \"Bob\"\ntext  PlayerScore: \"-2pts\"", board);
+        }
+        finally
+        {
+            Quit(players);
+        }
+    }
 }
