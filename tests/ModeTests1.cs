@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -40,20 +41,20 @@ public class ModeTests1
         return players;
     }
 
-    /// <summary>Walks toward the nearest object of that name, a short step at a time, until the screen shows the text.</summary>
-    static string WalkUntil(GameProcess hider, string target, string text, params string[] eachStep)
+    /// <summary>Walks toward the nearest object of that name, a short step at a time, until the screen matches the pattern.</summary>
+    static string WalkUntil(GameProcess hider, string target, string pattern, params string[] eachStep)
     {
         for (int i = 0; i < 80; i++)
         {
             hider.Send("aim " + target, "key W 0.4", "wait 0.4");
             hider.Send(eachStep);
             string screen = hider.Screen();
-            if (screen.Contains(text))
+            if (Regex.IsMatch(screen, pattern))
             {
                 return screen;
             }
         }
-        throw new TimeoutException("\"" + text + "\" not seen on the way to " + target);
+        throw new TimeoutException("\"" + pattern + "\" not seen on the way to " + target);
     }
 
     static string Scoreboard(GameProcess game)
@@ -122,7 +123,7 @@ public class ModeTests1
         {
             seeker.Send("mouse 1 1", "wait 0.3", "aim P_Entity_Player_Hider(Clone) " + name, "mouse 0", "wait 2.5");
             seeker.Screen();
-            if (System.Text.RegularExpressions.Regex.IsMatch(Scoreboard(hider), "PlayerName: \"" + name + "\"\\s+text  PlayerScore: \"\\d+pts\"\\s+text  PlayerState: \"" + state))
+            if (Regex.IsMatch(Scoreboard(hider), "PlayerName: \"" + name + "\"\\s+text  PlayerScore: \"\\d+pts\"\\s+text  PlayerState: \"" + state))
             {
                 return;
             }
@@ -149,7 +150,7 @@ public class ModeTests1
             carol.Send("wait 1", "aim JailExit", "key W 2", "wait 2");
             Assert.Matches("PlayerName: \"Carol\"\\s+text  PlayerScore: \"0pts\"\\s+text  PlayerState: \"ALIVE\"", Scoreboard(carol));
 
-            string before = System.Text.RegularExpressions.Regex.Match(Scoreboard(seeker), "PlayerName: \"Alice\"\\s+text  PlayerScore: \"(-?\\d+)pts\"").Groups[1].Value;
+            string before = Regex.Match(Scoreboard(seeker), "PlayerName: \"Alice\"\\s+text  PlayerScore: \"(-?\\d+)pts\"").Groups[1].Value;
             string scores = seeker.WaitForScreen("ContinueText: \"X to continue\"", 60);
             Assert.Contains("ScoreBarName: \"<color=white>+ " + (int.Parse(before) + 10) + "</color> \\nAlice\"", scores);
         }
@@ -193,6 +194,31 @@ public class ModeTests1
                 bob.Send("wait 10");
             }
             Assert.Contains("PlayerName: \"Bob\"\ntext  PlayerScore: \"-2pts\"", board);
+        }
+        finally
+        {
+            Quit(players);
+        }
+    }
+
+    [Fact]
+    public void D5_CloutChasers_AHiderInACelebritysRingScoresAndTheSeekerHunts()
+    {
+        var players = Start(5, 1, 300, true, new string[0], "Alice", "Bob");
+        var (seeker, bob) = (players[0], players[1]);
+        try
+        {
+            WalkUntil(bob, "OuterRing", "PlayerName: \"Bob\"\\ntext  PlayerScore: \"[1-9]\\d*pts\"", "key Tab 0.3", "wait 0.1");
+            WalkUntil(bob, "OuterRing", "PlayerNameText: \"Bob\"");
+            seeker.WaitForScreen("PlayerNameText: \"Bob\"");
+
+            string screen = "";
+            for (int i = 0; i < 6 && !screen.Contains("FINISH!"); i++)
+            {
+                seeker.Send("mouse 1 1", "wait 0.3", "aim P_Entity_Player_Hider(Clone) Bob", "mouse 0", "wait 2.5");
+                screen = seeker.Screen();
+            }
+            Assert.Contains("FinishDisplay: \"FINISH!\"", screen);
         }
         finally
         {
