@@ -49,7 +49,7 @@ namespace JustActNatural.Core
             var placementScore = GetPlacementScores();
             if (evnt.Player == ConnectionManager.Instance.localEntityController.entity)
             {
-                ConnectionManager.Instance.localEntityController.controlledEntity.GetComponentInChildren<HiderDeathRaceAction>().FinishRace(placementScore);
+                ConnectionManager.Instance.localEntityController.controlledEntity.GetComponent<InPlainSight.Entity.HiderEntity>().deathRaceModeAction.FinishRace(placementScore);
 
                 // _currentPlace has not been advanced yet here, so 1 means this local player
                 // finished first.
