@@ -54,13 +54,29 @@ public class ModeTests1
                 return screen;
             }
         }
-        throw new TimeoutException("\"" + pattern + "\" not seen on the way to " + target);
+        throw new TimeoutException("\"" + pattern + "\" not seen on the way to " + target + "; the screen:\n" + hider.Screen());
     }
 
     static string Scoreboard(GameProcess game)
     {
         game.Send("key Tab 0.3", "wait 0.1");
         return game.Screen();
+    }
+
+    static int Score(GameProcess game, string name)
+    {
+        return int.Parse(Regex.Match(Scoreboard(game), "PlayerName: \"" + name + "\"\\s+text  PlayerScore: \"(-?\\d+)pts\"").Groups[1].Value);
+    }
+
+    /// <summary>Looks at the scoreboard until the player's score arrives there.</summary>
+    static void WaitForScore(GameProcess game, string name, int expected)
+    {
+        int score = int.MinValue;
+        for (int i = 0; i < 20 && score != expected; i++)
+        {
+            score = Score(game, name);
+        }
+        Assert.Equal(expected, score);
     }
 
     static void Quit(GameProcess[] players)
@@ -82,7 +98,7 @@ public class ModeTests1
             hider.Send("key Space");
             Assert.Contains("PointsGainedText: \"+3\"", hider.WaitForScreen("PlayerNameText: \"Bob\""));
             Assert.Contains("PointsGainedText: \"+3\"", seeker.WaitForScreen("PlayerNameText: \"Bob\""));
-            Assert.Matches("PlayerName: \"Bob\"\\s+text  PlayerScore: \"3pts\"", Scoreboard(seeker));
+            WaitForScore(seeker, "Bob", 3);
             Assert.Contains("TimerUI: \"0s\"", seeker.WaitForScreen("FinishDisplay: \"FINISH!\""));
         }
         finally
@@ -108,7 +124,7 @@ public class ModeTests1
             seeker.Send("key X");
             carol.WaitForScreen("ActionPromptText: \"Hold Space to Dash\"");
             WalkUntil(carol, "FinishLine", "ActionPromptText: \"1st\"");
-            Assert.Matches("PlayerName: \"Carol\"\\s+text  PlayerScore: \"17pts\"", Scoreboard(seeker));
+            WaitForScore(seeker, "Carol", 17);
         }
         finally
         {
@@ -150,9 +166,9 @@ public class ModeTests1
             carol.Send("wait 1", "aim JailExit", "key W 2", "wait 2");
             Assert.Matches("PlayerName: \"Carol\"\\s+text  PlayerScore: \"0pts\"\\s+text  PlayerState: \"ALIVE\"", Scoreboard(carol));
 
-            string before = Regex.Match(Scoreboard(seeker), "PlayerName: \"Alice\"\\s+text  PlayerScore: \"(-?\\d+)pts\"").Groups[1].Value;
+            int before = Score(seeker, "Alice");
             string scores = seeker.WaitForScreen("ContinueText: \"X to continue\"", 60);
-            Assert.Contains("ScoreBarName: \"<color=white>+ " + (int.Parse(before) + 10) + "</color> \\nAlice\"", scores);
+            Assert.Contains("ScoreBarName: \"<color=white>+ " + (before + 10) + "</color> \\nAlice\"", scores);
         }
         finally
         {
@@ -169,10 +185,13 @@ public class ModeTests1
         {
             Assert.DoesNotContain("SEEKER", Scoreboard(alice));
             string seen = null;
+            int before = 0;
             for (int i = 0; i < 6 && seen == null; i++)
             {
                 // The dagger is ready 10 s after the last throw.
-                alice.Send("wait 10", "aim P_Entity_Player_Hider(Clone)", "wait 0.1", "aim P_Entity_Player_Hider(Clone)", "mouse 0", "wait 0.5");
+                alice.Send("wait 10");
+                before = Score(alice, "Alice");
+                alice.Send("aim P_Entity_Player_Hider(Clone)", "wait 0.1", "aim P_Entity_Player_Hider(Clone)", "mouse 0", "wait 0.5");
                 alice.Screen();
                 bob.Send("wait 0.3");
                 string screen = bob.Screen();
@@ -180,20 +199,22 @@ public class ModeTests1
             }
             Assert.Contains("PlayerNameText: \"Bob\"", seen);
             Assert.Contains("PointsGainedText: \"+4\"", seen);
-            Assert.Contains("PlayerName: \"Alice\"\ntext  PlayerScore: \"4pts\"", Scoreboard(bob));
+            // A coin that lands at her feet meanwhile adds one more.
+            Assert.InRange(Score(alice, "Alice") - before, 4, 5);
             bob.WaitForScreen("RespawnCountdownText");
             bob.Send("wait 10");
             Assert.DoesNotContain("RespawnCountdownText", bob.Screen());
 
-            WalkUntil(bob, "P_Entity_Item(Clone)", "PlayerName: \"Bob\"\ntext  PlayerScore: \"1pts\"", "key Tab 0.3", "wait 0.1");
-            string board = "";
-            for (int i = 0; i < 6 && !board.Contains("PlayerName: \"Bob\"\ntext  PlayerScore: \"-2pts\""); i++)
+            WalkUntil(bob, "P_Entity_Item(Clone)", "PlayerName: \"Bob\"\\ntext  PlayerScore: \"[1-9]\\d*pts\"", "key Tab 0.3", "wait 0.1");
+            int bobBefore = 0, bobAfter = 0;
+            for (int i = 0; i < 6 && bobAfter >= bobBefore; i++)
             {
-                bob.Send("aim P_Entity_NPC_Assassins(Clone)", "wait 0.1", "aim P_Entity_NPC_Assassins(Clone)", "mouse 0", "wait 0.5");
-                board = Scoreboard(bob);
                 bob.Send("wait 10");
+                bobBefore = Score(bob, "Bob");
+                bob.Send("aim P_Entity_NPC_Assassins(Clone)", "wait 0.1", "aim P_Entity_NPC_Assassins(Clone)", "mouse 0", "wait 0.5");
+                bobAfter = Score(bob, "Bob");
             }
-            Assert.Contains("PlayerName: \"Bob\"\ntext  PlayerScore: \"-2pts\"", board);
+            Assert.Equal(bobBefore - 3, bobAfter);
         }
         finally
         {
