@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -112,5 +113,50 @@ public class RoundTests
         Roles(host, client, 3);
         host.WaitForScreen("WinnerName1");
         client.WaitForScreen("WinnerName1");
+    }
+
+    /// <summary>The Tab scoreboard's row for a player: its points and state.</summary>
+    static string Row(GameProcess game, string name)
+    {
+        string board = Do(game, "wait 0.2", "key Tab 0.2", "wait 0.1");
+        var row = Regex.Match(board, "PlayerName: \"" + name + "\"\ntext  PlayerScore: \"(.*)\"\ntext  PlayerState: \"(.*)\"");
+        return row.Success ? row.Groups[1].Value + " " + row.Groups[2].Value : board;
+    }
+
+    [Fact]
+    public void TheSeekerScopesShootsAndRunsOutOfAmmo()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var host = new GameProcess("Alice", null, sessions);
+        using var client = new GameProcess("Bob", null, sessions);
+        Host(host);
+        JoinAndStart(host, client, 2, 120);
+        var (seeker, hider) = Roles(host, client, 1);
+        string s = Name(seeker, host), h = Name(hider, host);
+        Play(hider);
+        Play(seeker);
+
+        Assert.Contains("Zoom in to shoot", Do(seeker, "aim P_Entity_NPC(Clone)", "mouse 0"));
+        Do(seeker, "mouse 1", "wait 0.5", "aim P_Entity_NPC(Clone)", "mouse 0", "wait 0.5");
+        Assert.Equal("-3pts <color=grey>SEEKER", Row(seeker, s));
+
+        // Shots into the sky use up the ammo; then a bystander in the sights costs nothing until a shot recharges.
+        Do(seeker, "aim CameraStartPoint", "mouse 0", "wait 0.1", "mouse 0", "wait 0.1", "mouse 0", "wait 0.1", "mouse 0",
+            "wait 0.1", "mouse 0", "wait 0.1", "mouse 0", "wait 0.1", "aim P_Entity_NPC(Clone)", "mouse 0", "wait 0.5");
+        Assert.Equal("-3pts <color=grey>SEEKER", Row(seeker, s));
+        Do(seeker, "wait 3", "aim P_Entity_NPC(Clone)", "mouse 0", "wait 0.5");
+        Assert.Equal("-6pts <color=grey>SEEKER", Row(seeker, s));
+        Assert.Equal("0pts ALIVE", Row(hider, h));
+
+        // Shooting the hider gains the seeker points; the hider dies on both screens.
+        Do(seeker, "aim P_Entity_Player_Hider(Clone)", "mouse 0");
+        seeker.WaitForScreen("ScoreBarName");
+        foreach (var game in new[] { seeker, hider })
+        {
+            Assert.Equal("0pts <color=grey>SEEKER", Row(game, s));
+            string row = Row(game, h);
+            Assert.True(row == "0pts <color=red>DEAD", row);
+            Assert.Contains("debug PlayerModel active=False", Do(game, "debug PlayerModel"));
+        }
     }
 }
