@@ -111,8 +111,8 @@ public class RoundTests
         host.WaitForScreen("X to continue");
         host.Send("key X");
         Roles(host, client, 3);
-        host.WaitForScreen("WinnerName1");
-        client.WaitForScreen("WinnerName1");
+        host.WaitForScreen("WinnerSpeechText");
+        client.WaitForScreen("WinnerSpeechText");
     }
 
     /// <summary>The Tab scoreboard's row for a player: its points and state.</summary>
