@@ -20,6 +20,18 @@ public class LobbyTests
         return game.Screen();
     }
 
+    /// <summary>Looks every half game second until the screen shows the text (a message shown a few seconds).</summary>
+    static string Catch(GameProcess game, string text)
+    {
+        string screen = "";
+        for (int i = 0; i < 60 && !screen.Contains(text); i++)
+        {
+            screen = After(game, 0.5f);
+        }
+        Assert.Contains(text, screen);
+        return screen;
+    }
+
     static string WaitForNo(GameProcess game, string text)
     {
         var clock = Stopwatch.StartNew();
@@ -139,7 +151,7 @@ public class LobbyTests
 
         carol.WaitForScreen("MainPlayButton");
         carol.Send("click MainPlayButton", "type PlayPrivateCodeField qqqqq", "click PlayFindPrivateButton");
-        Assert.Contains("Can't find a room with that code.", After(carol, 2));
+        Catch(carol, "Can't find a room with that code.");
         // Quick match after a wrong code still looks for an open room.
         carol.Send("click QuickMatchButton");
         carol.WaitForScreen("PlayerCountText: \"2 / 8\"");
@@ -150,7 +162,7 @@ public class LobbyTests
         bob.Send("click MainPlayButton");
         Find(bob);
         bob.Send("click JoinButton");
-        Assert.Contains("Cannot Join: \\n Room is full", After(bob, 2.5f));
+        Catch(bob, "Cannot Join: \\n Room is full");
 
         // Leaving a room found by quick match goes back to the menu.
         carol.Send("click ReturnButton", "wait 4");
@@ -189,9 +201,7 @@ public class LobbyTests
         Assert.Contains("TotalGamesWon: \"7\"", profile);
 
         bob.Send("type ChatInputField you moron", "click ChatSendButton", "type ChatInputField hello there", "click ChatSendButton");
-        alice.Send("wait 1");
-        string chat = alice.Screen();
-        Assert.Contains("MessageText: \"Bob: hello there\"", chat);
+        string chat = Catch(alice, "MessageText: \"Bob: hello there\"");
         Assert.DoesNotContain("moron", chat);
 
         OpenOptions(alice, "PanelGameButton");
@@ -203,7 +213,7 @@ public class LobbyTests
         Assert.Contains("\"ExtraNpcs\": 12,", File.ReadAllText(save));
 
         alice.Send("click KickButton");
-        Assert.Contains("You have been kicked from lobby", After(bob, 2));
+        Catch(bob, "You have been kicked from lobby");
         alice.WaitForScreen("PlayerCountText: \"1 / 6\"");
 
         // The host leaving afterwards is not told it was kicked.
@@ -268,29 +278,27 @@ public class LobbyTests
     public void B4_LeaveAndLoseTheHost()
     {
         string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions);
         using var bob = new GameProcess("Bob", null, sessions);
-        using (var alice = new GameProcess("Alice", null, sessions))
-        {
-            Host(alice, "PlayHostPublicButton");
-            bob.WaitForScreen("MainPlayButton");
-            bob.Send("click MainPlayButton");
-            Find(bob);
-            bob.Send("click JoinButton");
-            bob.WaitForScreen("PlayerCountText: \"2 / 8\"");
+        Host(alice, "PlayHostPublicButton");
+        bob.WaitForScreen("MainPlayButton");
+        bob.Send("click MainPlayButton");
+        Find(bob);
+        bob.Send("click JoinButton");
+        bob.WaitForScreen("PlayerCountText: \"2 / 8\"");
 
-            bob.Send("click ReturnButton");
-            Assert.Contains("PopupText: \"DISCONNECTING...\"", After(bob, 0.5f));
-            bob.WaitForScreen("PlayFindButton");
-            alice.WaitForScreen("PlayerCountText: \"1 / 8\"");
+        bob.Send("click ReturnButton");
+        Assert.Contains("PopupText: \"DISCONNECTING...\"", After(bob, 0.5f));
+        bob.WaitForScreen("PlayFindButton");
+        alice.WaitForScreen("PlayerCountText: \"1 / 8\"");
 
-            // Back in, the ready toggle starts off again.
-            Find(bob);
-            bob.Send("click JoinButton");
-            Assert.Contains("toggle ReadyUpToggle: off", bob.WaitForScreen("PlayerCountText: \"2 / 8\""));
-        }
-        // The host's game has quit.
-        string lost = After(bob, 2);
-        Assert.Contains("Connection Error: Timeout", lost);
-        Assert.Contains("PlayFindButton", lost);
+        // Back in, the ready toggle starts off again.
+        Find(bob);
+        bob.Send("click JoinButton");
+        Assert.Contains("toggle ReadyUpToggle: off", bob.WaitForScreen("PlayerCountText: \"2 / 8\""));
+
+        // The host's game quits.
+        alice.Send("quit");
+        Assert.Contains("PlayFindButton", Catch(bob, "Connection Error: Timeout"));
     }
 }
