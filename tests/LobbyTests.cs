@@ -20,16 +20,25 @@ public class LobbyTests
         return game.Screen();
     }
 
-    /// <summary>Looks every half game second until the screen shows the text (a message shown a few seconds).</summary>
+    /// <summary>
+    /// Looks every half game second for 15 game seconds (queued at once, so the looks keep game time)
+    /// and returns the first screen that shows the text (a message shown a few seconds).
+    /// </summary>
     static string Catch(GameProcess game, string text)
     {
-        string screen = "";
-        for (int i = 0; i < 60 && !screen.Contains(text); i++)
+        for (int i = 0; i < 30; i++)
         {
-            screen = After(game, 0.5f);
+            game.Send("wait 0.5", "screen");
         }
-        Assert.Contains(text, screen);
-        return screen;
+        string seen = null;
+        for (int i = 0; i < 30; i++)
+        {
+            game.WaitFor("=== screen ===");
+            string screen = game.WaitFor("=== end ===");
+            seen ??= screen.Contains(text) ? screen : null;
+        }
+        Assert.True(seen != null, "\"" + text + "\" not seen");
+        return seen;
     }
 
     static string WaitForNo(GameProcess game, string text)
