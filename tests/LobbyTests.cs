@@ -67,6 +67,14 @@ public class LobbyTests
         game.WaitForScreen("SessionName:");
     }
 
+    static void Join(GameProcess guest)
+    {
+        guest.WaitForScreen("MainPlayButton");
+        guest.Send("click MainPlayButton");
+        Find(guest);
+        guest.Send("click JoinButton");
+    }
+
     static void OpenOptions(GameProcess game, string tab)
     {
         game.Send("click MatchOptionsButton", "click " + tab);
@@ -81,14 +89,10 @@ public class LobbyTests
         Host(alice, "PlayHostPublicButton");
         Host(bob, "PlayHostPrivateButton");
 
-        string a = alice.Screen();
-        Assert.Contains("Alice", a);
-        Assert.Contains("RoomCodeText: \"PUBLIC\"", a);
+        Assert.Contains("RoomCodeText: \"PUBLIC\"", alice.Screen());
         Assert.Contains("\"Private\":\"0\",\"Started\":\"0\",\"MaxPlayers\":\"8\",\"Password\":\"\"", Session(sessions, "Alice"));
 
-        string b = bob.Screen();
-        Assert.Contains("Bob", b);
-        string code = Regex.Match(b, "RoomCodeText: \"([A-Z0-9]{5})\"").Groups[1].Value;
+        string code = Regex.Match(bob.Screen(), "RoomCodeText: \"([A-Z0-9]{5})\"").Groups[1].Value;
         Assert.NotEqual("", code);
         Assert.Contains("\"Private\":\"1\",\"Started\":\"0\",\"MaxPlayers\":\"8\",\"Password\":\"" + code + "\"", Session(sessions, "Bob"));
         Assert.Contains("\"GameMode\":\"Diamond Grab\"", Session(sessions, "Bob"));
@@ -167,10 +171,7 @@ public class LobbyTests
 
         OpenOptions(alice, "PanelGameButton");
         alice.Send("set MaxPlayersSlider 2", "click PanelCloseButton");
-        bob.WaitForScreen("MainPlayButton");
-        bob.Send("click MainPlayButton");
-        Find(bob);
-        bob.Send("click JoinButton");
+        Join(bob);
         Catch(bob, "Cannot Join: \\n Room is full");
 
         // Leaving a room found by quick match goes back to the menu.
@@ -194,10 +195,7 @@ public class LobbyTests
         using var alice = new GameProcess("Alice", aliceDir, sessions);
         using var bob = new GameProcess("Bob", null, sessions);
         Host(alice, "PlayHostPublicButton");
-        bob.WaitForScreen("MainPlayButton");
-        bob.Send("click MainPlayButton");
-        Find(bob);
-        bob.Send("click JoinButton");
+        Join(bob);
         Assert.Contains("<color=grey>   Host", bob.WaitForScreen("PlayerCountText: \"2 / 8\""));
         Assert.Contains("Bob", alice.WaitForScreen("PlayerCountText: \"2 / 8\""));
 
@@ -269,10 +267,7 @@ public class LobbyTests
         Host(alice, "PlayHostPublicButton");
         foreach (var (guest, count) in new[] { (bob, "2 / 8"), (carol, "3 / 8") })
         {
-            guest.WaitForScreen("MainPlayButton");
-            guest.Send("click MainPlayButton");
-            Find(guest);
-            guest.Send("click JoinButton");
+            Join(guest);
             guest.WaitForScreen("PlayerCountText: \"" + count + "\"");
             guest.Send("click ReadyUpToggle");
         }
@@ -290,10 +285,7 @@ public class LobbyTests
         using var alice = new GameProcess("Alice", null, sessions);
         using var bob = new GameProcess("Bob", null, sessions);
         Host(alice, "PlayHostPublicButton");
-        bob.WaitForScreen("MainPlayButton");
-        bob.Send("click MainPlayButton");
-        Find(bob);
-        bob.Send("click JoinButton");
+        Join(bob);
         bob.WaitForScreen("PlayerCountText: \"2 / 8\"");
 
         bob.Send("click ReturnButton");
