@@ -159,17 +159,21 @@ namespace Player
             weaponCollider.isTrigger = true;
             var gun = Go("SheriffGun", t, false);
             gun.AddComponent<Animator>();
+            var respawn = Go("RespawnTimerDisplay", hud.transform, false);
+            var countdown = Text("RespawnCountdownText", respawn.transform);
             object[] links =
             {
                 fruit, h.scavHitDetector, weaponCollider, ("meleeWeapon", (object)weapon), ("gun", gun),
                 move, input, camera, volume, rig, root.GetComponent<Photon.Bolt.BoltEntity>(), items, anim.myAnimator, prompt,
                 ("cameraRig", (object)rig.gameObject), ("parentPosition", t), ("shotIcons", icons), ("deadProf", Scenes.Stage.Profile()),
                 ("invisibleProf", Scenes.Stage.Profile()), ("playerAnim", anim.myAnimator), ("graphics", h.playerModel), ("parentHolder", root),
+                ("respawnTimerDisplay", respawn), ("respawnCountdownText", countdown),
             };
             h.diamondGrabAction = Action<HiderDiamondGrabAction>("DiamondGrabAction", t, links, 1);
             h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t, links, 1);
             h.deathRaceModeAction = Action<HiderDeathRaceAction>("DeathRaceAction", t, links);
             h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t, links, 1);
+            ((Image)h.killTheKingAction.Get("_stabKnifeIcon")).gameObject.AddComponent<Animator>();
             h.scavengersAction = Action<HiderScavengersAction>("ScavengersAction", t, links);
             h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links);
             h.gooseAction = Action<GooseAttack>("GooseAction", t, links);
@@ -321,6 +325,7 @@ namespace Player
             n.health = king ? 5 : 3;
             n.hpNumberDisplay = Add<TMPro.TextMeshPro>("HpNumberDisplay", root.transform);
             n.Fill();
+            Crowd(root.AddComponent<NPCEntityController>(), agent);
             root.AddComponent<CapsuleCollider>().isTrigger = true;
         }
 

@@ -36,6 +36,7 @@ namespace Player.Scenes
             // The bar's thresholds are the EXP targets of the experience unlocks.
             xp.Set("targetXps", GameAssets.Unlocks.Where(u => u.Condition == UnlockCondition.Experience).Select(u => u.TargetValue).Distinct().OrderBy(v => v).ToArray());
             xp.unlockDisplay = Go("UnlockDisplay", xp.transform, false);
+            Text("UnlockText", xp.unlockDisplay.transform, "NEW UNLOCK!");
             xp.Fill();
             room.progressBarDisplay = xp;
 
@@ -53,6 +54,8 @@ namespace Player.Scenes
             room.lobbyGameController = host.gameObject;
             room.clientGameController = Go("ClientGameController", room.transform, false);
             Text("WaitingForHostText", room.clientGameController.transform, "Waiting for the host to start");
+            Button("AvatarSelectButton", room.clientGameController.transform, () => canvas.Find("AvatarSelect").gameObject.SetActive(true), "CUSTOMISE");
+            Button("IconOptionsButton", room.clientGameController.transform, () => canvas.Find("IconSelect").gameObject.SetActive(true), "ICON");
             var clientChat = room.clientGameController.transform;
             room.chatInputField = (TMP_InputField)Ui(typeof(TMP_InputField), "ChatInputField", room.transform);
             room.chatEventButton = Button("ChatSendButton", room.transform, "SEND");
