@@ -154,6 +154,30 @@ public class LobbyTests
     }
 
     [Fact]
+    public void B2_APremiumHostsVampireRoomIsListedAndKeepsItsMode()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions, premium: true);
+        using var bob = new GameProcess("Bob", null, sessions);
+        alice.WaitForScreen("MainPlayButton");
+        // Left of the first mode is the last one, Vampire.
+        alice.Send("click MainPlayButton", "click PlayHostButton", "click ModeLeftArrow", "click PlayHostPublicButton");
+        alice.WaitForScreen("PlayerCountText: \"1 / 8\"");
+        bob.WaitForScreen("MainPlayButton");
+        bob.Send("click MainPlayButton");
+        Find(bob);
+        bob.Send("click FilterButton", "click DefaultButton", "click FilterSaveButton");
+
+        OpenOptions(alice, "PanelGameButton");
+        alice.Send("set MaxPlayersSlider 7", "click PanelCloseButton");
+        Assert.Contains("SessionName: \"Alice\"", bob.WaitForScreen("SessionSlots: \"1/7\""));
+        Assert.Contains("\"GameMode\":\"Vampire\"", Session(sessions, "Alice"));
+        OpenOptions(alice, "PanelGameButton");
+        alice.Send("click GamemodeRightButton");
+        alice.WaitForScreen("CurrentGameModeText: \"Death Race\"");
+    }
+
+    [Fact]
     public void B2_AWrongCodeAndAFullRoomAreRefusedWithTheirReason()
     {
         string sessions = GameProcess.NewFolder();

@@ -88,10 +88,8 @@ namespace JustActNatural.Networking.Lobby
 			_panelModesButton.onClick.AddListener(() => SelectPanel(_panelModes, _panelModesButton));
 			_panelExtraButton.onClick.AddListener(() => SelectPanel(_panelExtra, _panelExtraButton));
 			_panelCloseButton.onClick.AddListener(CloseSettingsPanel);
-			// The left button passes "right" and the right button passes "left". Swap these
-			// strings to change which way each button cycles.
-			_gamemodeLeftButton.onClick.AddListener(() => SwitchGameMode("right"));
-			_gamemodeRightButton.onClick.AddListener(() => SwitchGameMode("left"));
+			_gamemodeLeftButton.onClick.AddListener(() => SwitchGameMode("left"));
+			_gamemodeRightButton.onClick.AddListener(() => SwitchGameMode("right"));
 			_roundTimeSlider.onValueChanged.AddListener((float value) =>
 			{
 				_roundTimeText.text = value.ToString();
@@ -825,7 +823,7 @@ namespace JustActNatural.Networking.Lobby
 		{
 			Debug.Log("Set game mode called" + gameModes[_currentGameModeIndex]);
 			var propsToSet = new PhotonRoomProperties();
-			propsToSet.AddRoomProperty("GameMode", gameModes[_currentGameModeIndex].gameModeName);
+			propsToSet.AddRoomProperty("GameMode", NetworkGameManager.Instance.currentGameMode.gameModeName);
 			BoltMatchmaking.UpdateSession(propsToSet);
 		}
 

@@ -88,7 +88,7 @@ namespace JustActNatural.Networking.Lobby
                 gooseToggle.isOn = true;
 
                 // Clearing after the toggles fire throws away their additions, so the final list
-                // holds each of the nine modes exactly once.
+                // holds each of the ten modes exactly once.
                 _lobbySessionList.FilterList.Clear();
                 _lobbySessionList.FilterList.Add("Death Race");
                 _lobbySessionList.FilterList.Add("Diamond Grab");
@@ -99,6 +99,7 @@ namespace JustActNatural.Networking.Lobby
                 _lobbySessionList.FilterList.Add("Scavengers");
                 _lobbySessionList.FilterList.Add("Head Hunters");
                 _lobbySessionList.FilterList.Add("Goose on the Loose");
+                _lobbySessionList.FilterList.Add("Vampire");
                 return;
             }
             if(_lobbySessionList.FilterList.Contains(gamemode))

@@ -91,6 +91,7 @@ namespace JustActNatural.Networking.Lobby
             FilterList.Add("Scavengers");
             FilterList.Add("Head Hunters");
             FilterList.Add("Goose on the Loose");
+            FilterList.Add("Vampire");
 
             // When "Private" is missing from TypeList, sessions whose Private property is "1" are
             // hidden.
