@@ -40,6 +40,14 @@ namespace Player.Scenes
             var joining = Go("JoiningRandomSession", list.transform, false);
             Text("JoiningText", joining.transform, "Joining a random lobby...");
             list.Set("_joiningRandomSession", joining);
+            // A listed match that has started asks first; joining may wait for a good moment.
+            list.joinGameBeta = Go("JoinStartedGame", list.transform, false);
+            Text("JoinStartedText", list.joinGameBeta.transform, "This match has started. Join as a spectator?");
+            Button("JoinStartedConfirm", list.joinGameBeta.transform, list.ConfirmJoinGame, "JOIN");
+            Button("JoinStartedCancel", list.joinGameBeta.transform, () => list.joinGameBeta.SetActive(false), "CANCEL");
+            list.pleaseWaitToJoinDisplay = Go("PleaseWaitToJoin", list.transform, false);
+            Text("PleaseWaitText", list.pleaseWaitToJoinDisplay.transform, "Waiting for a good time to join...");
+            Button("PleaseWaitCancel", list.pleaseWaitToJoinDisplay.transform, list.CancelConnectionAttempt, "CANCEL");
             list.Set("_roomJoinButtonn", Button("RoomJoinButton", list.transform, "JOIN"));
             ((Component)list.Get("_roomJoinButtonn")).gameObject.SetActive(false);
             list.Set("_searchSession", Ui(typeof(TMPro.TMP_InputField), "SearchSession", list.transform))
