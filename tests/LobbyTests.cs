@@ -178,32 +178,6 @@ public class LobbyTests
     }
 
     [Fact]
-    public void B2_JoinARunningMatchAsASpectator()
-    {
-        string sessions = GameProcess.NewFolder();
-        using var alice = new GameProcess("Alice", null, sessions);
-        using var bob = new GameProcess("Bob", null, sessions);
-        using var carol = new GameProcess("Carol", null, sessions);
-        using var dave = new GameProcess("Dave", null, sessions);
-        Host(alice, "PlayHostPublicButton");
-        foreach (var (guest, count) in new[] { (bob, "2 / 8"), (carol, "3 / 8") })
-        {
-            Join(guest);
-            guest.WaitForScreen("PlayerCountText: \"" + count + "\"");
-            guest.Send("click ReadyUpToggle");
-        }
-        alice.Send("click ReadyUpToggle", "wait 1", "click StartButton");
-        bob.WaitForScreen("IntroDescription2");
-
-        dave.WaitForScreen("MainPlayButton");
-        dave.Send("click MainPlayButton");
-        Find(dave);
-        dave.WaitForScreen("SessionType: \"STARTED\"");
-        dave.Send("click JoinButton", "click JoinStartedConfirm");
-        dave.WaitForScreen("SpectatingPlayerName");
-    }
-
-    [Fact]
     public void B2_AWrongCodeAndAFullRoomAreRefusedWithTheirReason()
     {
         string sessions = GameProcess.NewFolder();
@@ -308,12 +282,13 @@ public class LobbyTests
     }
 
     [Fact]
-    public void B3_TheHostsSeekerPickIsTheSeeker()
+    public void B3_TheHostsSeekerPickIsTheSeekerAndB2_ALateComerJoinsAsASpectator()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
         using var bob = new GameProcess("Bob", null, sessions);
         using var carol = new GameProcess("Carol", null, sessions);
+        using var dave = new GameProcess("Dave", null, sessions);
         Host(alice, "PlayHostPublicButton");
         foreach (var (guest, count) in new[] { (bob, "2 / 8"), (carol, "3 / 8") })
         {
@@ -326,6 +301,13 @@ public class LobbyTests
         alice.Send("click SeekerPlayer3", "click PanelCloseButton", "click ReadyUpToggle", "wait 1", "click StartButton");
         Assert.Contains("Shoot a hider to score points.", carol.WaitForScreen("IntroDescription2"));
         Assert.Contains("Grab diamonds to score points.", bob.WaitForScreen("IntroDescription2"));
+
+        dave.WaitForScreen("MainPlayButton");
+        dave.Send("click MainPlayButton");
+        Find(dave);
+        dave.WaitForScreen("SessionType: \"STARTED\"");
+        dave.Send("click JoinButton", "click JoinStartedConfirm");
+        dave.WaitForScreen("SpectatingPlayerName");
     }
 
     [Fact]
