@@ -19,8 +19,7 @@ public class FileDataHandler
     public FileDataHandler(string directory, string fileName, bool useEncoding)
     {
         _directory = directory;
-        // An unset name in the inspector would leave no file to write.
-        _fileName = string.IsNullOrEmpty(fileName) ? "PlayerSaveData.json" : fileName;
+        _fileName = fileName;
         _useEncoding = useEncoding;
     }
 

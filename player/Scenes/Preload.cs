@@ -31,7 +31,7 @@ namespace Player.Scenes
                 .Set("_gameModes", GameAssets.ModeList(false).Where(m => m.gameMode != GameModeData.GameModeType.DIAMONDGRAB).ToList())
                 .Set("_stb", stb)
                 .Set("_steamAchievements", dataObject.AddComponent<SteamAchievementHandler>())
-                .Set("_dlc", Dlc())
+                .Set("_dlc", ScriptableObject.CreateInstance<DownloadableContentObject>())
                 .Set("_steamVIPData", GameAssets.Vips);
 
             Add<SoundManager>("SoundManager").Fill();
@@ -54,17 +54,6 @@ namespace Player.Scenes
                 .Set("_buildVersion", Text("BuildVersion", canvas.transform));
 
             Add<PreloadManager>("PreloadManager").Set("_uiManager", ui);
-        }
-
-        /// <summary>The DLC is unowned; only a test's own run (TEST_DLC_SUBSCRIBED=1) marks it owned.</summary>
-        static DownloadableContentObject Dlc()
-        {
-            var dlc = ScriptableObject.CreateInstance<DownloadableContentObject>();
-            if (System.Environment.GetEnvironmentVariable("TEST_DLC_SUBSCRIBED") == "1")
-            {
-                typeof(DownloadableContentObject).GetProperty("IsSubscribed").SetValue(dlc, true);
-            }
-            return dlc;
         }
     }
 }

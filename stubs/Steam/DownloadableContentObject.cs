@@ -2,14 +2,13 @@
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
-[assembly: InternalsVisibleTo("Tests")]
 [assembly: InternalsVisibleTo("PremiumHost")]
 
 namespace HeathenEngineering.SteamworksIntegration
 {
     /// <summary>
-    /// Nobody owns the DLC here: IsSubscribed is false unless a test sets it through the internal
-    /// setter.
+    /// Nobody owns the DLC here: IsSubscribed is false unless a test's own start (tests/PremiumHost) sets it
+    /// through the internal setter.
     /// </summary>
     public class DownloadableContentObject : ScriptableObject
     {

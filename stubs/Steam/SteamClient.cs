@@ -29,7 +29,7 @@ namespace Steamworks
             get
             {
                 ulong id;
-                return ulong.TryParse(Environment.GetEnvironmentVariable("STEAM_ID"), out id) ? id : 76561190000000001UL;
+                return ulong.TryParse(Environment.GetEnvironmentVariable("STEAM_ID"), out id) ? id : 76561190000000000UL;
             }
         }
 
