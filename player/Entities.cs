@@ -121,6 +121,7 @@ namespace Player
             items.sniperVisionProf = Scenes.Stage.Profile();
             items.Set("_playerCam", camera).Set("_cameraRig", rig.gameObject);
             items.Set("_IcicleObject", Prefabs.Icicle());
+            items.boobyTrap = Prefabs.BoobyTrap();
 
             h.playerSetup = setup;
             h.cameraController = rig.gameObject;

@@ -43,6 +43,16 @@ namespace Player
             });
         }
 
+        /// <summary>The booby trap a hider drops: it goes off under the first other player to step on it.</summary>
+        public static GameObject BoobyTrap()
+        {
+            return Get("P_BoobyTrap", root =>
+            {
+                root.AddComponent<ItemBoobyTrap>().Fill();
+                root.AddComponent<SphereCollider>().isTrigger = true;
+            });
+        }
+
         /// <summary>The floating "+points" text with its icon.</summary>
         public static GameObject PointsPopup()
         {
