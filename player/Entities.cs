@@ -77,6 +77,7 @@ namespace Player
         public static void Hider(GameObject root)
         {
             root.tag = "Player";
+            root.layer = 9;
             var t = root.transform;
             var h = root.AddComponent<HiderEntity>();
             var cc = root.AddComponent<CharacterController>();
@@ -277,6 +278,7 @@ namespace Player
             items.cameraVol = volume;
             items.sniperVisionProf = Scenes.Stage.Profile();
             items.Set("_playerCam", camera).Set("_cameraRig", rig);
+            items.frostyBoyItem = Prefabs.Get("P_FrostyBoy", r => r.AddComponent<LaunchableItem>());
             items.Fill();
 
             var hud = Go("SeekerHud", t, false);
@@ -303,6 +305,7 @@ namespace Player
         static void Crowd(NPCEntityController npc, NavMeshAgent agent)
         {
             var t = npc.transform;
+            npc.gameObject.layer = 8;
             npc.npcAgent = agent;
             npc.npcAnimator = npc.gameObject.AddComponent<Animator>();
             npc.npcOutline = npc.gameObject.AddComponent<Outline>();
