@@ -17,13 +17,24 @@ public class RoundTests
 
     static void JoinAndStart(GameProcess host, GameProcess client, int rounds, int seconds)
     {
-        client.WaitForScreen("MainPlayButton");
-        client.Send("click MainPlayButton", "click PlayFindButton");
-        client.WaitForScreen("SessionName: \"Alice\"");
-        client.Send("click JoinButton");
-        client.WaitForScreen("WaitingForHostText");
-        client.Send("click ReadyUpToggle");
-        host.WaitForScreen("ReadyIconText");
+        JoinAndStart(host, new[] { client }, rounds, seconds);
+    }
+
+    static void JoinAndStart(GameProcess host, GameProcess[] clients, int rounds, int seconds)
+    {
+        foreach (var client in clients)
+        {
+            client.WaitForScreen("MainPlayButton");
+            client.Send("click MainPlayButton", "click PlayFindButton");
+            client.WaitForScreen("SessionName: \"Alice\"");
+            client.Send("click JoinButton");
+            client.WaitForScreen("WaitingForHostText");
+            client.Send("click ReadyUpToggle");
+        }
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (Regex.Matches(host.Screen(), "ReadyIconText").Count < clients.Length && clock.Elapsed.TotalSeconds < 60)
+        {
+        }
         host.Send("click ReadyUpToggle", "click MatchOptionsButton", "set MaxRoundsSlider " + rounds,
             "set RoundTimeSlider " + seconds, "click PanelCloseButton", "click StartButton");
     }
@@ -31,10 +42,15 @@ public class RoundTests
     /// <summary>Waits for the round's intro on both; the seeker's intro tells it to watch the crowd.</summary>
     static (GameProcess Seeker, GameProcess Hider) Roles(GameProcess host, GameProcess client, int round)
     {
-        string onHost = host.WaitForScreen("IntroRoundText: \"Round " + round + "\"");
-        string onClient = client.WaitForScreen("IntroRoundText: \"Round " + round + "\"");
-        Assert.NotEqual(onHost.Contains("Watch the crowd"), onClient.Contains("Watch the crowd"));
-        return onHost.Contains("Watch the crowd") ? (host, client) : (client, host);
+        var (seeker, hiders) = Roles(round, host, client);
+        return (seeker, hiders[0]);
+    }
+
+    static (GameProcess Seeker, GameProcess[] Hiders) Roles(int round, params GameProcess[] games)
+    {
+        var seekers = games.Where(g => g.WaitForScreen("IntroRoundText: \"Round " + round + "\"").Contains("Watch the crowd")).ToArray();
+        Assert.Single(seekers);
+        return (seekers[0], games.Where(g => g != seekers[0]).ToArray());
     }
 
     /// <summary>Runs the commands, then returns what was printed up to the end of a screen taken after them.</summary>
@@ -55,6 +71,33 @@ public class RoundTests
     static string Name(GameProcess game, GameProcess host)
     {
         return game == host ? "Alice" : "Bob";
+    }
+
+    static string Name(GameProcess game, GameProcess[] games)
+    {
+        return new[] { "Alice", "Bob", "Carol" }[Array.IndexOf(games, game)];
+    }
+
+    /// <summary>The hiders' positions in what "debug P_Entity_Player_Hider(Clone)" printed.</summary>
+    static float[][] Hiders(string seen)
+    {
+        return Regex.Matches(seen, @"debug P_Entity_Player_Hider\(Clone\) active=True parent=- at=\((.*), (.*), (.*)\)")
+            .Select(m => new[] { float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture), float.Parse(m.Groups[3].Value, System.Globalization.CultureInfo.InvariantCulture) }).ToArray();
+    }
+
+    static float Gap(float[][] p)
+    {
+        return (float)Math.Sqrt(Math.Pow(p[0][0] - p[1][0], 2) + Math.Pow(p[0][1] - p[1][1], 2));
+    }
+
+    /// <summary>Waits until the round's timer shows the given seconds or fewer.</summary>
+    static void Until(GameProcess game, int seconds)
+    {
+        int left = int.Parse(Regex.Match(game.Screen(), "TimerUI: \"(\\d+)s\"").Groups[1].Value);
+        if (left > seconds)
+        {
+            Do(game, "wait " + (left - seconds));
+        }
     }
 
     static string[] Positions(string seen, int batch)
@@ -158,5 +201,65 @@ public class RoundTests
             Assert.True(row == "0pts <color=red>DEAD", row);
             Assert.Contains("debug PlayerModel active=False", Do(game, "debug PlayerModel"));
         }
+    }
+
+    [Fact]
+    public void HidersMoveUseItemsSpectateAndSurvive()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions);
+        using var bob = new GameProcess("Bob", null, sessions);
+        using var carol = new GameProcess("Carol", null, sessions);
+        var all = new[] { alice, bob, carol };
+        Host(alice);
+        JoinAndStart(alice, new[] { bob, carol }, 2, 120);
+        var (seeker, hiders) = Roles(1, all);
+        var (first, second) = (hiders[0], hiders[1]);
+        Assert.Contains("Freezes the hiders around you.", Do(first, "key D", "wait 0.1", "key D", "wait 0.1"));
+        Assert.Contains("Teleport to a random spot on the stage.", Do(second, "key D", "wait 0.1"));
+        foreach (var game in all)
+        {
+            Play(game);
+        }
+
+        // The first hider walks with the movement keys up to the second.
+        var start = Hiders(Do(first, "debug P_Entity_Player_Hider(Clone)"));
+        var now = start;
+        for (int i = 0; i < 40 && (i == 0 || Gap(now) > 3); i++)
+        {
+            now = Hiders(Do(first, "aim P_Entity_Player_Hider(Clone)", "key W 0.4", "wait 0.5", "debug P_Entity_Player_Hider(Clone)"));
+        }
+        Assert.True(Gap(now) <= 3 && now[0][0] + now[1][0] != start[0][0] + start[1][0], Gap(now) + " apart");
+
+        // Freeze zone: the second hider, within 5 m, cannot move for 5 s.
+        Until(first, 94);
+        Do(first, "key X");
+        string frozen = Do(second, "wait 0.5", "debug P_Entity_Player_Hider(Clone)", "key W 1", "wait 1.2", "debug P_Entity_Player_Hider(Clone)");
+        Assert.Equal(Hiders(frozen).Take(2).SelectMany(p => p), Hiders(frozen).Skip(2).SelectMany(p => p));
+        string thawed = Do(second, "wait 4", "debug P_Entity_Player_Hider(Clone)", "key W 1", "wait 1.2", "debug P_Entity_Player_Hider(Clone)");
+        Assert.NotEqual(Hiders(thawed).Take(2).SelectMany(p => p), Hiders(thawed).Skip(2).SelectMany(p => p));
+
+        // Teleport moves the second hider at least 10 m, on every screen.
+        string jump = Do(second, "debug P_Entity_Player_Hider(Clone)", "key X", "wait 0.5", "debug P_Entity_Player_Hider(Clone)");
+        var moved = Hiders(jump);
+        Assert.True(Enumerable.Range(0, 2).Any(i => Gap(new[] { moved[i], moved[i + 2] }) >= 10), jump);
+        string landed = jump.Split('\n').Where(l => l.StartsWith("debug P_Entity_Player_Hider")).Last();
+        Assert.Contains(landed, Do(seeker, "wait 0.5", "debug P_Entity_Player_Hider(Clone)"));
+
+        // The seeker's clothes clue shows the shirt one of the hiders wears.
+        string clue = Do(seeker, "key X", "wait 0.3", "debug Shirt");
+        string shirt = Regex.Match(clue, "Clothes Clue displaying shirt:(\\d+)").Groups[1].Value;
+        Assert.Contains("debug Shirt" + shirt + " active=True parent=PlayerModel", clue);
+
+        // A shot hider spectates the living players, the seeker included, and cycles through them.
+        Do(seeker, "mouse 1", "wait 0.3", "aim P_Entity_Player_Hider(Clone) " + Name(first, all), "mouse 0");
+        string watching = Regex.Match(first.WaitForScreen("SpectatingPlayerName"), "SpectatingPlayerName: \"(.*)\"").Groups[1].Value;
+        string next = Regex.Match(Do(first, "key D", "wait 0.3"), "SpectatingPlayerName: \"(.*)\"").Groups[1].Value;
+        Assert.Equal(new[] { Name(second, all), Name(seeker, all) }.OrderBy(n => n), new[] { watching, next }.OrderBy(n => n));
+
+        // At time up the surviving hider gets the survivor bonus.
+        string bars = second.WaitForScreen("RoundNumberDisplay");
+        Assert.Contains("ScoreBarName: \"<color=white>+ 1</color> \\n" + Name(second, all) + "\"", bars);
+        Assert.Contains("ScoreBarName: \"<color=white>+ 0</color> \\n" + Name(first, all) + "\"", bars);
     }
 }
