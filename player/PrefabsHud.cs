@@ -112,7 +112,7 @@ namespace Player
                 ui.chatDisplay = Go("ChatDisplay", t, false);
                 ui.chatboxBackground = Add<Image>("ChatboxBackground", ui.chatDisplay.transform);
                 ui.ChatInputField = (TMP_InputField)Ui(typeof(TMP_InputField), "InGameChatInputField", ui.chatDisplay.transform);
-                var chat = Add<UIChatCallbacks>("ChatCallbacks", ui.chatDisplay.transform);
+                var chat = root.AddComponent<UIChatCallbacks>();
                 chat.messageListTransform = Add<RectTransform>("InGameChatMessages", ui.chatDisplay.transform);
                 chat.messagePrefab = ChatEntry();
 

@@ -280,9 +280,8 @@ namespace JustActNatural.UI
             if (localPlayer.state.PlayerIsSeeker) playerName = "Seeker";
             else playerName = localPlayer.state.PlayerIsDead ? "Dead" : "Alive";
 
-            // The event goes only to the server, which is expected to pass it on. It is sent
-            // unreliable, so a message can be lost.
-            ChatboxEvent _msg = ChatboxEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.Unreliable);
+            // The event goes to every player. It is sent unreliable, so a message can be lost.
+            ChatboxEvent _msg = ChatboxEvent.Create(GlobalTargets.Everyone, ReliabilityModes.Unreliable);
             _msg.ChatSender = DataManager.Instance.steamName + " (" + playerName + ") ";
             _msg.ChatMessage = message;
             _msg.Send();
