@@ -28,7 +28,7 @@ namespace Player
         /// <summary>A scoreboard row (also the kick list's row): icon, name, score, state and a kick button.</summary>
         public static GameObject ScoreboardEntry()
         {
-            return Get("P_UI_ScoreboardEntry", root => UiRoot(root).AddComponent<UIScoreboardEntry>().Fill());
+            return Get("P_UI_ScoreboardEntry", root => UiRoot(root).AddComponent<UIScoreboardEntry>().Fill().kickButton.gameObject.SetActive(false));
         }
 
         /// <summary>The icicle a hider launches: it freezes the player it hits.</summary>

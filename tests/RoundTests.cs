@@ -262,4 +262,62 @@ public class RoundTests
         Assert.Contains("ScoreBarName: \"<color=white>+ 1</color> \\n" + Name(second, all) + "\"", bars);
         Assert.Contains("ScoreBarName: \"<color=white>+ 0</color> \\n" + Name(first, all) + "\"", bars);
     }
+
+    /// <summary>Looks at the screen again and again until it shows the text (for notices shown only briefly).</summary>
+    static string Catch(GameProcess game, string text)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        string screen = game.Screen();
+        while (!screen.Contains(text) && clock.Elapsed.TotalSeconds < 60)
+        {
+            screen = game.Screen();
+        }
+        Assert.Contains(text, screen);
+        return screen;
+    }
+
+    [Fact]
+    public void TheMatchHudShowsOptionsScoresChatNoticesAndCards()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions);
+        using var bob = new GameProcess("Bob", null, sessions);
+        using var carol = new GameProcess("Carol", null, sessions);
+        Host(alice);
+        JoinAndStart(alice, bob, 2, 300);
+        var (seeker, hider) = Roles(alice, bob, 1);
+        Play(hider);
+        Play(seeker);
+
+        Assert.Contains("button QuitMatchButton", Do(bob, "key Escape", "wait 0.2"));
+        Assert.DoesNotContain("QuitMatchButton", Do(bob, "key Escape", "wait 0.2"));
+        foreach (var game in new[] { alice, bob })
+        {
+            string board = Do(game, "key Tab 0.2", "wait 0.1");
+            Assert.Contains("PlayerName: \"Alice\"", board);
+            Assert.Contains("PlayerName: \"Bob\"", board);
+            Assert.DoesNotContain("KickButton", board);
+        }
+
+        // Chat from a player reaches every player.
+        string sent = Do(bob, "key Return", "wait 0.1", "type InGameChatInputField hello all", "key Return", "wait 0.2");
+        Assert.True(Regex.IsMatch(sent, "MessageText: \"Bob \\(\\w+\\) : hello all\""), sent);
+        string got = Do(alice, "wait 0.5");
+        Assert.True(Regex.IsMatch(got, "MessageText: \"Bob \\(\\w+\\) : hello all\""), got);
+
+        // A player joining the running match and leaving it is announced.
+        carol.WaitForScreen("MainPlayButton");
+        carol.Send("click MainPlayButton", "click PlayFindButton");
+        carol.WaitForScreen("SessionType: \"STARTED\"");
+        carol.Send("click JoinButton", "click JoinStartedConfirm");
+        Catch(alice, "PlayerConnectDisplay: \"Carol has joined the game!\"");
+        Catch(bob, "PlayerConnectDisplay: \"Carol has joined the game!\"");
+        carol.WaitForScreen("SpectatingPlayerName");
+        carol.Send("key Escape", "click QuitMatchButton");
+        Catch(alice, "Carol has left the game");
+
+        // The seeker's kill shows a card with the hider's name on the host's screen.
+        Do(seeker, "mouse 1", "wait 0.3", "aim P_Entity_Player_Hider(Clone)", "mouse 0");
+        Catch(alice, "PlayerNameText: \"" + Name(hider, alice) + "\"");
+    }
 }
