@@ -263,17 +263,13 @@ public class RoundTests
         Assert.Contains("ScoreBarName: \"<color=white>+ 0</color> \\n" + Name(first, all) + "\"", bars);
     }
 
-    /// <summary>Looks at the screen again and again until it shows the text (for notices shown only briefly).</summary>
-    static string Catch(GameProcess game, string text)
+    /// <summary>Has each game take a screen every 0.2 game seconds for 30 seconds (notices show only briefly).</summary>
+    static void Watch(params GameProcess[] games)
     {
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        string screen = game.Screen();
-        while (!screen.Contains(text) && clock.Elapsed.TotalSeconds < 60)
+        foreach (var game in games)
         {
-            screen = game.Screen();
+            game.Send(Enumerable.Repeat(new[] { "screen", "wait 0.2" }, 150).SelectMany(c => c).ToArray());
         }
-        Assert.Contains(text, screen);
-        return screen;
     }
 
     [Fact]
@@ -310,14 +306,16 @@ public class RoundTests
         carol.Send("click MainPlayButton", "click PlayFindButton");
         carol.WaitForScreen("SessionType: \"STARTED\"");
         carol.Send("click JoinButton", "click JoinStartedConfirm");
-        Catch(alice, "PlayerConnectDisplay: \"Carol has joined the game!\"");
-        Catch(bob, "PlayerConnectDisplay: \"Carol has joined the game!\"");
+        Watch(alice, bob);
+        alice.WaitFor("PlayerConnectDisplay: \"Carol has joined the game!\"");
+        bob.WaitFor("PlayerConnectDisplay: \"Carol has joined the game!\"");
         carol.WaitForScreen("SpectatingPlayerName");
-        carol.Send("key Escape", "click QuitMatchButton");
-        Catch(alice, "Carol has left the game");
+        carol.Send("key Escape", "wait 0.2", "click QuitMatchButton");
+        Watch(alice);
+        alice.WaitFor("PlayerConnectDisplay: \"<color=red>Carol has left the game\"");
 
         // The seeker's kill shows a card with the hider's name on the host's screen.
         Do(seeker, "mouse 1", "wait 0.3", "aim P_Entity_Player_Hider(Clone)", "mouse 0");
-        Catch(alice, "PlayerNameText: \"" + Name(hider, alice) + "\"");
+        alice.WaitForScreen("PlayerNameText: \"" + Name(hider, alice) + "\"");
     }
 }
