@@ -77,6 +77,7 @@ namespace Player
         public static void Hider(GameObject root)
         {
             root.tag = "Player";
+            root.layer = 9;
             var t = root.transform;
             var h = root.AddComponent<HiderEntity>();
             var cc = root.AddComponent<CharacterController>();
@@ -121,6 +122,7 @@ namespace Player
             items.sniperVisionProf = Scenes.Stage.Profile();
             items.Set("_playerCam", camera).Set("_cameraRig", rig.gameObject);
             items.Set("_IcicleObject", Prefabs.Icicle());
+            items.boobyTrap = Prefabs.BoobyTrap();
 
             h.playerSetup = setup;
             h.cameraController = rig.gameObject;
@@ -276,6 +278,12 @@ namespace Player
             items.cameraVol = volume;
             items.sniperVisionProf = Scenes.Stage.Profile();
             items.Set("_playerCam", camera).Set("_cameraRig", rig);
+            var effects = root.AddComponent<PlayerEffectsManager>();
+            effects.volume = volume;
+            items.playerEffectsManager = effects.Fill();
+            items.boobyTrap = Prefabs.BoobyTrap();
+            items.frostyBoyItem = Prefabs.FrostyBoy();
+            items.Set("_IcicleObject", Prefabs.Icicle());
             items.Fill();
 
             var hud = Go("SeekerHud", t, false);
@@ -293,6 +301,7 @@ namespace Player
         public static void Npc(GameObject root, bool assassins)
         {
             root.tag = "NPC";
+            root.layer = 9;
             var agent = root.AddComponent<NavMeshAgent>();
             agent.speed = 1.5f;
             NPCEntityController npc = assassins ? root.AddComponent<NPCAssassinsController>() : root.AddComponent<NPCEntityController>();

@@ -43,6 +43,22 @@ namespace Player
             });
         }
 
+        /// <summary>The freeze ray's projectile, flown to where the ray hit.</summary>
+        public static GameObject FrostyBoy()
+        {
+            return Get("P_FrostyBoy", root => root.AddComponent<LaunchableItem>());
+        }
+
+        /// <summary>The booby trap a hider places: it goes off when another player steps on it.</summary>
+        public static GameObject BoobyTrap()
+        {
+            return Get("P_BoobyTrap", root =>
+            {
+                root.AddComponent<ItemBoobyTrap>().Fill();
+                root.AddComponent<SphereCollider>().isTrigger = true;
+            });
+        }
+
         /// <summary>The floating "+points" text with its icon.</summary>
         public static GameObject PointsPopup()
         {
