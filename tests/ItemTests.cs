@@ -1,0 +1,209 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// The players' items in a Diamond Grab round: picked in the item menu during the round's intro, used with the use key (X).
+/// Alice hosts and makes Bob (player 2) the seeker; Carol, when there, is a second hider.
+/// </summary>
+public class ItemTests
+{
+    static void Start(GameProcess host, params GameProcess[] guests)
+    {
+        host.WaitForScreen("MainPlayButton");
+        host.Send("click MainPlayButton", "click PlayHostButton", "click PlayHostPublicButton");
+        host.WaitForScreen("PlayerCountText: \"1 / 8\"");
+        for (int i = 0; i < guests.Length; i++)
+        {
+            guests[i].WaitForScreen("MainPlayButton");
+            guests[i].Send("click MainPlayButton", "click PlayFindButton");
+            guests[i].WaitForScreen("SessionName: \"Alice\"");
+            guests[i].Send("click JoinButton");
+            guests[i].WaitForScreen("PlayerCountText: \"" + (i + 2) + " / 8\"");
+            guests[i].Send("click ReadyUpToggle");
+        }
+        host.WaitForScreen("ReadyIconText");
+        host.Send("click MatchOptionsButton", "set MaxRoundsSlider 2", "set RoundTimeSlider 180", "click PanelExtraButton",
+            "click SeekerPlayer2", "click PanelCloseButton", "click ReadyUpToggle", "wait 1", "click StartButton");
+    }
+
+    /// <summary>
+    /// As soon as each player's round intro shows, moves through its item menu with the keys; returns the descriptions
+    /// of the highlighted items, which the players hold when the intro ends.
+    /// </summary>
+    static string[] Pick(params (GameProcess Game, string Keys)[] picks)
+    {
+        foreach (var (game, keys) in picks)
+        {
+            game.WaitForScreen("IntroRoundText: \"Round 1\"");
+            game.Send(keys.Split(' ').SelectMany(k => new[] { "key " + k, "wait 0.1" }).Append("screen").ToArray());
+        }
+        return picks.Select(p => Regex.Match(p.Game.WaitFor("=== end ==="), "ItemDescriptionText: \"(.*)\"").Groups[1].Value).ToArray();
+    }
+
+    /// <summary>Runs the commands, then returns what was printed up to the end of a screen taken after them.</summary>
+    static string Do(GameProcess game, params string[] commands)
+    {
+        game.Send(commands);
+        game.Send("screen");
+        return game.WaitFor("=== end ===");
+    }
+
+    /// <summary>Waits for the round's timer, then for the countdown that frees the players.</summary>
+    static void Play(params GameProcess[] games)
+    {
+        foreach (var game in games)
+        {
+            game.WaitForScreen("TimerUI");
+        }
+        foreach (var game in games)
+        {
+            Do(game, "wait 3");
+        }
+    }
+
+    /// <summary>The lines of "debug NAME" output for objects named exactly NAME.</summary>
+    static string[] Lines(string seen, string name)
+    {
+        return seen.Split('\n').Where(l => l.StartsWith("debug " + name + " ")).ToArray();
+    }
+
+    static float[] At(string line)
+    {
+        var m = Regex.Match(line, @"at=\((.*), (.*), (.*)\)");
+        return new[] { 1, 2, 3 }.Select(i => float.Parse(m.Groups[i].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+    }
+
+    static float Distance(string a, string b)
+    {
+        float[] p = At(a), q = At(b);
+        return MathF.Sqrt(p.Zip(q, (x, y) => (x - y) * (x - y)).Sum());
+    }
+
+    /// <summary>The hider's shown hat and shirt.</summary>
+    static string Outfit(GameProcess game)
+    {
+        string seen = Do(game, "debug Hair", "debug Shirt");
+        return string.Join(" ", seen.Split('\n').Where(l => l.Contains("active=True parent=PlayerModel")).Select(l => l.Split(' ')[1]));
+    }
+
+    [Fact]
+    public void AHiderPicksClothesSwapAndUsesItOnBothScreens()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions);
+        using var bob = new GameProcess("Bob", null, sessions);
+        Start(alice, bob);
+        // Right then left comes back to the first hider item; left from the first seeker item wraps to the last.
+        Assert.Equal(new[] { "Swap your hat and shirt for new ones.", "Aim and fire to freeze a hider in place." },
+            Pick((alice, "D A"), (bob, "A")));
+        Play(alice, bob);
+
+        string before = Outfit(alice);
+        Assert.Matches("^Hair\\d+ Shirt\\d+$", before);
+        Assert.Equal(before, Outfit(bob));
+        // A swap may draw the same hat and shirt again; the item is ready again after its 20 s cooldown.
+        string after = before;
+        for (int i = 0; i < 2 && after == before; i++)
+        {
+            Do(alice, "wait 21", "key X", "wait 0.5");
+            after = Outfit(alice);
+        }
+        Assert.NotEqual(before, after);
+        Assert.Equal(after, Outfit(bob));
+        // The puff of smoke shows where the hider changed, on both screens.
+        Assert.NotEmpty(Lines(Do(bob, "debug CloudBurstPS(Clone)"), "CloudBurstPS(Clone)"));
+        Assert.NotEmpty(Lines(Do(alice, "debug CloudBurstPS(Clone)"), "CloudBurstPS(Clone)"));
+    }
+
+    [Fact]
+    public void TheSeekersFreezeRayHoldsTheHiderAndTheHidersIcicleFlies()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions);
+        using var bob = new GameProcess("Bob", null, sessions);
+        Start(alice, bob);
+        Assert.Equal(new[] { "Launch an icicle that freezes the player it hits.", "Aim and fire to freeze a hider in place." },
+            Pick((alice, "D D D D"), (bob, "A")));
+        Play(alice, bob);
+
+        // The freeze ray is ready 25 s into the round: aim with the use key, fire with the mouse.
+        Do(bob, "wait 27");
+        bob.Send("key X", "aim P_Entity_Player_Hider(Clone)", "mouse 0", "wait 0.5", "debug StatusIcon");
+        string held = Do(alice, "wait 1", "debug StatusIcon", "debug P_Entity_Player_Hider(Clone)", "key W 1", "wait 1.1",
+            "debug P_Entity_Player_Hider(Clone)", "debug StatusIcon");
+        Assert.All(Lines(held, "StatusIcon"), l => Assert.Contains("active=True", l));
+        var spots = Lines(held, "P_Entity_Player_Hider(Clone)");
+        Assert.True(Distance(spots[0], spots[1]) < 0.01f, held);
+        Assert.Contains("debug StatusIcon active=True", bob.WaitFor("debug StatusIcon"));
+
+        // Five seconds on, the hider walks again.
+        string free = Do(alice, "wait 4", "key W 1", "wait 1.1", "debug P_Entity_Player_Hider(Clone)", "debug StatusIcon");
+        Assert.True(Distance(spots[1], Lines(free, "P_Entity_Player_Hider(Clone)")[0]) > 1, free);
+        Assert.Contains("debug StatusIcon active=False", free);
+
+        // The hider's icicle flies on the seeker's screen too.
+        Assert.NotEmpty(Lines(Do(alice, "key X", "wait 0.2", "debug P_Icicle(Clone)"), "P_Icicle(Clone)"));
+        var icicle = Lines(Do(bob, "debug P_Icicle(Clone)", "wait 0.2", "debug P_Icicle(Clone)"), "P_Icicle(Clone)");
+        Assert.Equal(2, icicle.Length);
+        Assert.True(Distance(icicle[0], icicle[1]) > 1, string.Join("\n", icicle));
+    }
+
+    [Fact]
+    public void FreezeZoneAndBoobyTrapCatchTheOtherHiderWhoSpectatesWhenShot()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions);
+        using var bob = new GameProcess("Bob", null, sessions);
+        using var carol = new GameProcess("Carol", null, sessions);
+        Start(alice, bob, carol);
+        Assert.Equal(new[] { "Freezes the hiders around you.", "Place a trap that stuns the first player to step on it." },
+            Pick((alice, "D D"), (carol, "A")));
+        Play(alice, bob, carol);
+
+        // Carol walks up to Alice.
+        for (int i = 0; i < 12; i++)
+        {
+            var hiders = Lines(Do(carol, "aim P_Entity_Player_Hider(Clone)", "key W 0.7", "wait 0.8", "debug P_Entity_Player_Hider(Clone)"), "P_Entity_Player_Hider(Clone)");
+            if (Distance(hiders[0], hiders[1]) < 4)
+            {
+                break;
+            }
+        }
+
+        // Alice's freeze zone holds Carol, who is within 5 m, and not Alice, on every screen.
+        string onAlice = Do(alice, "wait 25", "key X", "wait 0.5", "debug StatusIcon");
+        bob.Send("debug StatusIcon");
+        string held = Do(carol, "debug P_Entity_Player_Hider(Clone)", "key W 1", "wait 1.1", "debug P_Entity_Player_Hider(Clone)", "debug StatusIcon");
+        var spots = Lines(held, "P_Entity_Player_Hider(Clone)");
+        Assert.True(Distance(spots[0], spots[2]) + Distance(spots[1], spots[3]) < 0.01f, held);
+        foreach (var seen in new[] { onAlice, bob.WaitFor("debug StatusIcon") + bob.WaitFor("debug StatusIcon"), held })
+        {
+            Assert.Single(Lines(seen, "StatusIcon"), l => l.Contains("active=True"));
+        }
+
+        // Carol's trap goes off under Alice on every screen.
+        Assert.NotEmpty(Lines(Do(carol, "wait 6", "key X", "wait 0.2", "debug P_BoobyTrap(Clone)", "key S 2", "wait 2.1"), "P_BoobyTrap(Clone)"));
+        Do(alice, "aim P_BoobyTrap(Clone)", "key W 2", "wait 2.2");
+        foreach (var game in new[] { alice, bob })
+        {
+            string seen = Do(game, "debug BoobyTrapSmoke(Clone)", "debug P_BoobyTrap(Clone)");
+            Assert.NotEmpty(Lines(seen, "BoobyTrapSmoke(Clone)"));
+            Assert.Empty(Lines(seen, "P_BoobyTrap(Clone)"));
+        }
+
+        // Shot, Carol watches the living players in turn.
+        Do(bob, "mouse 1", "wait 0.5", "aim P_Entity_Player_Hider(Clone) Carol", "mouse 0");
+        string first = Regex.Match(carol.WaitForScreen("SpectatingPlayerName"), "SpectatingPlayerName: \"(.*)\"").Groups[1].Value;
+        Assert.Contains(first, new[] { "Alice", "Bob" });
+        string next = first == "Alice" ? "Bob" : "Alice";
+        Assert.Contains("SpectatingPlayerName: \"" + next + "\"", Do(carol, "key D", "wait 0.1"));
+        Assert.Contains("SpectatingPlayerName: \"" + first + "\"", Do(carol, "key D", "wait 0.1"));
+
+        // At the round's end the surviving hider gets the survivor bonus, the shot one does not.
+        string bars = alice.WaitForScreen("ScoreBarName");
+        Assert.Contains("ScoreBarName: \"<color=white>+ 1</color> \\nAlice\"", bars);
+        Assert.Contains("ScoreBarName: \"<color=white>+ 0</color> \\nCarol\"", bars);
+    }
+}
