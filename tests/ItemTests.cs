@@ -37,7 +37,7 @@ public class ItemTests
         foreach (var (game, keys) in picks)
         {
             game.WaitForScreen("IntroRoundText: \"Round 1\"");
-            game.Send(keys.Split(' ').SelectMany(k => new[] { "key " + k, "wait 0.1" }).Append("screen").ToArray());
+            game.Send(keys.Split(' ', StringSplitOptions.RemoveEmptyEntries).SelectMany(k => new[] { "key " + k, "wait 0.1" }).Append("screen").ToArray());
         }
         return picks.Select(p => Regex.Match(p.Game.WaitFor("=== end ==="), "ItemDescriptionText: \"(.*)\"").Groups[1].Value).ToArray();
     }
@@ -89,32 +89,31 @@ public class ItemTests
     }
 
     [Fact]
-    public void AHiderPicksClothesSwapAndUsesItOnBothScreens()
+    public void AHiderSwapsClothesOnBothScreensAndTheSeekersClueShowsTheNewShirt()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
         using var bob = new GameProcess("Bob", null, sessions);
         Start(alice, bob);
-        // Right then left comes back to the first hider item; left from the first seeker item wraps to the last.
-        Assert.Equal(new[] { "Swap your hat and shirt for new ones.", "Aim and fire to freeze a hider in place." },
-            Pick((alice, "D A"), (bob, "A")));
+        // Right then left comes back to the first hider item; the seeker keeps the first seeker item.
+        Assert.Equal(new[] { "Swap your hat and shirt for new ones.", "Reveals the colour of a hider's shirt." },
+            Pick((alice, "D A"), (bob, "")));
         Play(alice, bob);
 
         string before = Outfit(alice);
         Assert.Matches("^Hair\\d+ Shirt\\d+$", before);
         Assert.Equal(before, Outfit(bob));
-        // A swap may draw the same hat and shirt again; the item is ready again after its 20 s cooldown.
-        string after = before;
-        for (int i = 0; i < 2 && after == before; i++)
-        {
-            Do(alice, "wait 21", "key X", "wait 0.5");
-            after = Outfit(alice);
-        }
-        Assert.NotEqual(before, after);
+        Do(alice, "key X", "wait 0.5");
+        string after = Outfit(alice);
+        Assert.NotEqual(before.Split(' ')[1], after.Split(' ')[1]);
         Assert.Equal(after, Outfit(bob));
         // The puff of smoke shows where the hider changed, on both screens.
         Assert.NotEmpty(Lines(Do(bob, "debug CloudBurstPS(Clone)"), "CloudBurstPS(Clone)"));
         Assert.NotEmpty(Lines(Do(alice, "debug CloudBurstPS(Clone)"), "CloudBurstPS(Clone)"));
+
+        // The clue, ready 20 s into the round, shows the shirt the hider wears now.
+        string clue = Do(bob, "wait 21", "key X", "wait 0.2");
+        Assert.Contains("Clothes Clue displaying shirt:" + after.Split(' ')[1].Substring(5) + "\n", clue);
     }
 
     [Fact]

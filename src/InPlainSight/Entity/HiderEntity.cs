@@ -201,7 +201,7 @@ namespace InPlainSight.Entity
             //Pick another shirt while it matches the current one
             while (newShirt == myShirtID)
             {
-                newShirt = Random.Range(0, StageManager.Instance.stageShirts.Count);
+                newShirt = (newShirt + 1) % StageManager.Instance.stageShirts.Count;
             }
 
             //Old clothes off
@@ -229,6 +229,7 @@ namespace InPlainSight.Entity
                 }
             }
 
+            int oldHair = myHairID, oldShirt = myShirtID;
             myHairID = newHair;
             myShirtID = newShirt;
 
@@ -237,9 +238,7 @@ namespace InPlainSight.Entity
                 return;
             }
 
-            // RemoveClothes gets the new IDs here because myHairID and myShirtID were already
-            // overwritten above, so the old pair is never passed.
-            PlayerItemManager.Instance.RemoveClothes(myHairID, myShirtID);
+            PlayerItemManager.Instance.RemoveClothes(oldHair, oldShirt);
             PlayerItemManager.Instance.AddClothes(newHair, newShirt);
         }
 
