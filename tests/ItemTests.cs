@@ -63,6 +63,20 @@ public class ItemTests
         }
     }
 
+    /// <summary>Presses the use key until the item's object shows (each player's cooldown runs on its own clock).</summary>
+    static void Use(GameProcess game, string made)
+    {
+        for (int i = 0; i < 15; i++)
+        {
+            if (Lines(Do(game, "key X", "wait 0.2", "debug " + made), made).Length > 0)
+            {
+                return;
+            }
+            Do(game, "wait 2");
+        }
+        Assert.Fail(made + " never made");
+    }
+
     /// <summary>The lines of "debug NAME" output for objects named exactly NAME.</summary>
     static string[] Lines(string seen, string name)
     {
@@ -143,33 +157,37 @@ public class ItemTests
         Assert.Contains("debug StatusIcon active=False", free);
 
         // The hider's icicle flies on the seeker's screen too.
-        Assert.NotEmpty(Lines(Do(alice, "key X", "wait 0.2", "debug P_Icicle(Clone)"), "P_Icicle(Clone)"));
-        var icicle = Lines(Do(bob, "debug P_Icicle(Clone)", "wait 0.2", "debug P_Icicle(Clone)"), "P_Icicle(Clone)");
+        Use(alice, "P_Icicle(Clone)");
+        var icicle = Lines(Do(bob, "wait 0.5", "debug P_Icicle(Clone)", "wait 0.2", "debug P_Icicle(Clone)"), "P_Icicle(Clone)");
         Assert.Equal(2, icicle.Length);
         Assert.True(Distance(icicle[0], icicle[1]) > 1, string.Join("\n", icicle));
     }
 
     [Fact]
-    public void FreezeZoneAndBoobyTrapCatchTheOtherHiderWhoSpectatesWhenShot()
+    public void FreezeZoneAndBoobyTrapCatchTheOtherHiderWhoSpectatesWhenShotThroughSniperVision()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
         using var bob = new GameProcess("Bob", null, sessions);
         using var carol = new GameProcess("Carol", null, sessions);
         Start(alice, bob, carol);
-        Assert.Equal(new[] { "Freezes the hiders around you.", "Place a trap that stuns the first player to step on it." },
-            Pick((alice, "D D"), (carol, "A")));
+        Assert.Equal(new[] { "Freezes the hiders around you.", "Place a trap that stuns the first player to step on it.", "Steadies your aim for eight seconds." },
+            Pick((alice, "D D"), (carol, "A"), (bob, "D D")));
         Play(alice, bob, carol);
 
-        // Carol walks up to Alice.
-        for (int i = 0; i < 12; i++)
+        // Carol walks up to Alice, stepping aside when the crowd blocks her way.
+        float gap = float.MaxValue;
+        for (int i = 0; i < 20 && gap >= 4; i++)
         {
-            var hiders = Lines(Do(carol, "aim P_Entity_Player_Hider(Clone)", "key W 0.7", "wait 0.8", "debug P_Entity_Player_Hider(Clone)"), "P_Entity_Player_Hider(Clone)");
-            if (Distance(hiders[0], hiders[1]) < 4)
+            var pair = Lines(Do(carol, "aim P_Entity_Player_Hider(Clone)", "key W 0.7", "wait 0.8", "debug P_Entity_Player_Hider(Clone)"), "P_Entity_Player_Hider(Clone)");
+            float now = Distance(pair[0], pair[1]);
+            if (now > gap - 0.5f)
             {
-                break;
+                Do(carol, "key A 0.5", "wait 0.6");
             }
+            gap = now;
         }
+        Assert.True(gap < 4, "Carol is " + gap + " m from Alice");
 
         // Alice's freeze zone holds Carol, who is within 5 m, and not Alice, on every screen.
         string onAlice = Do(alice, "wait 25", "key X", "wait 0.5", "debug StatusIcon");
@@ -183,7 +201,8 @@ public class ItemTests
         }
 
         // Carol's trap goes off under Alice on every screen.
-        Assert.NotEmpty(Lines(Do(carol, "wait 6", "key X", "wait 0.2", "debug P_BoobyTrap(Clone)", "key S 2", "wait 2.1"), "P_BoobyTrap(Clone)"));
+        Use(carol, "P_BoobyTrap(Clone)");
+        Do(carol, "key S 2", "wait 2.1");
         Do(alice, "aim P_BoobyTrap(Clone)", "key W 2", "wait 2.2");
         foreach (var game in new[] { alice, bob })
         {
@@ -192,17 +211,32 @@ public class ItemTests
             Assert.Empty(Lines(seen, "P_BoobyTrap(Clone)"));
         }
 
-        // Shot, Carol watches the living players in turn.
-        Do(bob, "mouse 1", "wait 0.5", "aim P_Entity_Player_Hider(Clone) Carol", "mouse 0");
-        string first = Regex.Match(carol.WaitForScreen("SpectatingPlayerName"), "SpectatingPlayerName: \"(.*)\"").Groups[1].Value;
-        Assert.Contains(first, new[] { "Alice", "Bob" });
-        string next = first == "Alice" ? "Bob" : "Alice";
-        Assert.Contains("SpectatingPlayerName: \"" + next + "\"", Do(carol, "key D", "wait 0.1"));
-        Assert.Contains("SpectatingPlayerName: \"" + first + "\"", Do(carol, "key D", "wait 0.1"));
+        // Shot through the seeker's sniper vision (a shot that meets only bodies), the hider watches the living players in
+        // turn. Alice may stand in the line of fire, so whichever hider was shot spectates.
+        Do(bob, "key X", "mouse 1", "wait 0.5", "aim P_Entity_Player_Hider(Clone) Carol", "mouse 0");
+        var hiders = new[] { (Game: carol, Name: "Carol"), (Game: alice, Name: "Alice") };
+        string first = "";
+        int shot = 0;
+        for (int i = 0; i < 100 && first.Length == 0; i++)
+        {
+            shot = i % 2;
+            first = Spectated(hiders[shot].Game);
+        }
+        var (dead, living) = (hiders[shot], hiders[1 - shot]);
+        Assert.Contains(first, new[] { living.Name, "Bob" });
+        string next = first == "Bob" ? living.Name : "Bob";
+        Assert.Equal(next, Spectated(dead.Game, "key D", "wait 0.1"));
+        Assert.Equal(first, Spectated(dead.Game, "key D", "wait 0.1"));
 
         // At the round's end the surviving hider gets the survivor bonus, the shot one does not.
         string bars = alice.WaitForScreen("ScoreBarName");
-        Assert.Contains("ScoreBarName: \"<color=white>+ 1</color> \\nAlice\"", bars);
-        Assert.Contains("ScoreBarName: \"<color=white>+ 0</color> \\nCarol\"", bars);
+        Assert.Contains("ScoreBarName: \"<color=white>+ 1</color> \\n" + living.Name + "\"", bars);
+        Assert.Contains("ScoreBarName: \"<color=white>+ 0</color> \\n" + dead.Name + "\"", bars);
+    }
+
+    /// <summary>The name of the player a spectator watches, after the commands; empty when not spectating.</summary>
+    static string Spectated(GameProcess game, params string[] commands)
+    {
+        return Regex.Match(Do(game, commands), "SpectatingPlayerName: \"(.*)\"").Groups[1].Value;
     }
 }
