@@ -278,7 +278,12 @@ namespace Player
             items.cameraVol = volume;
             items.sniperVisionProf = Scenes.Stage.Profile();
             items.Set("_playerCam", camera).Set("_cameraRig", rig);
-            items.frostyBoyItem = Prefabs.Get("P_FrostyBoy", r => r.AddComponent<LaunchableItem>());
+            var effects = root.AddComponent<PlayerEffectsManager>();
+            effects.volume = volume;
+            items.playerEffectsManager = effects.Fill();
+            items.boobyTrap = Prefabs.BoobyTrap();
+            items.frostyBoyItem = Prefabs.FrostyBoy();
+            items.Set("_IcicleObject", Prefabs.Icicle());
             items.Fill();
 
             var hud = Go("SeekerHud", t, false);
@@ -296,6 +301,7 @@ namespace Player
         public static void Npc(GameObject root, bool assassins)
         {
             root.tag = "NPC";
+            root.layer = 9;
             var agent = root.AddComponent<NavMeshAgent>();
             agent.speed = 1.5f;
             NPCEntityController npc = assassins ? root.AddComponent<NPCAssassinsController>() : root.AddComponent<NPCEntityController>();

@@ -43,7 +43,13 @@ namespace Player
             });
         }
 
-        /// <summary>The booby trap a hider drops: it goes off under the first other player to step on it.</summary>
+        /// <summary>The freeze ray's projectile, flown to where the ray hit.</summary>
+        public static GameObject FrostyBoy()
+        {
+            return Get("P_FrostyBoy", root => root.AddComponent<LaunchableItem>());
+        }
+
+        /// <summary>The booby trap a hider places: it goes off when another player steps on it.</summary>
         public static GameObject BoobyTrap()
         {
             return Get("P_BoobyTrap", root =>
