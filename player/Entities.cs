@@ -311,6 +311,7 @@ namespace Player
         static void Crowd(NPCEntityController npc, NavMeshAgent agent)
         {
             var t = npc.transform;
+            npc.gameObject.layer = 8;
             npc.npcAgent = agent;
             npc.npcAnimator = npc.gameObject.AddComponent<Animator>();
             npc.npcOutline = npc.gameObject.AddComponent<Outline>();
