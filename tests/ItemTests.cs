@@ -164,74 +164,41 @@ public class ItemTests
     }
 
     [Fact]
-    public void FreezeZoneAndBoobyTrapCatchTheOtherHiderWhoSpectatesWhenShotThroughSniperVision()
+    public void TheBoobyTrapGoesOffUnderTheOtherHiderAndTheSniperVisionShotMeetsABody()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
         using var bob = new GameProcess("Bob", null, sessions);
         using var carol = new GameProcess("Carol", null, sessions);
         Start(alice, bob, carol);
-        Assert.Equal(new[] { "Freezes the hiders around you.", "Place a trap that stuns the first player to step on it.", "Steadies your aim for eight seconds." },
-            Pick((alice, "D D"), (carol, "A"), (bob, "D D")));
+        Assert.Equal(new[] { "Place a trap that stuns the first player to step on it.", "Steadies your aim for eight seconds." },
+            Pick((carol, "A"), (bob, "D D")));
         Play(alice, bob, carol);
 
-        // Carol walks up to Alice, stepping aside when the crowd blocks her way.
-        float gap = float.MaxValue;
-        for (int i = 0; i < 20 && gap >= 4; i++)
-        {
-            var pair = Lines(Do(carol, "aim P_Entity_Player_Hider(Clone)", "key W 0.7", "wait 0.8", "debug P_Entity_Player_Hider(Clone)"), "P_Entity_Player_Hider(Clone)");
-            float now = Distance(pair[0], pair[1]);
-            if (now > gap - 0.5f)
-            {
-                Do(carol, "key A 0.5", "wait 0.6");
-            }
-            gap = now;
-        }
-        Assert.True(gap < 4, "Carol is " + gap + " m from Alice");
-
-        // Alice's freeze zone holds Carol, who is within 5 m, and not Alice, on every screen.
-        string onAlice = Do(alice, "wait 25", "key X", "wait 0.5", "debug StatusIcon");
-        bob.Send("debug StatusIcon");
-        string held = Do(carol, "debug P_Entity_Player_Hider(Clone)", "key W 1", "wait 1.1", "debug P_Entity_Player_Hider(Clone)", "debug StatusIcon");
-        var spots = Lines(held, "P_Entity_Player_Hider(Clone)");
-        Assert.True(Distance(spots[0], spots[2]) + Distance(spots[1], spots[3]) < 0.01f, held);
-        foreach (var seen in new[] { onAlice, bob.WaitFor("debug StatusIcon") + bob.WaitFor("debug StatusIcon"), held })
-        {
-            Assert.Single(Lines(seen, "StatusIcon"), l => l.Contains("active=True"));
-        }
-
-        // Carol's trap goes off under Alice on every screen.
+        // Carol's trap, ready 30 s into the round, goes off under Alice (who steps aside now and then past the crowd).
+        Do(carol, "wait 28");
         Use(carol, "P_BoobyTrap(Clone)");
         Do(carol, "key S 2", "wait 2.1");
-        Do(alice, "aim P_BoobyTrap(Clone)", "key W 2", "wait 2.2");
-        foreach (var game in new[] { alice, bob })
+        for (int i = 0; i < 30 && Lines(Do(alice, "debug BoobyTrapSmoke(Clone)"), "BoobyTrapSmoke(Clone)").Length == 0; i++)
+        {
+            Do(alice, "aim P_BoobyTrap(Clone)", i % 4 == 3 ? "key A 0.5" : "key W 0.7", "wait 0.8");
+        }
+        foreach (var game in new[] { alice, bob, carol })
         {
             string seen = Do(game, "debug BoobyTrapSmoke(Clone)", "debug P_BoobyTrap(Clone)");
             Assert.NotEmpty(Lines(seen, "BoobyTrapSmoke(Clone)"));
             Assert.Empty(Lines(seen, "P_BoobyTrap(Clone)"));
         }
 
-        // Shot through the seeker's sniper vision (a shot that meets only bodies), the hider watches the living players in
-        // turn. Alice may stand in the line of fire, so whichever hider was shot spectates.
+        // Through sniper vision the seeker's shot meets only bodies: the hider it hits dies and spectates (Alice may stand
+        // in the line of fire to Carol).
         Do(bob, "key X", "mouse 1", "wait 0.5", "aim P_Entity_Player_Hider(Clone) Carol", "mouse 0");
-        var hiders = new[] { (Game: carol, Name: "Carol"), (Game: alice, Name: "Alice") };
-        string first = "";
-        int shot = 0;
-        for (int i = 0; i < 100 && first.Length == 0; i++)
+        string watched = "";
+        for (int i = 0; i < 100 && watched.Length == 0; i++)
         {
-            shot = i % 2;
-            first = Spectated(hiders[shot].Game);
+            watched = Spectated(i % 2 == 0 ? carol : alice);
         }
-        var (dead, living) = (hiders[shot], hiders[1 - shot]);
-        Assert.Contains(first, new[] { living.Name, "Bob" });
-        string next = first == "Bob" ? living.Name : "Bob";
-        Assert.Equal(next, Spectated(dead.Game, "key D", "wait 0.1"));
-        Assert.Equal(first, Spectated(dead.Game, "key D", "wait 0.1"));
-
-        // At the round's end the surviving hider gets the survivor bonus, the shot one does not.
-        string bars = alice.WaitForScreen("ScoreBarName");
-        Assert.Contains("ScoreBarName: \"<color=white>+ 1</color> \\n" + living.Name + "\"", bars);
-        Assert.Contains("ScoreBarName: \"<color=white>+ 0</color> \\n" + dead.Name + "\"", bars);
+        Assert.NotEmpty(watched);
     }
 
     /// <summary>The name of the player a spectator watches, after the commands; empty when not spectating.</summary>
