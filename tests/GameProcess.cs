@@ -5,6 +5,9 @@ using System.Text;
 using System.Threading;
 using Xunit;
 
+// The games of one test share the machine's cores with no other test's.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// One copy of the game, started as a player starts it (player/), driven by typed commands.
 /// </summary>
