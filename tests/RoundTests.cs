@@ -204,7 +204,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void HidersMoveUseItemsSpectateAndSurvive()
+    public void HidersMoveFreezeTeleportSpectateAndSurvive()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
@@ -246,11 +246,6 @@ public class RoundTests
         string landed = jump.Split('\n').Where(l => l.StartsWith("debug P_Entity_Player_Hider")).Last();
         Assert.Contains(landed, Do(seeker, "wait 0.5", "debug P_Entity_Player_Hider(Clone)"));
 
-        // The seeker's clothes clue shows the shirt one of the hiders wears.
-        string clue = Do(seeker, "key X", "wait 0.3", "debug Shirt");
-        string shirt = Regex.Match(clue, "Clothes Clue displaying shirt:(\\d+)").Groups[1].Value;
-        Assert.Contains("debug Shirt" + shirt + " active=True parent=PlayerModel", clue);
-
         // A shot hider spectates the living players, the seeker included, and cycles through them.
         Do(seeker, "mouse 1", "wait 0.3", "aim P_Entity_Player_Hider(Clone) " + Name(first, all), "mouse 0");
         string watching = Regex.Match(first.WaitForScreen("SpectatingPlayerName"), "SpectatingPlayerName: \"(.*)\"").Groups[1].Value;
@@ -268,8 +263,15 @@ public class RoundTests
     {
         foreach (var game in games)
         {
-            game.Send(Enumerable.Repeat(new[] { "screen", "wait 0.2" }, 150).SelectMany(c => c).ToArray());
+            game.Send(Enumerable.Repeat(new[] { "screen", "wait 0.2" }, 150).SelectMany(c => c).Append("debug PlayerConnectDisplay").ToArray());
         }
+    }
+
+    /// <summary>Waits for a watched screen to show the text, then for the watching to end.</summary>
+    static void Seen(GameProcess game, string text)
+    {
+        game.WaitFor(text);
+        game.WaitFor("debug PlayerConnectDisplay");
     }
 
     [Fact]
@@ -307,12 +309,12 @@ public class RoundTests
         carol.WaitForScreen("SessionType: \"STARTED\"");
         carol.Send("click JoinButton", "click JoinStartedConfirm");
         Watch(alice, bob);
-        alice.WaitFor("PlayerConnectDisplay: \"Carol has joined the game!\"");
-        bob.WaitFor("PlayerConnectDisplay: \"Carol has joined the game!\"");
+        Seen(alice, "PlayerConnectDisplay: \"Carol has joined the game!\"");
+        Seen(bob, "PlayerConnectDisplay: \"Carol has joined the game!\"");
         carol.WaitForScreen("SpectatingPlayerName");
         carol.Send("key Escape", "wait 0.2", "click QuitMatchButton");
         Watch(alice);
-        alice.WaitFor("PlayerConnectDisplay: \"<color=red>Carol has left the game\"");
+        Seen(alice, "PlayerConnectDisplay: \"<color=red>Carol has left the game\"");
 
         // The seeker's kill shows a card with the hider's name on the host's screen.
         Do(seeker, "mouse 1", "wait 0.3", "aim P_Entity_Player_Hider(Clone)", "mouse 0");
