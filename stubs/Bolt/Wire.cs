@@ -17,7 +17,6 @@ namespace Photon.Bolt.Utils
         Refuse,
         Disconnect,
         SceneLoad,
-        SceneLoaded,
         EntityCreate,
         EntityState,
         EntityTransform,

@@ -95,8 +95,6 @@ namespace UnityEngine
             }
         }
 
-        public static int GetInt(string key) => GetInt(key, 0);
-
         public static int GetInt(string key, int defaultValue) =>
             Values.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue;
 

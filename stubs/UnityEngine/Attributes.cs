@@ -32,10 +32,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class SpaceAttribute : Attribute
     {
-        public SpaceAttribute()
-        {
-        }
-
         public SpaceAttribute(float height)
         {
         }
@@ -47,19 +43,11 @@ namespace UnityEngine
         public TextAreaAttribute()
         {
         }
-
-        public TextAreaAttribute(int minLines, int maxLines)
-        {
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class MultilineAttribute : Attribute
     {
-        public MultilineAttribute()
-        {
-        }
-
         public MultilineAttribute(int lines)
         {
         }
@@ -68,8 +56,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {
-        public string fileName { get; set; }
         public string menuName { get; set; }
-        public int order { get; set; }
     }
 }

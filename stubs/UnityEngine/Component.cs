@@ -27,11 +27,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
 
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-
         public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
-
-        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 
         public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
 

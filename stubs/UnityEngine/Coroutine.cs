@@ -222,14 +222,6 @@ namespace UnityEngine
             s_running.RemoveAll(c => c._done);
         }
 
-        internal static void Stop(Coroutine co)
-        {
-            if (co != null)
-            {
-                co._done = true;
-            }
-        }
-
         internal static void Stop(MonoBehaviour owner, IEnumerator routine)
         {
             foreach (Coroutine co in s_running)

@@ -14,10 +14,6 @@ namespace UnityEngine
         [NonSerialized] internal string _tag = "Untagged";
         [NonSerialized] internal int _layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, Type.EmptyTypes)
         {
         }

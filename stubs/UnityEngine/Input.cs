@@ -11,7 +11,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_pendingUp = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
-        private static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
         internal static IEnumerable<KeyCode> KeysDownThisFrame => s_down;
 
         public static void SetKey(KeyCode key, bool down)
@@ -27,8 +26,6 @@ namespace UnityEngine
         }
 
         public static void SetMouseButton(int button, bool down) => SetKey(KeyCode.Mouse0 + button, down);
-
-        public static void SetAxis(string name, float value) => s_axes[name] = value;
 
         internal static void BeginFrame()
         {
@@ -60,10 +57,6 @@ namespace UnityEngine
 
         private static float ReadAxis(string axisName)
         {
-            if (s_axes.TryGetValue(axisName, out float v) && v != 0f)
-            {
-                return v;
-            }
             switch (axisName)
             {
                 case "Horizontal":
@@ -77,7 +70,6 @@ namespace UnityEngine
 
         public static void ResetInputAxes()
         {
-            s_axes.Clear();
             s_held.Clear();
             s_down.Clear();
             s_up.Clear();

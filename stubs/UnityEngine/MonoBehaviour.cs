@@ -28,8 +28,6 @@ namespace UnityEngine
             return Coroutines.Start(this, (IEnumerator)m.Invoke(this, args), methodName);
         }
 
-        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(routine);
-
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
 
         public void StopCoroutine(string methodName) => Coroutines.Stop(this, methodName);
@@ -41,10 +39,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Invokes.Add(this, methodName, time, repeatRate);
 
         public void CancelInvoke() => Invokes.Cancel(this, null);
-
-        public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
-
-        public bool IsInvoking() => Invokes.IsInvoking(this, null);
 
         public bool IsInvoking(string methodName) => Invokes.IsInvoking(this, methodName);
     }

@@ -14,12 +14,6 @@ namespace UnityEngine
 
         private static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
 
-        internal static void AddAssetType(Type type)
-        {
-            s_assetTypes.Add(type);
-            s_fields.Clear();
-        }
-
         private static bool IsAsset(Type t) => s_assetTypes.Contains(t) || t.IsArray && s_assetTypes.Contains(t.GetElementType());
 
         internal static void Fill(object target)

@@ -10,8 +10,6 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-
     [Serializable]
     public abstract class UnityEventBase
     {
@@ -48,8 +46,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
 
-        public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
-
         public void Invoke(T0 arg0)
         {
             foreach (Delegate d in _listeners.ToArray())
@@ -57,29 +53,6 @@ namespace UnityEngine.Events
                 try
                 {
                     ((UnityAction<T0>)d)(arg0);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => _listeners.Add(call);
-
-        public void RemoveListener(UnityAction<T0, T1> call) => _listeners.Remove(call);
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (Delegate d in _listeners.ToArray())
-            {
-                try
-                {
-                    ((UnityAction<T0, T1>)d)(arg0, arg1);
                 }
                 catch (Exception e)
                 {

@@ -26,7 +26,6 @@ namespace UnityEngine.Networking
             Success = 1,
             ConnectionError = 2,
             ProtocolError = 3,
-            DataProcessingError = 4,
         }
 
         private static HttpClient s_client;

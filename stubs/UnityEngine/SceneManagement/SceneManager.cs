@@ -15,8 +15,6 @@ namespace UnityEngine.SceneManagement
         internal int _handle;
 
         public string name => SceneManager.NameOf(_handle);
-
-        public int buildIndex => _handle - 1;
     }
 
     public static class SceneManager
