@@ -77,6 +77,7 @@ namespace Player
         public static void Hider(GameObject root)
         {
             root.tag = "Player";
+            root.layer = 9;
             var t = root.transform;
             var h = root.AddComponent<HiderEntity>();
             var cc = root.AddComponent<CharacterController>();
@@ -121,6 +122,7 @@ namespace Player
             items.sniperVisionProf = Scenes.Stage.Profile();
             items.Set("_playerCam", camera).Set("_cameraRig", rig.gameObject);
             items.Set("_IcicleObject", Prefabs.Icicle());
+            items.boobyTrap = Prefabs.BoobyTrap();
 
             h.playerSetup = setup;
             h.cameraController = rig.gameObject;
@@ -276,6 +278,12 @@ namespace Player
             items.cameraVol = volume;
             items.sniperVisionProf = Scenes.Stage.Profile();
             items.Set("_playerCam", camera).Set("_cameraRig", rig);
+            var effects = root.AddComponent<PlayerEffectsManager>();
+            effects.volume = volume;
+            items.playerEffectsManager = effects.Fill();
+            items.boobyTrap = Prefabs.BoobyTrap();
+            items.frostyBoyItem = Prefabs.FrostyBoy();
+            items.Set("_IcicleObject", Prefabs.Icicle());
             items.Fill();
 
             var hud = Go("SeekerHud", t, false);
@@ -302,6 +310,7 @@ namespace Player
         static void Crowd(NPCEntityController npc, NavMeshAgent agent)
         {
             var t = npc.transform;
+            npc.gameObject.layer = 8;
             npc.npcAgent = agent;
             npc.npcAnimator = npc.gameObject.AddComponent<Animator>();
             npc.npcOutline = npc.gameObject.AddComponent<Outline>();

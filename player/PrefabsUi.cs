@@ -28,7 +28,7 @@ namespace Player
         /// <summary>A scoreboard row (also the kick list's row): icon, name, score, state and a kick button.</summary>
         public static GameObject ScoreboardEntry()
         {
-            return Get("P_UI_ScoreboardEntry", root => UiRoot(root).AddComponent<UIScoreboardEntry>().Fill());
+            return Get("P_UI_ScoreboardEntry", root => UiRoot(root).AddComponent<UIScoreboardEntry>().Fill().kickButton.gameObject.SetActive(false));
         }
 
         /// <summary>The icicle a hider launches: it freezes the player it hits.</summary>
@@ -40,6 +40,22 @@ namespace Player
                 root.AddComponent<IcicleItem>().Fill();
                 var c = root.AddComponent<SphereCollider>();
                 c.isTrigger = true;
+            });
+        }
+
+        /// <summary>The freeze ray's projectile, flown to where the ray hit.</summary>
+        public static GameObject FrostyBoy()
+        {
+            return Get("P_FrostyBoy", root => root.AddComponent<LaunchableItem>());
+        }
+
+        /// <summary>The booby trap a hider places: it goes off when another player steps on it.</summary>
+        public static GameObject BoobyTrap()
+        {
+            return Get("P_BoobyTrap", root =>
+            {
+                root.AddComponent<ItemBoobyTrap>().Fill();
+                root.AddComponent<SphereCollider>().isTrigger = true;
             });
         }
 

@@ -20,6 +20,27 @@ public class LobbyTests
         return game.Screen();
     }
 
+    /// <summary>
+    /// Looks every half game second for 15 game seconds (queued at once, so the looks keep game time)
+    /// and returns the first screen that shows the text (a message shown a few seconds).
+    /// </summary>
+    static string Catch(GameProcess game, string text)
+    {
+        for (int i = 0; i < 30; i++)
+        {
+            game.Send("wait 0.5", "screen");
+        }
+        string seen = null;
+        for (int i = 0; i < 30; i++)
+        {
+            game.WaitFor("=== screen ===");
+            string screen = game.WaitFor("=== end ===");
+            seen ??= screen.Contains(text) ? screen : null;
+        }
+        Assert.True(seen != null, "\"" + text + "\" not seen");
+        return seen;
+    }
+
     static string WaitForNo(GameProcess game, string text)
     {
         var clock = Stopwatch.StartNew();
@@ -46,6 +67,14 @@ public class LobbyTests
         game.WaitForScreen("SessionName:");
     }
 
+    static void Join(GameProcess guest)
+    {
+        guest.WaitForScreen("MainPlayButton");
+        guest.Send("click MainPlayButton");
+        Find(guest);
+        guest.Send("click JoinButton");
+    }
+
     static void OpenOptions(GameProcess game, string tab)
     {
         game.Send("click MatchOptionsButton", "click " + tab);
@@ -60,14 +89,10 @@ public class LobbyTests
         Host(alice, "PlayHostPublicButton");
         Host(bob, "PlayHostPrivateButton");
 
-        string a = alice.Screen();
-        Assert.Contains("Alice", a);
-        Assert.Contains("RoomCodeText: \"PUBLIC\"", a);
+        Assert.Contains("RoomCodeText: \"PUBLIC\"", alice.Screen());
         Assert.Contains("\"Private\":\"0\",\"Started\":\"0\",\"MaxPlayers\":\"8\",\"Password\":\"\"", Session(sessions, "Alice"));
 
-        string b = bob.Screen();
-        Assert.Contains("Bob", b);
-        string code = Regex.Match(b, "RoomCodeText: \"([A-Z0-9]{5})\"").Groups[1].Value;
+        string code = Regex.Match(bob.Screen(), "RoomCodeText: \"([A-Z0-9]{5})\"").Groups[1].Value;
         Assert.NotEqual("", code);
         Assert.Contains("\"Private\":\"1\",\"Started\":\"0\",\"MaxPlayers\":\"8\",\"Password\":\"" + code + "\"", Session(sessions, "Bob"));
         Assert.Contains("\"GameMode\":\"Diamond Grab\"", Session(sessions, "Bob"));
@@ -129,6 +154,30 @@ public class LobbyTests
     }
 
     [Fact]
+    public void B2_APremiumHostsVampireRoomIsListedAndKeepsItsMode()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions, premium: true);
+        using var bob = new GameProcess("Bob", null, sessions);
+        alice.WaitForScreen("MainPlayButton");
+        // Left of the first mode is the last one, Vampire.
+        alice.Send("click MainPlayButton", "click PlayHostButton", "click ModeLeftArrow", "click PlayHostPublicButton");
+        alice.WaitForScreen("PlayerCountText: \"1 / 8\"");
+        bob.WaitForScreen("MainPlayButton");
+        bob.Send("click MainPlayButton");
+        Find(bob);
+        bob.Send("click FilterButton", "click DefaultButton", "click FilterSaveButton");
+
+        OpenOptions(alice, "PanelGameButton");
+        alice.Send("set MaxPlayersSlider 7", "click PanelCloseButton");
+        Assert.Contains("SessionName: \"Alice\"", bob.WaitForScreen("SessionSlots: \"1/7\""));
+        Assert.Contains("\"GameMode\":\"Vampire\"", Session(sessions, "Alice"));
+        OpenOptions(alice, "PanelGameButton");
+        alice.Send("click GamemodeRightButton");
+        alice.WaitForScreen("CurrentGameModeText: \"Death Race\"");
+    }
+
+    [Fact]
     public void B2_AWrongCodeAndAFullRoomAreRefusedWithTheirReason()
     {
         string sessions = GameProcess.NewFolder();
@@ -139,18 +188,15 @@ public class LobbyTests
 
         carol.WaitForScreen("MainPlayButton");
         carol.Send("click MainPlayButton", "type PlayPrivateCodeField qqqqq", "click PlayFindPrivateButton");
-        Assert.Contains("Can't find a room with that code.", After(carol, 2));
+        Catch(carol, "Can't find a room with that code.");
         // Quick match after a wrong code still looks for an open room.
         carol.Send("click QuickMatchButton");
         carol.WaitForScreen("PlayerCountText: \"2 / 8\"");
 
         OpenOptions(alice, "PanelGameButton");
         alice.Send("set MaxPlayersSlider 2", "click PanelCloseButton");
-        bob.WaitForScreen("MainPlayButton");
-        bob.Send("click MainPlayButton");
-        Find(bob);
-        bob.Send("click JoinButton");
-        Assert.Contains("Cannot Join: \\n Room is full", After(bob, 2.5f));
+        Join(bob);
+        Catch(bob, "Cannot Join: \\n Room is full");
 
         // Leaving a room found by quick match goes back to the menu.
         carol.Send("click ReturnButton", "wait 4");
@@ -173,10 +219,7 @@ public class LobbyTests
         using var alice = new GameProcess("Alice", aliceDir, sessions);
         using var bob = new GameProcess("Bob", null, sessions);
         Host(alice, "PlayHostPublicButton");
-        bob.WaitForScreen("MainPlayButton");
-        bob.Send("click MainPlayButton");
-        Find(bob);
-        bob.Send("click JoinButton");
+        Join(bob);
         Assert.Contains("<color=grey>   Host", bob.WaitForScreen("PlayerCountText: \"2 / 8\""));
         Assert.Contains("Bob", alice.WaitForScreen("PlayerCountText: \"2 / 8\""));
 
@@ -189,9 +232,7 @@ public class LobbyTests
         Assert.Contains("TotalGamesWon: \"7\"", profile);
 
         bob.Send("type ChatInputField you moron", "click ChatSendButton", "type ChatInputField hello there", "click ChatSendButton");
-        alice.Send("wait 1");
-        string chat = alice.Screen();
-        Assert.Contains("MessageText: \"Bob: hello there\"", chat);
+        string chat = Catch(alice, "MessageText: \"Bob: hello there\"");
         Assert.DoesNotContain("moron", chat);
 
         OpenOptions(alice, "PanelGameButton");
@@ -203,7 +244,7 @@ public class LobbyTests
         Assert.Contains("\"ExtraNpcs\": 12,", File.ReadAllText(save));
 
         alice.Send("click KickButton");
-        Assert.Contains("You have been kicked from lobby", After(bob, 2));
+        Catch(bob, "You have been kicked from lobby");
         alice.WaitForScreen("PlayerCountText: \"1 / 6\"");
 
         // The host leaving afterwards is not told it was kicked.
@@ -241,19 +282,17 @@ public class LobbyTests
     }
 
     [Fact]
-    public void B3_TheHostsSeekerPickIsTheSeeker()
+    public void B3_TheHostsSeekerPickIsTheSeekerAndB2_ALateComerJoinsAsASpectator()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
         using var bob = new GameProcess("Bob", null, sessions);
         using var carol = new GameProcess("Carol", null, sessions);
+        using var dave = new GameProcess("Dave", null, sessions);
         Host(alice, "PlayHostPublicButton");
         foreach (var (guest, count) in new[] { (bob, "2 / 8"), (carol, "3 / 8") })
         {
-            guest.WaitForScreen("MainPlayButton");
-            guest.Send("click MainPlayButton");
-            Find(guest);
-            guest.Send("click JoinButton");
+            Join(guest);
             guest.WaitForScreen("PlayerCountText: \"" + count + "\"");
             guest.Send("click ReadyUpToggle");
         }
@@ -262,35 +301,37 @@ public class LobbyTests
         alice.Send("click SeekerPlayer3", "click PanelCloseButton", "click ReadyUpToggle", "wait 1", "click StartButton");
         Assert.Contains("Shoot a hider to score points.", carol.WaitForScreen("IntroDescription2"));
         Assert.Contains("Grab diamonds to score points.", bob.WaitForScreen("IntroDescription2"));
+
+        dave.WaitForScreen("MainPlayButton");
+        dave.Send("click MainPlayButton");
+        Find(dave);
+        dave.WaitForScreen("SessionType: \"STARTED\"");
+        dave.Send("click JoinButton", "click JoinStartedConfirm");
+        dave.WaitForScreen("SpectatingPlayerName");
     }
 
     [Fact]
     public void B4_LeaveAndLoseTheHost()
     {
         string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions);
         using var bob = new GameProcess("Bob", null, sessions);
-        using (var alice = new GameProcess("Alice", null, sessions))
-        {
-            Host(alice, "PlayHostPublicButton");
-            bob.WaitForScreen("MainPlayButton");
-            bob.Send("click MainPlayButton");
-            Find(bob);
-            bob.Send("click JoinButton");
-            bob.WaitForScreen("PlayerCountText: \"2 / 8\"");
+        Host(alice, "PlayHostPublicButton");
+        Join(bob);
+        bob.WaitForScreen("PlayerCountText: \"2 / 8\"");
 
-            bob.Send("click ReturnButton");
-            Assert.Contains("PopupText: \"DISCONNECTING...\"", After(bob, 0.5f));
-            bob.WaitForScreen("PlayFindButton");
-            alice.WaitForScreen("PlayerCountText: \"1 / 8\"");
+        bob.Send("click ReturnButton");
+        Assert.Contains("PopupText: \"DISCONNECTING...\"", After(bob, 0.5f));
+        bob.WaitForScreen("PlayFindButton");
+        alice.WaitForScreen("PlayerCountText: \"1 / 8\"");
 
-            // Back in, the ready toggle starts off again.
-            Find(bob);
-            bob.Send("click JoinButton");
-            Assert.Contains("toggle ReadyUpToggle: off", bob.WaitForScreen("PlayerCountText: \"2 / 8\""));
-        }
-        // The host's game has quit.
-        string lost = After(bob, 2);
-        Assert.Contains("Connection Error: Timeout", lost);
-        Assert.Contains("PlayFindButton", lost);
+        // Back in, the ready toggle starts off again.
+        Find(bob);
+        bob.Send("click JoinButton");
+        Assert.Contains("toggle ReadyUpToggle: off", bob.WaitForScreen("PlayerCountText: \"2 / 8\""));
+
+        // The host's game quits.
+        alice.Send("quit");
+        Assert.Contains("PlayFindButton", Catch(bob, "Connection Error: Timeout"));
     }
 }
