@@ -96,7 +96,7 @@ namespace Player
                 case "debug":
                     foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name.Contains(rest)))
                     {
-                        Console.WriteLine("debug " + t.gameObject.name + " active=" + t.gameObject.activeInHierarchy + " parent=" + (t.parent ? t.parent.name : "-"));
+                        Console.WriteLine("debug " + t.gameObject.name + " active=" + t.gameObject.activeInHierarchy + " parent=" + (t.parent ? t.parent.name : "-") + " pos=" + t.position);
                     }
                     break;
                 case "quit":

@@ -141,7 +141,15 @@ namespace Player
             h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links);
             h.gooseAction = Action<GooseAttack>("GooseAction", t, links);
             h.breadAction = Action<BreadAction>("BreadAction", t, links);
-            h.scavHitDetector = Add<ScavengersHitBehavior>("ScavHitDetector", t).Fill();
+            h.scavHitDetector = root.AddComponent<ScavengersHitBehavior>();
+            h.scavHitDetector.myLocalWeaponCollider = Melee(h.scavengersAction);
+            h.scavengersAction._fruitCollectedDisplay = Add<UIScavengersHiderFruitCollected>("FruitCollectedDisplay", hud.transform).Fill();
+            foreach (var icon in h.scavengersAction._fruitCollectedDisplay.GetComponentsInChildren<Image>(true))
+            {
+                icon.gameObject.AddComponent<Animator>();
+            }
+            h.pointsDescriptionDisplay = Add<UIPointInfoDisplay>("PointsDescriptionDisplay", hud.transform, false).Fill().gameObject;
+            h.scoreTextEffectPrefab = Prefabs.Get("ScoreTextEffect", r => Add<UIPointsPopup>("PointsPopup", r.transform).Fill());
             h.Set("_localHeadHunter", h.headHuntersAction);
             items.hiderAssassinAction = h.assassinModeAction;
             h.outline = root.AddComponent<Outline>();
@@ -154,6 +162,20 @@ namespace Player
             items.Fill();
             move.Fill();
             effects.Fill();
+        }
+
+        /// <summary>A mode action that meets triggers (trees, pickups), and its melee weapon: a trigger in front, shown while swinging.</summary>
+        static Collider Melee(Component action)
+        {
+            action.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+            var weapon = (GameObject)action.Get("meleeWeapon");
+            weapon.tag = "MeleeWeapon";
+            weapon.transform.localPosition = new Vector3(0, 1, 1);
+            var box = weapon.AddComponent<BoxCollider>();
+            box.size = new Vector3(1, 2, 1.5f);
+            box.isTrigger = true;
+            weapon.SetActive(false);
+            return box;
         }
 
         public static void Seeker(GameObject root)
@@ -247,7 +269,7 @@ namespace Player
             var shirts = Go("ShirtTypes", npc.visualBody.transform).transform;
             npc.playerHairTypes = Wear("Hair", hair, Scenes.Stage.ClothesCount).ConvertAll(g => g.transform);
             npc.playerShirtTypes = Wear("Shirt", shirts, Scenes.Stage.ClothesCount).ConvertAll(g => g.transform);
-            npc.scavHitBehavior = Add<ScavengersHitBehavior>("ScavHitBehavior", t).Fill();
+            npc.scavHitBehavior = npc.gameObject.AddComponent<ScavengersHitBehavior>();
             npc.Set("pauseTimeMin", 1f).Set("pauseTimemax", 4f);
             npc.Fill();
             var box = npc.gameObject.AddComponent<CapsuleCollider>();
