@@ -149,7 +149,7 @@ namespace Player
                 icon.gameObject.AddComponent<Animator>();
             }
             h.pointsDescriptionDisplay = Add<UIPointInfoDisplay>("PointsDescriptionDisplay", hud.transform, false).Fill().gameObject;
-            h.scoreTextEffectPrefab = Prefabs.Get("ScoreTextEffect", r => Add<UIPointsPopup>("PointsPopup", r.transform).Fill());
+            h.scoreTextEffectPrefab = PointsPopup();
             h.Set("_localHeadHunter", h.headHuntersAction);
             items.hiderAssassinAction = h.assassinModeAction;
             h.outline = root.AddComponent<Outline>();
@@ -164,13 +164,18 @@ namespace Player
             effects.Fill();
         }
 
+        static GameObject PointsPopup()
+        {
+            return Prefabs.Get("PointsPopup", r => r.AddComponent<UIPointsPopup>().Fill());
+        }
+
         /// <summary>A mode action that meets triggers (trees, pickups), and its melee weapon: a trigger in front, shown while swinging.</summary>
         static Collider Melee(Component action)
         {
             action.gameObject.AddComponent<SphereCollider>().isTrigger = true;
             var weapon = (GameObject)action.Get("meleeWeapon");
             weapon.tag = "MeleeWeapon";
-            weapon.transform.localPosition = new Vector3(0, 1, 1);
+            weapon.transform.localPosition = new Vector3(0, 0, 1);
             var box = weapon.AddComponent<BoxCollider>();
             box.size = new Vector3(1, 2, 1.5f);
             box.isTrigger = true;
@@ -271,8 +276,9 @@ namespace Player
             npc.playerShirtTypes = Wear("Shirt", shirts, Scenes.Stage.ClothesCount).ConvertAll(g => g.transform);
             npc.scavHitBehavior = npc.gameObject.AddComponent<ScavengersHitBehavior>();
             npc.Set("pauseTimeMin", 1f).Set("pauseTimemax", 4f);
+            npc.Set("scoreTextEffect", PointsPopup());
             npc.Fill();
-            var box = npc.gameObject.AddComponent<CapsuleCollider>();
+            var box = npc.gameObject.AddComponent<BoxCollider>();
         }
 
         public static void Noble(GameObject root, bool king)

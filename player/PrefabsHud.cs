@@ -22,6 +22,7 @@ namespace Player
         {
             return Get(name, root =>
             {
+                root.AddComponent<RectTransform>();
                 var n = root.AddComponent<UINotification>();
                 n.Fill();
             });
