@@ -243,12 +243,13 @@ namespace Player
         }
 
         /// <summary>
-        /// Turns the local seeker's scope (its look angles) to face the named object, or else the
-        /// main camera.
+        /// Turns the local seeker's scope (its look angles), or else the local hider's camera, or else
+        /// the main camera, to face the named object or the hider of the named player.
         /// </summary>
         static void Aim(string name)
         {
-            var target = UnityEngine.Object.FindObjectsOfType<Transform>().LastOrDefault(t => t.gameObject.name == name && t.gameObject.activeInHierarchy);
+            var target = UnityEngine.Object.FindObjectsOfType<Transform>().LastOrDefault(t => t.gameObject.name == name && t.gameObject.activeInHierarchy)
+                ?? UnityEngine.Object.FindObjectsOfType<InPlainSight.Entity.HiderEntity>().FirstOrDefault(h => h.entity.IsAttached && h.state.PlayerName == name)?.transform;
             if (target == null)
             {
                 Missing("object", name);
@@ -265,6 +266,23 @@ namespace Player
                 float y = e.y > 180 ? e.y - 360 : e.y;
                 seeker.Set("xRotation", x).Set("yRotation", y);
                 cam.localRotation = Quaternion.Euler(x, y, 0);
+                return;
+            }
+            var rig = UnityEngine.Object.FindObjectsOfType<InPlainSight.Entity.PlayerCameraController>().FirstOrDefault(r => r.isActiveAndEnabled && r.playerCamera != null);
+            if (rig != null)
+            {
+                // A hider's camera orbits its pivot: find the yaw and pitch whose ray from the
+                // camera meets the upper half of the target's body.
+                var body = target.GetComponent<Collider>();
+                var at = body != null ? body.bounds.center + Vector3.up * body.bounds.extents.y * 0.5f : target.position;
+                float pitch = 0, yaw = 0;
+                for (int i = 0; i < 8; i++)
+                {
+                    var d = at - (rig.cameraPivot.position + Quaternion.Euler(pitch, yaw, 0) * rig.playerCamera.transform.localPosition);
+                    yaw = MathF.Atan2(d.x, d.z) * 180 / MathF.PI;
+                    pitch = -MathF.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * 180 / MathF.PI;
+                }
+                rig.Set("m_rotationVector", new Vector2(pitch, yaw));
                 return;
             }
             var camera = Camera.main;

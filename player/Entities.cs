@@ -57,6 +57,7 @@ namespace Player
         public static void Hider(GameObject root)
         {
             root.tag = "Player";
+            root.layer = 9;
             var t = root.transform;
             var h = root.AddComponent<HiderEntity>();
             var cc = root.AddComponent<CharacterController>();
@@ -148,6 +149,15 @@ namespace Player
             {
                 icon.gameObject.AddComponent<Animator>();
             }
+            h.headHuntersAction.hitBehavior = h.scavHitDetector;
+            h.headHuntersAction.weaponCollider = Melee(h.headHuntersAction);
+            h.headHuntersAction.gun.AddComponent<Animator>();
+            var sheriffUi = h.headHuntersAction.sheriffUI.transform;
+            h.headHuntersAction.shotIcons = new[] { Add<Image>("SheriffShotIcon0", sheriffUi), Add<Image>("SheriffShotIcon1", sheriffUi) };
+            foreach (var icon in h.headHuntersAction.shotIcons)
+            {
+                icon.gameObject.AddComponent<Animator>();
+            }
             h.pointsDescriptionDisplay = Add<UIPointInfoDisplay>("PointsDescriptionDisplay", hud.transform, false).Fill().gameObject;
             h.scoreTextEffectPrefab = PointsPopup();
             h.Set("_localHeadHunter", h.headHuntersAction);
@@ -217,6 +227,8 @@ namespace Player
             s.aimBeam = Go("AimBeam", t, false);
             s.headHuntersBehavior = root.AddComponent<WatcherHeadHuntersBehavior>();
             s.headHuntersBehavior.enabled = false;
+            s.headHuntersBehavior.myItemAction = items;
+            s.headHuntersBehavior.Fill();
             s.Fill();
 
             move.playerInputManager = input;
@@ -251,12 +263,16 @@ namespace Player
             setup.localGameObjects = new[] { input.gameObject, rig, ammo.gameObject };
             setup.localBehaviours = new Behaviour[] { move, shoot, items };
             listener.behavioursToToggle = new Behaviour[] { move, shoot };
+            // Off until the owner's round starts, so copies of other players' seekers take no input.
+            move.enabled = false;
+            shoot.enabled = false;
             listener.objectsToTurnOff = new GameObject[0];
         }
 
         public static void Npc(GameObject root, bool assassins)
         {
             root.tag = "NPC";
+            root.layer = 9;
             var agent = root.AddComponent<NavMeshAgent>();
             agent.speed = 1.5f;
             NPCEntityController npc = assassins ? root.AddComponent<NPCAssassinsController>() : root.AddComponent<NPCEntityController>();
