@@ -152,6 +152,9 @@ namespace Player
             h.headHuntersAction.hitBehavior = h.scavHitDetector;
             h.headHuntersAction.weaponCollider = Melee(h.headHuntersAction);
             h.headHuntersAction.gun.AddComponent<Animator>();
+            h.headHuntersAction.respawnCountdownText = Text("RespawnCountdownText", h.headHuntersAction.respawnTimerDisplay.transform);
+            h.headHuntersAction.respawnTimerDisplay.SetActive(false);
+            h.headHuntersAction.sheriffUI.SetActive(false);
             var sheriffUi = h.headHuntersAction.sheriffUI.transform;
             h.headHuntersAction.shotIcons = new[] { Add<Image>("SheriffShotIcon0", sheriffUi), Add<Image>("SheriffShotIcon1", sheriffUi) };
             foreach (var icon in h.headHuntersAction.shotIcons)
