@@ -94,9 +94,9 @@ namespace Player
                     Console.WriteLine("=== end ===");
                     break;
                 case "debug":
-                    foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name.Contains(rest)))
+                    foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.gameObject.name.Contains(rest)))
                     {
-                        Console.WriteLine("debug " + t.gameObject.name + " active=" + t.gameObject.activeInHierarchy + " parent=" + (t.parent ? t.parent.name : "-") + " pos=" + t.position);
+                        Console.WriteLine("debug " + t.gameObject.name + " active=" + t.gameObject.activeInHierarchy + " parent=" + (t.parent ? t.parent.name : "-") + " at=" + t.position);
                     }
                     break;
                 case "quit":
@@ -243,19 +243,21 @@ namespace Player
         }
 
         /// <summary>
-        /// Turns the local seeker's scope (its look angles), or else the local hider's camera, or else
-        /// the main camera, to face the named object or the hider of the named player.
+        /// Turns the local seeker's scope (its look angles) to face the named object, or the local
+        /// hider's camera rig to the nearest such object but itself, or else the main camera.
         /// </summary>
-        static void Aim(string name)
+        static void Aim(string rest)
         {
-            var target = UnityEngine.Object.FindObjectsOfType<Transform>().LastOrDefault(t => t.gameObject.name == name && t.gameObject.activeInHierarchy)
-                ?? UnityEngine.Object.FindObjectsOfType<InPlainSight.Entity.HiderEntity>().FirstOrDefault(h => h.entity.IsAttached && h.state.PlayerName == name)?.transform;
+            // "aim NAME LABEL" picks the NAME object that carries a text reading LABEL (e.g. a hider's name tag).
+            var (name, label) = Split(rest);
+            var target = UnityEngine.Object.FindObjectsOfType<Transform>().LastOrDefault(t => t.gameObject.name == name && t.gameObject.activeInHierarchy
+                && (label.Length == 0 || t.GetComponentsInChildren<TMP_Text>(true).Any(x => x.text == label)));
             if (target == null)
             {
                 Missing("object", name);
                 return;
             }
-            var seeker = UnityEngine.Object.FindObjectsOfType<InPlainSight.Entity.WatcherShootingController>().FirstOrDefault(w => w.enabled && w.playerCam != null);
+            var seeker = UnityEngine.Object.FindObjectsOfType<InPlainSight.Entity.WatcherShootingController>().FirstOrDefault(w => w.enabled && w.playerCam != null && w.playerCam.gameObject.activeInHierarchy);
             if (seeker != null)
             {
                 var cam = seeker.playerCam.transform;
@@ -268,21 +270,16 @@ namespace Player
                 cam.localRotation = Quaternion.Euler(x, y, 0);
                 return;
             }
-            var rig = UnityEngine.Object.FindObjectsOfType<InPlainSight.Entity.PlayerCameraController>().FirstOrDefault(r => r.isActiveAndEnabled && r.playerCamera != null);
-            if (rig != null)
+            var hider = UnityEngine.Object.FindObjectsOfType<InPlainSight.Entity.PlayerCameraController>().FirstOrDefault(c => c.enabled && c.gameObject.activeInHierarchy);
+            if (hider != null)
             {
-                // A hider's camera orbits its pivot: find the yaw and pitch whose ray from the
-                // camera meets the upper half of the target's body.
-                var body = target.GetComponent<Collider>();
-                var at = body != null ? body.bounds.center + Vector3.up * body.bounds.extents.y * 0.5f : target.position;
-                float pitch = 0, yaw = 0;
-                for (int i = 0; i < 8; i++)
-                {
-                    var d = at - (rig.cameraPivot.position + Quaternion.Euler(pitch, yaw, 0) * rig.playerCamera.transform.localPosition);
-                    yaw = MathF.Atan2(d.x, d.z) * 180 / MathF.PI;
-                    pitch = -MathF.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * 180 / MathF.PI;
-                }
-                rig.Set("m_rotationVector", new Vector2(pitch, yaw));
+                var rig = hider.cameraRig.position;
+                target = label.Length > 0 ? target : UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name == name && t.gameObject.activeInHierarchy
+                    && t.GetComponent<InPlainSight.Entity.PlayerMovementController>()?.cameraPrefab != hider.gameObject).OrderBy(t => (t.position - rig).sqrMagnitude).FirstOrDefault() ?? target;
+                var d = target.position - rig;
+                var look = target.position - hider.playerCamera.transform.position;
+                float pitch = (float)(-Math.Atan2(look.y, Math.Sqrt(look.x * look.x + look.z * look.z)) * 180 / Math.PI);
+                hider.Set("m_rotationVector", new Vector2(pitch, (float)(Math.Atan2(d.x, d.z) * 180 / Math.PI)));
                 return;
             }
             var camera = Camera.main;

@@ -41,6 +41,17 @@ namespace Player
             return menu;
         }
 
+        /// <summary>The HUD's item slot: icon, cooldown and the use key.</summary>
+        static void ItemDisplay(Transform parent, PlayerItemAction items)
+        {
+            var d = Add<UIItemDisplay>("ItemDisplay", parent);
+            d.itemIcon = Add<Image>("ItemIcon", d.transform);
+            d.cooldownBar = Add<Image>("ItemCooldownBar", d.transform);
+            d.itemActionKeyDisplay = Text("ItemActionKeyDisplay", d.transform);
+            d.itemIconAnimator = d.gameObject.AddComponent<Animator>();
+            d.playerItemAction = items;
+        }
+
         static (Camera Camera, PostProcessVolume Volume) PlayerCamera(Transform parent)
         {
             var camera = Add<Camera>("PlayerCamera", parent);
@@ -49,9 +60,18 @@ namespace Player
             return (camera, volume);
         }
 
-        static T Action<T>(string name, Transform parent, object[] links) where T : Component
+        static T Action<T>(string name, Transform parent, object[] links, float reach = 0) where T : Component
         {
-            return Add<T>(name, parent, false).Link(links).Fill();
+            var action = Add<T>(name, parent, false).Link(links).Fill();
+            if (reach > 0)
+            {
+                // The action's own trigger meets the mode's pickups, nobles and jail; raycasts pass it.
+                action.gameObject.layer = 2;
+                var sphere = action.gameObject.AddComponent<SphereCollider>();
+                sphere.isTrigger = true;
+                sphere.radius = reach;
+            }
+            return action;
         }
 
         public static void Hider(GameObject root)
@@ -116,44 +136,56 @@ namespace Player
             h.playerMouths = Prefabs.Mouths(h.playerModel.transform);
             h.itemSelectMenu = ItemMenu(t, PlayerItemAction.PlayerType.Hider);
             h.statusIcon = Go("StatusIcon", t, false);
+            var info = Add<UIPointInfoDisplay>("PointsDescriptionDisplay", t, false);
+            info.textDisplay = Text("PointsDescriptionText", info.transform);
+            h.pointsDescriptionDisplay = info.gameObject;
             h.hiderPlayerInfoDisplay = Go("HiderPlayerInfoDisplay", t, false);
             Add<TMPro.TextMeshPro>("HiderNameTag", h.hiderPlayerInfoDisplay.transform);
-            h.actionPrompt = Go("ActionPrompt", t, false);
+            h.actionPrompt = Text("ActionPrompt", t).gameObject;
+            h.actionPrompt.SetActive(false);
             var icons = new Image[10];
-            var hud = Go("HiderHud", t);
+            var hud = Go("HiderHud", t, false);
             hud.AddComponent<Canvas>();
+            ItemDisplay(hud.transform, items);
             for (int i = 0; i < icons.Length; i++)
             {
                 icons[i] = Add<Image>("ShotIcon" + i, hud.transform, false);
             }
             var prompt = Text("ActionPromptText", hud.transform);
             prompt.gameObject.SetActive(false);
-            object[] links =
-            {
-                move, input, camera, volume, rig, root.GetComponent<Photon.Bolt.BoltEntity>(), items, anim.myAnimator, prompt,
-                ("cameraRig", (object)rig.gameObject), ("parentPosition", t), ("shotIcons", icons), ("deadProf", Scenes.Stage.Profile()),
-                ("invisibleProf", Scenes.Stage.Profile()), ("playerAnim", anim.myAnimator), ("graphics", h.playerModel), ("parentHolder", root),
-            };
-            h.diamondGrabAction = Action<HiderDiamondGrabAction>("DiamondGrabAction", t, links);
-            h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t, links);
-            h.deathRaceModeAction = Action<HiderDeathRaceAction>("DeathRaceAction", t, links);
-            h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t, links);
-            h.scavengersAction = Action<HiderScavengersAction>("ScavengersAction", t, links);
-            h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links);
-            h.gooseAction = Action<GooseAttack>("GooseAction", t, links);
-            h.breadAction = Action<BreadAction>("BreadAction", t, links);
-            h.scavHitDetector = root.AddComponent<ScavengersHitBehavior>();
-            h.scavHitDetector.myLocalWeaponCollider = Melee(h.scavengersAction);
-            h.scavengersAction._fruitCollectedDisplay = Add<UIScavengersHiderFruitCollected>("FruitCollectedDisplay", hud.transform).Fill();
-            foreach (var icon in h.scavengersAction._fruitCollectedDisplay.GetComponentsInChildren<Image>(true))
+            var fruit = Add<UIScavengersHiderFruitCollected>("FruitCollectedDisplay", hud.transform).Fill();
+            foreach (var icon in fruit.GetComponentsInChildren<Image>(true))
             {
                 icon.gameObject.AddComponent<Animator>();
             }
-            h.headHuntersAction.hitBehavior = h.scavHitDetector;
-            h.headHuntersAction.weaponCollider = Melee(h.headHuntersAction);
-            h.headHuntersAction.gun.AddComponent<Animator>();
-            h.headHuntersAction.respawnCountdownText = Text("RespawnCountdownText", h.headHuntersAction.respawnTimerDisplay.transform);
-            h.headHuntersAction.respawnTimerDisplay.SetActive(false);
+            // The hit box is the player's own (its trigger reads the HiderEntity beside it); the
+            // weapon swings in front of the body.
+            h.scavHitDetector = root.AddComponent<ScavengersHitBehavior>();
+            var weapon = Go("MeleeWeapon", t, false);
+            weapon.transform.localPosition = new Vector3(0, 0, 1);
+            weapon.tag = "MeleeWeapon";
+            var weaponCollider = weapon.AddComponent<BoxCollider>();
+            weaponCollider.size = new Vector3(1, 2, 1.5f);
+            weaponCollider.isTrigger = true;
+            var gun = Go("SheriffGun", t, false);
+            gun.AddComponent<Animator>();
+            var respawn = Go("RespawnTimerDisplay", hud.transform, false);
+            var countdown = Text("RespawnCountdownText", respawn.transform);
+            object[] links =
+            {
+                fruit, h.scavHitDetector, weaponCollider, ("meleeWeapon", (object)weapon), ("gun", gun),
+                move, input, camera, volume, rig, root.GetComponent<Photon.Bolt.BoltEntity>(), items, anim.myAnimator, prompt,
+                ("cameraRig", (object)rig.gameObject), ("parentPosition", t), ("shotIcons", icons), ("deadProf", Scenes.Stage.Profile()),
+                ("invisibleProf", Scenes.Stage.Profile()), ("playerAnim", anim.myAnimator), ("graphics", h.playerModel), ("parentHolder", root),
+                ("respawnTimerDisplay", respawn), ("respawnCountdownText", countdown),
+            };
+            h.diamondGrabAction = Action<HiderDiamondGrabAction>("DiamondGrabAction", t, links, 1);
+            h.assassinModeAction = Action<HiderAssassinsAction>("AssassinsAction", t, links, 1);
+            h.deathRaceModeAction = Action<HiderDeathRaceAction>("DeathRaceAction", t, links);
+            h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t, links, 1);
+            ((Image)h.killTheKingAction.Get("_stabKnifeIcon")).gameObject.AddComponent<Animator>();
+            h.scavengersAction = Action<HiderScavengersAction>("ScavengersAction", t, links, 1);
+            h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links, 1);
             h.headHuntersAction.sheriffUI.SetActive(false);
             var sheriffUi = h.headHuntersAction.sheriffUI.transform;
             h.headHuntersAction.shotIcons = new[] { Add<Image>("SheriffShotIcon0", sheriffUi), Add<Image>("SheriffShotIcon1", sheriffUi) };
@@ -161,39 +193,30 @@ namespace Player
             {
                 icon.gameObject.AddComponent<Animator>();
             }
-            h.pointsDescriptionDisplay = Add<UIPointInfoDisplay>("PointsDescriptionDisplay", hud.transform, false).Fill().gameObject;
-            h.scoreTextEffectPrefab = PointsPopup();
+            h.gooseAction = Action<GooseAttack>("GooseAction", t, links);
+            h.breadAction = Action<BreadAction>("BreadAction", t, links);
+            // A bread player is bitten through this box (a goose's trigger looks for the tag).
+            h.breadAction.gameObject.tag = "Bread";
+            var crust = h.breadAction.gameObject.AddComponent<BoxCollider>();
+            crust.isTrigger = true;
+            h.breadAction.gameObject.AddComponent<MeshRenderer>();
             h.Set("_localHeadHunter", h.headHuntersAction);
             items.hiderAssassinAction = h.assassinModeAction;
             h.outline = root.AddComponent<Outline>();
             h.Fill();
 
-            setup.localGameObjects = new[] { input.gameObject, rig.gameObject };
+            setup.localGameObjects = new[] { input.gameObject, rig.gameObject, hud };
             setup.localBehaviours = new Behaviour[] { move, items };
-            listener.behavioursToToggle = new Behaviour[] { move };
+            listener.behavioursToToggle = new Behaviour[] { move, items };
+            // Off on every copy: the owner's listener turns them on when the round starts.
+            move.enabled = false;
             listener.objectsToTurnOff = new GameObject[0];
             items.Fill();
             move.Fill();
             effects.Fill();
-        }
-
-        static GameObject PointsPopup()
-        {
-            return Prefabs.Get("PointsPopup", r => r.AddComponent<UIPointsPopup>().Fill());
-        }
-
-        /// <summary>A mode action that meets triggers (trees, pickups), and its melee weapon: a trigger in front, shown while swinging.</summary>
-        static Collider Melee(Component action)
-        {
-            action.gameObject.AddComponent<SphereCollider>().isTrigger = true;
-            var weapon = (GameObject)action.Get("meleeWeapon");
-            weapon.tag = "MeleeWeapon";
-            weapon.transform.localPosition = new Vector3(0, 0, 1);
-            var box = weapon.AddComponent<BoxCollider>();
-            box.size = new Vector3(1, 2, 1.5f);
-            box.isTrigger = true;
-            weapon.SetActive(false);
-            return box;
+            // Only the owner's copy moves and uses items: EntityListener turns them on at the round's start.
+            move.enabled = false;
+            items.enabled = false;
         }
 
         public static void Seeker(GameObject root)
@@ -231,6 +254,7 @@ namespace Player
             s.headHuntersBehavior = root.AddComponent<WatcherHeadHuntersBehavior>();
             s.headHuntersBehavior.enabled = false;
             s.headHuntersBehavior.myItemAction = items;
+            s.headHuntersBehavior.additionalItemUI = Go("SniperVisionUI", t, false);
             s.headHuntersBehavior.Fill();
             s.Fill();
 
@@ -250,12 +274,20 @@ namespace Player
             for (int i = 0; i < ammo.shotIcons.Length; i++)
             {
                 ammo.shotIcons[i] = Add<Image>("AmmoIcon" + i, ammo.transform, false);
+                ammo.shotIcons[i].gameObject.AddComponent<Animator>();
             }
             ammo.ammoAnimator = ammo.gameObject.AddComponent<Animator>();
             shoot.ammoManager = ammo;
             shoot.animator = root.AddComponent<Animator>();
             shoot.Set("aimBeam", s.aimBeam.AddComponent<LineRenderer>());
+            shoot.needToZoomDisplay = Go("NeedToZoomDisplay", rig.transform, false);
+            shoot.needToZoomDisplay.AddComponent<Animator>();
+            Text("NeedToZoomText", shoot.needToZoomDisplay.transform, "Zoom in to shoot");
+            shoot.zoomOverlay = Go("ZoomOverlay", rig.transform, false);
             shoot.Fill();
+            // Only the owner's copy moves and shoots: EntitySetup and EntityListener turn them on.
+            move.enabled = false;
+            shoot.enabled = false;
 
             items.myPlayerType = PlayerItemAction.PlayerType.Seeker;
             items.cameraVol = volume;
@@ -263,10 +295,13 @@ namespace Player
             items.Set("_playerCam", camera).Set("_cameraRig", rig);
             items.Fill();
 
-            setup.localGameObjects = new[] { input.gameObject, rig, ammo.gameObject };
+            var hud = Go("SeekerHud", t, false);
+            hud.AddComponent<Canvas>();
+            ItemDisplay(hud.transform, items);
+            setup.localGameObjects = new[] { input.gameObject, rig, ammo.gameObject, hud };
             setup.localBehaviours = new Behaviour[] { move, shoot, items };
-            listener.behavioursToToggle = new Behaviour[] { move, shoot };
-            // Off until the owner's round starts, so copies of other players' seekers take no input.
+            listener.behavioursToToggle = new Behaviour[] { move, shoot, items };
+            items.enabled = false;
             move.enabled = false;
             shoot.enabled = false;
             listener.objectsToTurnOff = new GameObject[0];
@@ -295,7 +330,6 @@ namespace Player
             npc.playerShirtTypes = Wear("Shirt", shirts, Scenes.Stage.ClothesCount).ConvertAll(g => g.transform);
             npc.scavHitBehavior = npc.gameObject.AddComponent<ScavengersHitBehavior>();
             npc.Set("pauseTimeMin", 1f).Set("pauseTimemax", 4f);
-            npc.Set("scoreTextEffect", PointsPopup());
             npc.Fill();
             var box = npc.gameObject.AddComponent<BoxCollider>();
         }
@@ -309,6 +343,7 @@ namespace Player
             n.health = king ? 5 : 3;
             n.hpNumberDisplay = Add<TMPro.TextMeshPro>("HpNumberDisplay", root.transform);
             n.Fill();
+            Crowd(root.AddComponent<NPCEntityController>(), agent);
             root.AddComponent<CapsuleCollider>().isTrigger = true;
         }
 
@@ -317,8 +352,18 @@ namespace Player
             root.tag = "NPC";
             var agent = root.AddComponent<NavMeshAgent>();
             var c = root.AddComponent<CelebritySetup>();
-            c.rings = new List<GameObject> { Go("Ring", root.transform) };
-            c.celebs = new List<GameObject> { Go("Celeb0", root.transform, false), Go("Celeb1", root.transform, false), Go("Celeb2", root.transform, false) };
+            c.rings = new List<GameObject>();
+            foreach (var (name, radius, outer) in new[] { ("InnerRing", 2f, false), ("OuterRing", 4f, true) })
+            {
+                var ring = Go(name, root.transform, false);
+                var area = ring.AddComponent<SphereCollider>();
+                area.radius = radius;
+                area.isTrigger = true;
+                ring.AddComponent<CelebrityRingController>().Set("_pointsPerSecond", outer ? 1 : 2).Set("_isOuterRing", outer).Fill();
+                c.rings.Add(ring);
+            }
+            // Two fixed celebrities and the manager's five random skins.
+            c.celebs = Wear("Celeb", root.transform, 7);
             Crowd(c, agent);
         }
 

@@ -4,11 +4,12 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 /// <summary>
-/// The second half of the game modes, each hosted by a premium player (the DLC licence is the
-/// test's own) and played by typed commands.
+/// The second half of the game modes, each hosted by a player who owns the premium DLC (the
+/// tests' PremiumHost) and played by typed commands.
 /// </summary>
 public class ModeTests2
 {
@@ -19,19 +20,15 @@ public class ModeTests2
     static List<GameProcess> Match(int mode, string[] options, params string[] names)
     {
         string sessions = GameProcess.NewFolder();
-        string dir = GameProcess.NewFolder();
-        ulong id = 76561190000000000UL + (ulong)names[0].Length * 1000 + names[0][0];
-        Directory.CreateDirectory(Path.Combine(dir, "steam"));
-        File.WriteAllText(Path.Combine(dir, "steam", id + "_dlc.txt"), "");
-        var games = new List<GameProcess> { new GameProcess(names[0], dir, sessions) };
+        var games = new List<GameProcess> { new GameProcess(names[0], null, sessions, premium: true) };
         games.AddRange(names.Skip(1).Select(n => new GameProcess(n, null, sessions)));
         var host = games[0];
         host.WaitForScreen("MainPlayButton");
         host.Send("click MainPlayButton", "click PlayHostButton");
         host.Send(Enumerable.Repeat("click ModeRightArrow", mode).ToArray());
         host.Send("click PlayHostPublicButton");
-        host.Send(options);
         host.WaitForScreen("StartButton");
+        host.Send(options);
         foreach (var guest in games.Skip(1))
         {
             guest.WaitForScreen("MainPlayButton");
@@ -52,8 +49,9 @@ public class ModeTests2
     static (float X, float Z) Position(GameProcess game, string name)
     {
         game.Send("debug " + name);
-        string line = game.WaitFor("debug " + name + " active=True");
-        var m = Regex.Match(line, @"pos=\(([-\d.]+), ([-\d.]+), ([-\d.]+)\)");
+        string seen = game.WaitFor("debug " + name + " active=True");
+        string line = seen.Substring(seen.LastIndexOf("debug " + name + " active=True", StringComparison.Ordinal));
+        var m = Regex.Match(line, @"at=\(([-\d.]+), ([-\d.]+), ([-\d.]+)\)");
         return (float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[3].Value, CultureInfo.InvariantCulture));
     }
 
@@ -65,28 +63,34 @@ public class ModeTests2
     static void WalkTo(GameProcess game, string action, float x, float z, float speed = 2.7f, bool fixedCamera = false)
     {
         var (px, pz) = Position(game, action);
-        void Hold(string key, float d)
-        {
-            float s = Math.Abs(d) / speed;
-            game.Send(string.Format(CultureInfo.InvariantCulture, "key {0} {1:0.00}", key, s + 0.05f),
-                string.Format(CultureInfo.InvariantCulture, "wait {0:0.00}", s + 0.4f));
-        }
-        if (Math.Abs(x - px) > 0.1f)
-        {
-            Hold(fixedCamera ? (x > px ? "S" : "W") : (x > px ? "D" : "A"), x - px);
-        }
-        if (Math.Abs(z - pz) > 0.1f)
-        {
-            Hold(fixedCamera ? (z > pz ? "D" : "A") : (z > pz ? "W" : "S"), z - pz);
-        }
+        game.Send(Walk(fixedCamera ? "S" : "D", x - px, speed), Walk(fixedCamera ? "D" : "W", z - pz, speed));
     }
 
-    /// <summary>Walks up to a player, stopping short on the side it comes from, so it ends facing them.</summary>
+    /// <summary>Holds a movement key for as long as walking d takes, and waits until the walk is done.</summary>
+    static string Walk(string key, float d, float speed = 2.7f)
+    {
+        if (d < 0)
+        {
+            key = key == "D" ? "A" : key == "A" ? "D" : key == "W" ? "S" : "W";
+        }
+        float s = Math.Abs(d) / speed;
+        return string.Format(CultureInfo.InvariantCulture, "key {0} {1:0.00}\nwait {2:0.00}", key, s + 0.05f, s + 0.4f);
+    }
+
+    /// <summary>Walks up to a player: level with them four steps away, then straight at them, so it ends facing them.</summary>
     static void WalkUpTo(GameProcess game, string action, GameProcess other, bool fixedCamera = false)
     {
         var (_, z) = Position(game, action);
         var (ox, oz) = Position(other, action);
-        WalkTo(game, action, ox, z < oz ? oz - 1.4f : oz + 1.4f, 2.7f, fixedCamera);
+        float side = z < oz ? -1 : 1;
+        WalkTo(game, action, ox, oz + side * 4, 2.7f, fixedCamera);
+        game.Send(Walk(fixedCamera ? "D" : "W", -side * 2.6f));
+    }
+
+    /// <summary>Looks at every screen at once, for what shows only a moment (a notification card).</summary>
+    static void EverySees(List<GameProcess> games, string text)
+    {
+        Task.WaitAll(games.Select(g => Task.Run(() => g.WaitForScreen(text))).ToArray());
     }
 
     static int Score(string screen, string name)
@@ -110,9 +114,10 @@ public class ModeTests2
         {
             var (alice, bob) = (games[0], games[1]);
             alice.WaitForScreen("Space to swing");
-            // The stage's first row of trees holds an orange, an apple, a banana and a pear.
-            WalkTo(alice, "ScavengersAction", -12, -8, 2.7f, true);
-            WalkTo(alice, "ScavengersAction", 12, -8, 2.7f, true);
+            // Between the rows of trees to the row's end, then along the first row: an orange, an
+            // apple, a banana and a pear (any row holds all four).
+            var (x, z) = Position(alice, "ScavengersAction");
+            alice.Send(Walk("D", -z), Walk("S", -12 - x), Walk("D", -8), Walk("S", 24));
             // Four fruits of 2, the win bonus of 5 and the survivor's 1; Bob survives with 1.
             string screen = alice.WaitForScreen("ContinueText");
             Assert.Contains("\\nAlice\"\ntext  ScoreBarScore: \"14\"", screen);
@@ -126,7 +131,7 @@ public class ModeTests2
     }
 
     [Fact]
-    public void HeadHuntersHatMakesASheriffWhoScoresShootsAndLosesItToAHit()
+    public void HeadHuntersHatMakesASheriffWhoScoresLosesItToAHitAndShoots()
     {
         var games = Match(HeadHunters, new[] { "click MatchOptionsButton", "set RoundTimeSlider 200", "click PanelCloseButton" }, "Alice", "Bob", "Carol");
         try
@@ -149,33 +154,24 @@ public class ModeTests2
             // The first hider takes the hat: everyone is told who the sheriff is.
             var (hx, hz) = Position(first, "P_Entity_Item(Clone)");
             WalkTo(first, "HeadHuntersAction", hx, hz);
-            foreach (var g in games)
-            {
-                g.WaitForScreen("PlayerNameText: \"" + firstName + "\"");
-            }
+            EverySees(games, "PlayerNameText: \"" + firstName + "\"");
 
-            // The second comes within range in front of the sheriff, who shoots them (+4).
-            var (sx, sz) = Position(first, "HeadHuntersAction");
-            WalkTo(second, "HeadHuntersAction", sx, sz + 6);
-            second.Send("wait 1");
-            Position(second, "HeadHuntersAction");
-            first.Send("aim " + secondName, "wait 0.1", "mouse 0");
-            second.WaitForScreen("RespawnCountdownText");
-            // Back after ten seconds, the second hider hits the sheriff and takes the hat (+2).
-            second.Send("wait 10");
+            // The second hider hits the sheriff and takes the hat (+2); the sheriff falls and
+            // comes back ten seconds later somewhere else.
             WalkUpTo(second, "HeadHuntersAction", first);
             second.Send("key Space");
-            foreach (var g in games)
-            {
-                g.WaitForScreen("PlayerNameText: \"" + secondName + "\"");
-            }
+            EverySees(games, "PlayerNameText: \"" + secondName + "\"");
+            first.WaitForScreen("RespawnCountdownText");
+            // The new sheriff shoots the other hider with the gun (+4).
+            second.Send("wait 12", "aim P_Entity_Player_Hider(Clone)", "wait 0.1", "mouse 0");
+            first.WaitForScreen("RespawnCountdownText");
 
             // The round ends on time-up; each sheriff also earned a point every three seconds.
             foreach (var g in games)
             {
                 string screen = g.WaitForScreen("ContinueText");
-                Assert.True(Score(screen, firstName) > 4, screen);
-                Assert.True(Score(screen, secondName) > 2, screen);
+                Assert.True(Score(screen, firstName) > 0, screen);
+                Assert.True(Score(screen, secondName) > 6, screen);
             }
         }
         finally

@@ -33,13 +33,19 @@ namespace Player.Scenes
             room.itemSelectDisplay = Go("ItemSelectDisplay", room.transform, false);
 
             var xp = Add<XPProgressBarDisplay>("ProgressBarDisplay", room.transform, false);
-            xp.Set("targetXps", new[] { 1000, 2500, 5000, 10000, 20000 });
+            // The bar's thresholds are the EXP targets of the experience unlocks.
+            xp.Set("targetXps", GameAssets.Unlocks.Where(u => u.Condition == UnlockCondition.Experience).Select(u => u.TargetValue).Distinct().OrderBy(v => v).ToArray());
             xp.unlockDisplay = Go("UnlockDisplay", xp.transform, false);
+            Text("UnlockText", xp.unlockDisplay.transform, "NEW UNLOCK!");
             xp.Fill();
             room.progressBarDisplay = xp;
 
             var profile = Add<UIProfilePopup>("ProfilePopup", canvas, false);
-            profile.Fill();
+            // Named apart from the roster rows' texts, so a test can tell them apart.
+            profile.Set("playerName", Text("ProfilePlayerName", profile.transform))
+                .Set("playerCountry", Text("ProfilePlayerXP", profile.transform))
+                .Set("playerIcon", Add<Image>("ProfilePlayerIcon", profile.transform))
+                .Fill();
             Button("ProfileCloseButton", profile.transform, () => profile.gameObject.SetActive(false), "CLOSE");
             room.Set("profilePopup", profile.gameObject);
             room.GetPropfilePopup = profile;
@@ -48,6 +54,8 @@ namespace Player.Scenes
             room.lobbyGameController = host.gameObject;
             room.clientGameController = Go("ClientGameController", room.transform, false);
             Text("WaitingForHostText", room.clientGameController.transform, "Waiting for the host to start");
+            Button("AvatarSelectButton", room.clientGameController.transform, () => canvas.Find("AvatarSelect").gameObject.SetActive(true), "CUSTOMISE");
+            Button("IconOptionsButton", room.clientGameController.transform, () => canvas.Find("IconSelect").gameObject.SetActive(true), "ICON");
             var clientChat = room.clientGameController.transform;
             room.chatInputField = (TMP_InputField)Ui(typeof(TMP_InputField), "ChatInputField", room.transform);
             room.chatEventButton = Button("ChatSendButton", room.transform, "SEND");
@@ -139,6 +147,15 @@ namespace Player.Scenes
                 f.SetValue(more, Slider(NameOf(f.Name), more.transform, -10, 20, 0));
             }
             more.seekerAssignPanel = Go("SeekerAssignPanel", more.transform);
+            // The host's seeker pick: 0 leaves it random, else the player's index (the host is 1).
+            for (int i = 0; i <= 8; i++)
+            {
+                var pick = Toggle(i == 0 ? "SeekerRandom" : "SeekerPlayer" + i, more.seekerAssignPanel.transform, i == 0);
+                var option = pick.gameObject.AddComponent<UISeekerPlayerOption>();
+                option.choiceindex = i;
+                option.serverLobbyController = c;
+                option.myNameDisplay = Text("SeekerChoiceText", pick.transform, i == 0 ? "RANDOM" : "PLAYER " + i);
+            }
             more.Fill();
             c.Fill();
             return c;

@@ -1,20 +1,17 @@
 // Stand-in for HeathenEngineering's DLC asset (HeathenEngineering.SteamworksIntegration.DownloadableContentObject).
-using System.IO;
 using System.Runtime.CompilerServices;
-using Steamworks;
 using UnityEngine;
 
-[assembly: InternalsVisibleTo("Tests")]
+[assembly: InternalsVisibleTo("PremiumHost")]
 
 namespace HeathenEngineering.SteamworksIntegration
 {
     /// <summary>
-    /// Nobody owns the DLC here: IsSubscribed is false unless a test sets it through the internal
-    /// setter, or writes the user's licence file (steam/ID_dlc.txt in the data folder), where the
-    /// Steam client would keep the user's licences.
+    /// Nobody owns the DLC here: IsSubscribed is false unless a test's own start (tests/PremiumHost) sets it
+    /// through the internal setter.
     /// </summary>
     public class DownloadableContentObject : ScriptableObject
     {
-        public bool IsSubscribed { get; internal set; } = File.Exists(Path.Combine(Application.persistentDataPath, "steam", SteamClient.SteamId + "_dlc.txt"));
+        public bool IsSubscribed { get; internal set; }
     }
 }
