@@ -193,13 +193,23 @@ namespace Player
             {
                 icon.gameObject.AddComponent<Animator>();
             }
-            h.gooseAction = Action<GooseAttack>("GooseAction", t, links);
+            h.gooseAction = Action<GooseAttack>("GooseAction", t, links, 1);
+            h.gooseAction.Set("_pointsGainedDisplay", Prefabs.Get("GoosePointsText", r => r.AddComponent<CustomPointsTextDisplay>().Fill()));
             h.breadAction = Action<BreadAction>("BreadAction", t, links);
             // A bread player is bitten through this box (a goose's trigger looks for the tag).
             h.breadAction.gameObject.tag = "Bread";
             var crust = h.breadAction.gameObject.AddComponent<BoxCollider>();
             crust.isTrigger = true;
             h.breadAction.gameObject.AddComponent<MeshRenderer>();
+            // The body a goose bites, on every copy of the player (the action is only the owner's);
+            // raycasts pass it.
+            var body = Go("BreadBody", t);
+            body.tag = "Bread";
+            body.layer = 2;
+            var bodyBox = body.AddComponent<BoxCollider>();
+            bodyBox.size = new Vector3(1, 2, 1);
+            bodyBox.isTrigger = true;
+            body.AddComponent<MeshRenderer>();
             h.Set("_localHeadHunter", h.headHuntersAction);
             items.hiderAssassinAction = h.assassinModeAction;
             h.outline = root.AddComponent<Outline>();

@@ -167,7 +167,7 @@ public class BrebBrebGooseManager : StageManager
     }
 
     /// <summary>
-    /// Waits one second, then asks the server to end the round if every hider is a goose.
+    /// Waits one second, then ends the round on every peer if every hider is a goose.
     /// </summary>
     IEnumerator WaitedCheck()
     {
@@ -176,7 +176,7 @@ public class BrebBrebGooseManager : StageManager
         // that case.
         if (FindObjectsOfType<HiderEntity>().All(x => x.state.IsGoose == true))
         {
-            RoundEndEvent evnt = RoundEndEvent.Create(GlobalTargets.OnlyServer);
+            RoundEndEvent evnt = RoundEndEvent.Create(GlobalTargets.Everyone);
             evnt.Send();
         } 
     }

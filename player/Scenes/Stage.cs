@@ -296,6 +296,8 @@ namespace Player.Scenes
         {
             var m = Manager<BrebBrebGooseManager>("StageManager", GameAssets.Mode(GameModeData.GameModeType.BREBVSGOOSE), 20);
             m.Set("_gooseAttack", Go("GooseAttack", Vector3.zero));
+            // Four shirts here: the last one (index 3, the one the goose and the crowd spawn in) marks the goose.
+            m.stageShirts = m.stageShirts.GetRange(0, 4);
             return m;
         }
     }
