@@ -179,4 +179,41 @@ public class ModeTests2
             Quit(games);
         }
     }
+
+    [Fact]
+    public void GooseEatsTheBreadAndTheRoundEndsWhenAllAreGeese()
+    {
+        var games = Match(Goose, LongRound, "Alice", "Bob");
+        try
+        {
+            // The goose is a hider with the goose action; the other player is bread.
+            games[0].WaitForScreen("TimerUI");
+            games[0].Send("debug GooseAction", "debug BreadAction");
+            bool hostIsGoose = games[0].WaitFor("debug BreadAction").Contains("GooseAction active=True");
+            var (goose, bread) = hostIsGoose ? (games[0], games[1]) : (games[1], games[0]);
+            var (gooseName, breadName) = hostIsGoose ? ("Alice", "Bob") : ("Bob", "Alice");
+
+            goose.Send("wait 5");
+            // The bread picks up a coin (+1).
+            var (cx, cz) = Position(bread, "P_Entity_Item(Clone)");
+            WalkTo(bread, "BreadAction", cx, cz, 8);
+            // The goose walks onto the bread and eats it (+4): the bread turns goose and, all being
+            // geese, the round ends on every screen.
+            var (bx, bz) = Position(bread, "BreadAction");
+            WalkTo(goose, "GooseAction", bx, bz, 3.5f);
+            goose.WaitForScreen("Click to EAT player");
+            goose.Send("mouse 0");
+            foreach (var g in games)
+            {
+                string screen = g.WaitForScreen("ContinueText");
+                Assert.Contains("KillerNameText: \"" + gooseName + "\"", screen);
+                Assert.Equal(4, Score(screen, gooseName));
+                Assert.True(Score(screen, breadName) >= 1, screen);
+            }
+        }
+        finally
+        {
+            Quit(games);
+        }
+    }
 }
