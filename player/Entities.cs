@@ -196,6 +196,8 @@ namespace Player
             h.gooseAction = Action<GooseAttack>("GooseAction", t, links, 1);
             h.gooseAction.Set("_pointsGainedDisplay", Prefabs.Get("GoosePointsText", r => r.AddComponent<CustomPointsTextDisplay>().Fill()));
             h.breadAction = Action<BreadAction>("BreadAction", t, links);
+            h.vampireAction = Action<HiderVampireAction>("VampireAction", t, links, 1);
+            h.vampireAction.MaxHealth = 1;
             // A bread player is bitten through this box (a goose's trigger looks for the tag).
             h.breadAction.gameObject.tag = "Bread";
             var crust = h.breadAction.gameObject.AddComponent<BoxCollider>();

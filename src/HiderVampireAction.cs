@@ -34,8 +34,7 @@ public class HiderVampireAction : HiderGameAction
     public bool isAssassinVisonEnabled;
 
     /// <summary>
-    /// Health starts at zero unless set before the drain coroutine runs; any value at or below zero
-    /// triggers Die on the next write.
+    /// Health starts at MaxHealth; any value at or below zero triggers Die on the next write.
     /// </summary>
     public float MaxHealth;
     float _health;
@@ -64,6 +63,7 @@ public class HiderVampireAction : HiderGameAction
         //adjustments to FOV
         playerCam.fieldOfView = 70f;
         cameraRig.transform.localPosition = new Vector3(1.6f, 1.3f, 1.4f);
+        _health = MaxHealth;
         StartCoroutine(LoseHealthOverTimeCo());
     }
     /// <summary>

@@ -60,6 +60,7 @@ namespace InPlainSight.Entity
         public HiderHeadHunters headHuntersAction;
         public GooseAttack gooseAction;
         public BreadAction breadAction;
+        public HiderVampireAction vampireAction;
 
         public GameObject scoreTextEffectPrefab;
         public GameObject ghostEffect;
@@ -564,6 +565,9 @@ namespace InPlainSight.Entity
                         breadAction.gameObject.SetActive(true);
                     }
                     break;
+                case StageManager.StageType.Vampire:
+                    vampireAction.gameObject.SetActive(true);
+                    break;
             }
         }
 
@@ -596,6 +600,9 @@ namespace InPlainSight.Entity
                     break;
                 case StageManager.StageType.BrebVsGoose:
                     breadAction.gameObject.SetActive(false);
+                    break;
+                case StageManager.StageType.Vampire:
+                    vampireAction.gameObject.SetActive(false);
                     break;
             }
         }
