@@ -216,4 +216,37 @@ public class ModeTests2
             Quit(games);
         }
     }
+
+    [Fact]
+    public void VampireBitesAndDrainsToARespawn()
+    {
+        var games = Match(Vampire, new[] { "click MatchOptionsButton", "set RoundTimeSlider 60", "click PanelCloseButton" }, "Alice", "Bob");
+        try
+        {
+            // The hider's vampire action is on: it offers the bite; its health drains to nothing
+            // in ten seconds and it comes back after ten more.
+            GameProcess vampire = null;
+            while (vampire == null)
+            {
+                vampire = games.FirstOrDefault(g => g.Screen().Contains("Click to Bite"));
+            }
+            string name = vampire == games[0] ? "Alice" : "Bob";
+            vampire.WaitForScreen("RespawnCountdownText");
+            vampire.WaitForScreen("Click to Bite");
+            // Each bite on the crowd costs 3 (the survivor's bonus gives 1); a bite may miss.
+            for (int i = 0; i < 3; i++)
+            {
+                vampire.Send("aim P_Entity_NPC(Clone)", "wait 0.1", "mouse 0", "wait 1.5");
+            }
+            foreach (var g in games)
+            {
+                string screen = g.WaitForScreen("ContinueText");
+                Assert.True(Score(screen, name) <= -2 && (Score(screen, name) - 1) % 3 == 0, screen);
+            }
+        }
+        finally
+        {
+            Quit(games);
+        }
+    }
 }
