@@ -249,4 +249,37 @@ public class ModeTests2
             Quit(games);
         }
     }
+
+    [Fact]
+    public void PartyLastPlacedPicksTheNextModeWhateverItsSuffix()
+    {
+        // Two short rounds of Goose and Vampire only: the next round's planned scene always has a
+        // four-letter suffix.
+        var options = new List<string> { "click MatchOptionsButton", "set RoundTimeSlider 60", "set MaxRoundsSlider 2", "click PanelModesButton" };
+        options.AddRange(new[] { "DiamondGrab", "DeathRace", "Assassins", "KillTheKing", "CloutChasers", "Scavengers", "HeadHunters" }.Select(m => "set Party" + m + " off"));
+        options.Add("click PanelCloseButton");
+        var games = Match(Party, options.ToArray(), "Alice", "Bob");
+        try
+        {
+            string scores = games[0].WaitForScreen("X to continue");
+            games[0].Send("key X");
+            // The last-placed player gets the modes to pick from; the other waits.
+            int picker = -1;
+            while (picker < 0)
+            {
+                picker = games.FindIndex(g => g.Screen().Contains("button PickScavengers"));
+            }
+            Assert.Contains("PickWaitingText", games[1 - picker].Screen());
+            games[picker].Send("click PickScavengers");
+            var names = new[] { "Alice", "Bob" };
+            Assert.True(Score(scores, names[picker]) <= Score(scores, names[1 - picker]), scores);
+            // Round 2 is played on the Scavengers stage: every player is a hider with a swing.
+            EverySees(games, "IntroRoundText: \"Round 2\"");
+            EverySees(games, "Space to swing");
+        }
+        finally
+        {
+            Quit(games);
+        }
+    }
 }

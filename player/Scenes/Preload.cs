@@ -36,7 +36,8 @@ namespace Player.Scenes
 
             Add<SoundManager>("SoundManager").Fill();
             Add<ConnectionManager>("ConnectionManager");
-            Add<NetworkOptionsManager>("NetworkOptionsManager");
+            // The scene keeps the party rounds' next-mode pick on (selection method 1).
+            Add<NetworkOptionsManager>("NetworkOptionsManager").partyModeSelectionMethod = 1;
             Add<AchievementManager>("AchievementManager", dataObject.transform);
 
             var game = Add<NetworkGameManager>("NetworkGameManager");

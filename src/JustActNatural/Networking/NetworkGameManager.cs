@@ -677,14 +677,14 @@ namespace JustActNatural.Networking
                     var roundInfo = _roundDatas.Find(x => x.isComplete == false);
 
                     string currentScene;
-                    // Non-Diamond Grab scene names carry a three-character mode suffix such as
-                    // "_AS". It is cut off before the chosen tag is added, so "Stage_AS" with
-                    // "_KK" becomes "Stage_KK". Diamond Grab scenes have no suffix, which is why
-                    // the empty tag maps to DIAMONDGRAB.
+                    // Non-Diamond Grab scene names carry a mode suffix such as "_AS" or "_BVG".
+                    // It is cut off at its underscore before the chosen tag is added, so
+                    // "Stage_BVG" with "_KK" becomes "Stage_KK". Diamond Grab scenes have no
+                    // suffix, which is why the empty tag maps to DIAMONDGRAB.
                     if (roundInfo.gameMode != GameModeData.GameModeType.DIAMONDGRAB)
                     {
                         currentScene = roundInfo.roundScene.Substring(
-                            0, roundInfo.roundScene.Length - 3);
+                            0, roundInfo.roundScene.LastIndexOf('_'));
                     }
                     else
                     {
