@@ -155,9 +155,18 @@ namespace Player
             var prompt = Text("ActionPromptText", hud.transform);
             prompt.gameObject.SetActive(false);
             var fruit = Add<UIScavengersHiderFruitCollected>("FruitCollectedDisplay", hud.transform).Fill();
-            h.scavHitDetector = Add<ScavengersHitBehavior>("ScavHitDetector", t).Fill();
+            foreach (var icon in fruit.GetComponentsInChildren<Image>(true))
+            {
+                icon.gameObject.AddComponent<Animator>();
+            }
+            // The hit box is the player's own (its trigger reads the HiderEntity beside it); the
+            // weapon swings in front of the body.
+            h.scavHitDetector = root.AddComponent<ScavengersHitBehavior>();
             var weapon = Go("MeleeWeapon", t, false);
+            weapon.transform.localPosition = new Vector3(0, 0, 1);
+            weapon.tag = "MeleeWeapon";
             var weaponCollider = weapon.AddComponent<BoxCollider>();
+            weaponCollider.size = new Vector3(1, 2, 1.5f);
             weaponCollider.isTrigger = true;
             var gun = Go("SheriffGun", t, false);
             gun.AddComponent<Animator>();
@@ -176,15 +185,34 @@ namespace Player
             h.deathRaceModeAction = Action<HiderDeathRaceAction>("DeathRaceAction", t, links);
             h.killTheKingAction = Action<HiderKillTheKingAction>("KillTheKingAction", t, links, 1);
             ((Image)h.killTheKingAction.Get("_stabKnifeIcon")).gameObject.AddComponent<Animator>();
-            h.scavengersAction = Action<HiderScavengersAction>("ScavengersAction", t, links);
-            h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links);
-            h.gooseAction = Action<GooseAttack>("GooseAction", t, links);
+            h.scavengersAction = Action<HiderScavengersAction>("ScavengersAction", t, links, 1);
+            h.headHuntersAction = Action<HiderHeadHunters>("HeadHuntersAction", t, links, 1);
+            h.headHuntersAction.sheriffUI.SetActive(false);
+            var sheriffUi = h.headHuntersAction.sheriffUI.transform;
+            h.headHuntersAction.shotIcons = new[] { Add<Image>("SheriffShotIcon0", sheriffUi), Add<Image>("SheriffShotIcon1", sheriffUi) };
+            foreach (var icon in h.headHuntersAction.shotIcons)
+            {
+                icon.gameObject.AddComponent<Animator>();
+            }
+            h.gooseAction = Action<GooseAttack>("GooseAction", t, links, 1);
+            h.gooseAction.Set("_pointsGainedDisplay", Prefabs.Get("GoosePointsText", r => r.AddComponent<CustomPointsTextDisplay>().Fill()));
             h.breadAction = Action<BreadAction>("BreadAction", t, links);
+            h.vampireAction = Action<HiderVampireAction>("VampireAction", t, links, 1);
+            h.vampireAction.MaxHealth = 1;
             // A bread player is bitten through this box (a goose's trigger looks for the tag).
             h.breadAction.gameObject.tag = "Bread";
             var crust = h.breadAction.gameObject.AddComponent<BoxCollider>();
             crust.isTrigger = true;
             h.breadAction.gameObject.AddComponent<MeshRenderer>();
+            // The body a goose bites, on every copy of the player (the action is only the owner's);
+            // raycasts pass it.
+            var body = Go("BreadBody", t);
+            body.tag = "Bread";
+            body.layer = 2;
+            var bodyBox = body.AddComponent<BoxCollider>();
+            bodyBox.size = new Vector3(1, 2, 1);
+            bodyBox.isTrigger = true;
+            body.AddComponent<MeshRenderer>();
             h.Set("_localHeadHunter", h.headHuntersAction);
             items.hiderAssassinAction = h.assassinModeAction;
             h.outline = root.AddComponent<Outline>();
@@ -301,6 +329,7 @@ namespace Player
         public static void Npc(GameObject root, bool assassins)
         {
             root.tag = "NPC";
+            root.layer = 9;
             var agent = root.AddComponent<NavMeshAgent>();
             agent.speed = 1.5f;
             NPCEntityController npc = assassins ? root.AddComponent<NPCAssassinsController>() : root.AddComponent<NPCEntityController>();
@@ -319,7 +348,7 @@ namespace Player
             var shirts = Go("ShirtTypes", npc.visualBody.transform).transform;
             npc.playerHairTypes = Wear("Hair", hair, Scenes.Stage.ClothesCount).ConvertAll(g => g.transform);
             npc.playerShirtTypes = Wear("Shirt", shirts, Scenes.Stage.ClothesCount).ConvertAll(g => g.transform);
-            npc.scavHitBehavior = Add<ScavengersHitBehavior>("ScavHitBehavior", t).Fill();
+            npc.scavHitBehavior = npc.gameObject.AddComponent<ScavengersHitBehavior>();
             npc.Set("pauseTimeMin", 1f).Set("pauseTimemax", 4f);
             npc.Fill();
             var box = npc.gameObject.AddComponent<BoxCollider>();
