@@ -119,9 +119,8 @@ public class ModeTests2
             var (x, z) = Position(alice, "ScavengersAction");
             alice.Send(Walk("D", -z), Walk("S", -12 - x), Walk("D", -8), Walk("S", 24));
             // Four fruits of 2, the win bonus of 5 and the survivor's 1; Bob survives with 1.
-            string screen = alice.WaitForScreen("ContinueText");
+            string screen = alice.WaitForScreen("\\nBob\"\ntext  ScoreBarScore: \"1\"");
             Assert.Contains("\\nAlice\"\ntext  ScoreBarScore: \"14\"", screen);
-            Assert.Contains("\\nBob\"\ntext  ScoreBarScore: \"1\"", screen);
             Assert.Contains("ScoreBarScore: \"14\"", bob.WaitForScreen("ContinueText"));
         }
         finally
