@@ -221,8 +221,6 @@ namespace Player
             setup.localGameObjects = new[] { input.gameObject, rig.gameObject, hud };
             setup.localBehaviours = new Behaviour[] { move, items };
             listener.behavioursToToggle = new Behaviour[] { move, items };
-            // Off on every copy: the owner's listener turns them on when the round starts.
-            move.enabled = false;
             listener.objectsToTurnOff = new GameObject[0];
             items.Fill();
             move.Fill();
@@ -321,8 +319,6 @@ namespace Player
             setup.localBehaviours = new Behaviour[] { move, shoot, items };
             listener.behavioursToToggle = new Behaviour[] { move, shoot, items };
             items.enabled = false;
-            move.enabled = false;
-            shoot.enabled = false;
             listener.objectsToTurnOff = new GameObject[0];
         }
 
