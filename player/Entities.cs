@@ -329,7 +329,6 @@ namespace Player
         public static void Npc(GameObject root, bool assassins)
         {
             root.tag = "NPC";
-            root.layer = 9;
             var agent = root.AddComponent<NavMeshAgent>();
             agent.speed = 1.5f;
             NPCEntityController npc = assassins ? root.AddComponent<NPCAssassinsController>() : root.AddComponent<NPCEntityController>();

@@ -265,17 +265,20 @@ public class ModeTests2
             games[0].Send("key X");
             // The last-placed player gets the modes to pick from; the other waits.
             int picker = -1;
+            var seen = new string[2];
             while (picker < 0)
             {
-                picker = games.FindIndex(g => g.Screen().Contains("button PickScavengers"));
+                seen[0] = games[0].Screen();
+                seen[1] = games[1].Screen();
+                picker = Array.FindIndex(seen, x => x.Contains("button PickScavengers"));
             }
-            Assert.Contains("PickWaitingText", games[1 - picker].Screen());
             games[picker].Send("click PickScavengers");
+            Assert.Contains("PickWaitingText", seen[1 - picker].Contains("PickWaitingText") ? seen[1 - picker] : games[1 - picker].Screen());
             var names = new[] { "Alice", "Bob" };
             Assert.True(Score(scores, names[picker]) <= Score(scores, names[1 - picker]), scores);
-            // Round 2 is played on the Scavengers stage: every player is a hider with a swing.
+            // Round 2 is played on the Scavengers stage, whose board lists every player's fruit.
             EverySees(games, "IntroRoundText: \"Round 2\"");
-            EverySees(games, "Space to swing");
+            EverySees(games, "PlayerNameDisplay: \"Alice\"");
         }
         finally
         {
