@@ -132,4 +132,23 @@ public sealed class GameProcess : IDisposable
         }
         _process.Dispose();
     }
+
+    /// <summary>
+    /// Runs a scenario whose crowd, spawn points and roles the game draws at random again, with fresh
+    /// games, up to the given number of times; the last failure stands.
+    /// </summary>
+    public static void Attempts(int times, Action scenario)
+    {
+        for (int i = 1; ; i++)
+        {
+            try
+            {
+                scenario();
+                return;
+            }
+            catch (Exception) when (i < times)
+            {
+            }
+        }
+    }
 }

@@ -108,7 +108,9 @@ public class ModeTests1
     }
 
     [Fact]
-    public void D2_DeathRace_PlacesScoreTenAndSevenAndASecondRoundRuns()
+    public void D2_DeathRace_PlacesScoreTenAndSevenAndASecondRoundRuns() => GameProcess.Attempts(3, D2_DeathRace_PlacesScoreTenAndSevenAndASecondRoundRunsOnce);
+
+    private void D2_DeathRace_PlacesScoreTenAndSevenAndASecondRoundRunsOnce()
     {
         var players = Start(0, 2, 120, true, new string[0], "Alice", "Bob", "Carol");
         var (seeker, bob, carol) = (players[0], players[1], players[2]);

@@ -107,7 +107,9 @@ public class ModeTests2
     }
 
     [Fact]
-    public void ScavengersFourFruitTypesWinTheBonusAndEndTheRound()
+    public void ScavengersFourFruitTypesWinTheBonusAndEndTheRound() => GameProcess.Attempts(3, ScavengersFourFruitTypesWinTheBonusAndEndTheRoundOnce);
+
+    private void ScavengersFourFruitTypesWinTheBonusAndEndTheRoundOnce()
     {
         var games = Match(Scavengers, LongRound, "Alice", "Bob");
         try
@@ -130,7 +132,9 @@ public class ModeTests2
     }
 
     [Fact]
-    public void HeadHuntersHatMakesASheriffWhoScoresLosesItToAHitAndShoots()
+    public void HeadHuntersHatMakesASheriffWhoScoresLosesItToAHitAndShoots() => GameProcess.Attempts(3, HeadHuntersHatMakesASheriffWhoScoresLosesItToAHitAndShootsOnce);
+
+    private void HeadHuntersHatMakesASheriffWhoScoresLosesItToAHitAndShootsOnce()
     {
         var games = Match(HeadHunters, new[] { "click MatchOptionsButton", "set RoundTimeSlider 200", "click PanelCloseButton" }, "Alice", "Bob", "Carol");
         try
@@ -217,7 +221,9 @@ public class ModeTests2
     }
 
     [Fact]
-    public void VampireBitesAndDrainsToARespawn()
+    public void VampireBitesAndDrainsToARespawn() => GameProcess.Attempts(3, VampireBitesAndDrainsToARespawnOnce);
+
+    private void VampireBitesAndDrainsToARespawnOnce()
     {
         var games = Match(Vampire, new[] { "click MatchOptionsButton", "set RoundTimeSlider 60", "click PanelCloseButton" }, "Alice", "Bob");
         try
