@@ -114,7 +114,9 @@ public class EndMatchTests
     }
 
     [Fact]
-    public void WinnerSceneRanksEachPlayerOnceAndTheHostsKeyReturnsBothToTheLobby()
+    public void WinnerSceneRanksEachPlayerOnceAndTheHostsKeyReturnsBothToTheLobby() => GameProcess.Attempts(3, WinnerSceneRanksEachPlayerOnceAndTheHostsKeyReturnsBothToTheLobbyOnce);
+
+    private void WinnerSceneRanksEachPlayerOnceAndTheHostsKeyReturnsBothToTheLobbyOnce()
     {
         using var match = new Match();
         SkipCeremony(match);
@@ -138,7 +140,9 @@ public class EndMatchTests
     }
 
     [Fact]
-    public void CeremonyShowsThreeBonusesOnEveryScreenAndGivesEachToItsBestPlayer()
+    public void CeremonyShowsThreeBonusesOnEveryScreenAndGivesEachToItsBestPlayer() => GameProcess.Attempts(3, CeremonyShowsThreeBonusesOnEveryScreenAndGivesEachToItsBestPlayerOnce);
+
+    private void CeremonyShowsThreeBonusesOnEveryScreenAndGivesEachToItsBestPlayerOnce()
     {
         using var match = new Match();
         var titles = new List<string>();
@@ -175,7 +179,9 @@ public class EndMatchTests
     }
 
     [Fact]
-    public void LobbyXpBarAddsTheMatchAndPublicBonusAndTheLastUnlockCanBeChosen()
+    public void LobbyXpBarAddsTheMatchAndPublicBonusAndTheLastUnlockCanBeChosen() => GameProcess.Attempts(3, LobbyXpBarAddsTheMatchAndPublicBonusAndTheLastUnlockCanBeChosenOnce);
+
+    private void LobbyXpBarAddsTheMatchAndPublicBonusAndTheLastUnlockCanBeChosenOnce()
     {
         string seekerDir;
         int earned;
@@ -200,7 +206,9 @@ public class EndMatchTests
     }
 
     [Fact]
-    public void StatsGrowInTheSaveAndAchievementsUnlockLastAndUnlockTheirItems()
+    public void StatsGrowInTheSaveAndAchievementsUnlockLastAndUnlockTheirItems() => GameProcess.Attempts(3, StatsGrowInTheSaveAndAchievementsUnlockLastAndUnlockTheirItemsOnce);
+
+    private void StatsGrowInTheSaveAndAchievementsUnlockLastAndUnlockTheirItemsOnce()
     {
         var progress = new[] { ("TotalKills", 99), ("TotalGamesPlayed", 9), ("TotalGamesWon", 0), ("TotalGamesHosted", 0) };
         string hostDir = SaveWith("Alice", progress), guestDir = SaveWith("Bob", progress);

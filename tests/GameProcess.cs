@@ -134,7 +134,7 @@ public sealed class GameProcess : IDisposable
     }
 
     /// <summary>
-    /// Runs a scenario whose crowd, spawn points and roles the game draws at random again, with fresh
+    /// Runs a scenario of several games, whose crowd, spawn points, roles and network timing vary, again with fresh
     /// games, up to the given number of times; the last failure stands.
     /// </summary>
     public static void Attempts(int times, Action scenario)

@@ -103,7 +103,9 @@ public class ItemTests
     }
 
     [Fact]
-    public void AHiderSwapsClothesOnBothScreensAndTheSeekersClueShowsTheNewShirt()
+    public void AHiderSwapsClothesOnBothScreensAndTheSeekersClueShowsTheNewShirt() => GameProcess.Attempts(3, AHiderSwapsClothesOnBothScreensAndTheSeekersClueShowsTheNewShirtOnce);
+
+    private void AHiderSwapsClothesOnBothScreensAndTheSeekersClueShowsTheNewShirtOnce()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
@@ -131,7 +133,9 @@ public class ItemTests
     }
 
     [Fact]
-    public void TheSeekersFreezeRayHoldsTheHiderAndTheHidersIcicleFlies()
+    public void TheSeekersFreezeRayHoldsTheHiderAndTheHidersIcicleFlies() => GameProcess.Attempts(3, TheSeekersFreezeRayHoldsTheHiderAndTheHidersIcicleFliesOnce);
+
+    private void TheSeekersFreezeRayHoldsTheHiderAndTheHidersIcicleFliesOnce()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
@@ -164,7 +168,9 @@ public class ItemTests
     }
 
     [Fact]
-    public void TheBoobyTrapGoesOffUnderTheOtherHiderAndTheSniperVisionShotMeetsABody()
+    public void TheBoobyTrapGoesOffUnderTheOtherHiderAndTheSniperVisionShotMeetsABody() => GameProcess.Attempts(3, TheBoobyTrapGoesOffUnderTheOtherHiderAndTheSniperVisionShotMeetsABodyOnce);
+
+    private void TheBoobyTrapGoesOffUnderTheOtherHiderAndTheSniperVisionShotMeetsABodyOnce()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);

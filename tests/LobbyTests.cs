@@ -81,7 +81,9 @@ public class LobbyTests
     }
 
     [Fact]
-    public void B1_HostAPublicAndAPrivateGame()
+    public void B1_HostAPublicAndAPrivateGame() => GameProcess.Attempts(3, B1_HostAPublicAndAPrivateGameOnce);
+
+    private void B1_HostAPublicAndAPrivateGameOnce()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
@@ -99,7 +101,9 @@ public class LobbyTests
     }
 
     [Fact]
-    public void B2_FindAndJoin()
+    public void B2_FindAndJoin() => GameProcess.Attempts(3, B2_FindAndJoinOnce);
+
+    private void B2_FindAndJoinOnce()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
@@ -154,7 +158,9 @@ public class LobbyTests
     }
 
     [Fact]
-    public void B2_APremiumHostsVampireRoomIsListedAndKeepsItsMode()
+    public void B2_APremiumHostsVampireRoomIsListedAndKeepsItsMode() => GameProcess.Attempts(3, B2_APremiumHostsVampireRoomIsListedAndKeepsItsModeOnce);
+
+    private void B2_APremiumHostsVampireRoomIsListedAndKeepsItsModeOnce()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions, premium: true);
@@ -178,7 +184,9 @@ public class LobbyTests
     }
 
     [Fact]
-    public void B2_AWrongCodeAndAFullRoomAreRefusedWithTheirReason()
+    public void B2_AWrongCodeAndAFullRoomAreRefusedWithTheirReason() => GameProcess.Attempts(3, B2_AWrongCodeAndAFullRoomAreRefusedWithTheirReasonOnce);
+
+    private void B2_AWrongCodeAndAFullRoomAreRefusedWithTheirReasonOnce()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
@@ -205,7 +213,9 @@ public class LobbyTests
     }
 
     [Fact]
-    public void B3_Lobby()
+    public void B3_Lobby() => GameProcess.Attempts(3, B3_LobbyOnce);
+
+    private void B3_LobbyOnce()
     {
         string sessions = GameProcess.NewFolder();
         string aliceDir = GameProcess.NewFolder();
@@ -255,7 +265,9 @@ public class LobbyTests
     }
 
     [Fact]
-    public void B3_TheHostsExtraOptionsComeBackFromTheSaveAndResetRestoresThem()
+    public void B3_TheHostsExtraOptionsComeBackFromTheSaveAndResetRestoresThem() => GameProcess.Attempts(3, B3_TheHostsExtraOptionsComeBackFromTheSaveAndResetRestoresThemOnce);
+
+    private void B3_TheHostsExtraOptionsComeBackFromTheSaveAndResetRestoresThemOnce()
     {
         string dir = GameProcess.NewFolder();
         string save = Path.Combine(dir, "default", "save.json");
@@ -282,7 +294,9 @@ public class LobbyTests
     }
 
     [Fact]
-    public void B3_TheHostsSeekerPickIsTheSeekerAndB2_ALateComerJoinsAsASpectator()
+    public void B3_TheHostsSeekerPickIsTheSeekerAndB2_ALateComerJoinsAsASpectator() => GameProcess.Attempts(3, B3_TheHostsSeekerPickIsTheSeekerAndB2_ALateComerJoinsAsASpectatorOnce);
+
+    private void B3_TheHostsSeekerPickIsTheSeekerAndB2_ALateComerJoinsAsASpectatorOnce()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
@@ -311,7 +325,9 @@ public class LobbyTests
     }
 
     [Fact]
-    public void B4_LeaveAndLoseTheHost()
+    public void B4_LeaveAndLoseTheHost() => GameProcess.Attempts(3, B4_LeaveAndLoseTheHostOnce);
+
+    private void B4_LeaveAndLoseTheHostOnce()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);

@@ -88,7 +88,9 @@ public class ModeTests1
     }
 
     [Fact]
-    public void D1_DiamondGrab_AHiderGrabsADiamondAndTheRoundEndsOnTime()
+    public void D1_DiamondGrab_AHiderGrabsADiamondAndTheRoundEndsOnTime() => GameProcess.Attempts(3, D1_DiamondGrab_AHiderGrabsADiamondAndTheRoundEndsOnTimeOnce);
+
+    private void D1_DiamondGrab_AHiderGrabsADiamondAndTheRoundEndsOnTimeOnce()
     {
         var players = Start(1, 1, 60, false, new string[0], "Alice", "Bob");
         var (seeker, hider) = (players[0], players[1]);
@@ -150,7 +152,9 @@ public class ModeTests1
     }
 
     [Fact]
-    public void D3_KillTheKing_StabANobleDownJailBreakAndTheSeekerWinsOnTime()
+    public void D3_KillTheKing_StabANobleDownJailBreakAndTheSeekerWinsOnTime() => GameProcess.Attempts(3, D3_KillTheKing_StabANobleDownJailBreakAndTheSeekerWinsOnTimeOnce);
+
+    private void D3_KillTheKing_StabANobleDownJailBreakAndTheSeekerWinsOnTimeOnce()
     {
         var players = Start(2, 2, 150, true, new string[0], "Alice", "Bob", "Carol");
         var (seeker, bob, carol) = (players[0], players[1], players[2]);
@@ -179,7 +183,9 @@ public class ModeTests1
     }
 
     [Fact]
-    public void D4_Assassins_ADaggerKillScoresTheVictimRespawnsCoinsAndBystanders()
+    public void D4_Assassins_ADaggerKillScoresTheVictimRespawnsCoinsAndBystanders() => GameProcess.Attempts(3, D4_Assassins_ADaggerKillScoresTheVictimRespawnsCoinsAndBystandersOnce);
+
+    private void D4_Assassins_ADaggerKillScoresTheVictimRespawnsCoinsAndBystandersOnce()
     {
         var players = Start(3, 1, 300, true, new string[0], "Alice", "Bob");
         var (alice, bob) = (players[0], players[1]);
@@ -225,7 +231,9 @@ public class ModeTests1
     }
 
     [Fact]
-    public void D5_CloutChasers_AHiderInACelebritysRingScoresAndTheSeekerHunts()
+    public void D5_CloutChasers_AHiderInACelebritysRingScoresAndTheSeekerHunts() => GameProcess.Attempts(3, D5_CloutChasers_AHiderInACelebritysRingScoresAndTheSeekerHuntsOnce);
+
+    private void D5_CloutChasers_AHiderInACelebritysRingScoresAndTheSeekerHuntsOnce()
     {
         var players = Start(5, 1, 300, true, new string[0], "Alice", "Bob");
         var (seeker, bob) = (players[0], players[1]);

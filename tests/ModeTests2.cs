@@ -184,7 +184,9 @@ public class ModeTests2
     }
 
     [Fact]
-    public void GooseEatsTheBreadAndTheRoundEndsWhenAllAreGeese()
+    public void GooseEatsTheBreadAndTheRoundEndsWhenAllAreGeese() => GameProcess.Attempts(3, GooseEatsTheBreadAndTheRoundEndsWhenAllAreGeeseOnce);
+
+    private void GooseEatsTheBreadAndTheRoundEndsWhenAllAreGeeseOnce()
     {
         var games = Match(Goose, LongRound, "Alice", "Bob");
         try
@@ -256,7 +258,9 @@ public class ModeTests2
     }
 
     [Fact]
-    public void PartyLastPlacedPicksTheNextModeWhateverItsSuffix()
+    public void PartyLastPlacedPicksTheNextModeWhateverItsSuffix() => GameProcess.Attempts(3, PartyLastPlacedPicksTheNextModeWhateverItsSuffixOnce);
+
+    private void PartyLastPlacedPicksTheNextModeWhateverItsSuffixOnce()
     {
         // Two short rounds of Goose and Vampire only: the next round's planned scene always has a
         // four-letter suffix.

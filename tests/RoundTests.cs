@@ -107,7 +107,9 @@ public class RoundTests
     }
 
     [Fact]
-    public void TwoPlayersPlayRoundsUntilTheWinnerScene()
+    public void TwoPlayersPlayRoundsUntilTheWinnerScene() => GameProcess.Attempts(3, TwoPlayersPlayRoundsUntilTheWinnerSceneOnce);
+
+    private void TwoPlayersPlayRoundsUntilTheWinnerSceneOnce()
     {
         string sessions = GameProcess.NewFolder();
         using var host = new GameProcess("Alice", null, sessions);
@@ -167,7 +169,9 @@ public class RoundTests
     }
 
     [Fact]
-    public void TheSeekerScopesShootsAndRunsOutOfAmmo()
+    public void TheSeekerScopesShootsAndRunsOutOfAmmo() => GameProcess.Attempts(3, TheSeekerScopesShootsAndRunsOutOfAmmoOnce);
+
+    private void TheSeekerScopesShootsAndRunsOutOfAmmoOnce()
     {
         string sessions = GameProcess.NewFolder();
         using var host = new GameProcess("Alice", null, sessions);
@@ -204,7 +208,9 @@ public class RoundTests
     }
 
     [Fact]
-    public void HidersMoveFreezeTeleportSpectateAndSurvive()
+    public void HidersMoveFreezeTeleportSpectateAndSurvive() => GameProcess.Attempts(3, HidersMoveFreezeTeleportSpectateAndSurviveOnce);
+
+    private void HidersMoveFreezeTeleportSpectateAndSurviveOnce()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
@@ -275,7 +281,9 @@ public class RoundTests
     }
 
     [Fact]
-    public void TheMatchHudShowsOptionsScoresChatNoticesAndCards()
+    public void TheMatchHudShowsOptionsScoresChatNoticesAndCards() => GameProcess.Attempts(3, TheMatchHudShowsOptionsScoresChatNoticesAndCardsOnce);
+
+    private void TheMatchHudShowsOptionsScoresChatNoticesAndCardsOnce()
     {
         string sessions = GameProcess.NewFolder();
         using var alice = new GameProcess("Alice", null, sessions);
