@@ -241,8 +241,9 @@ public class LobbyTests
         Assert.Matches("ProfilePlayerName: \"[^\"]*Alice", profile);
         Assert.Contains("TotalGamesWon: \"7\"", profile);
 
-        bob.Send("type ChatInputField you moron", "click ChatSendButton", "type ChatInputField hello there", "click ChatSendButton");
-        string chat = Catch(alice, "MessageText: \"Bob: hello there\"");
+        // A harmless word holding a listed fragment is sent.
+        bob.Send("type ChatInputField you moron", "click ChatSendButton", "type ChatInputField hello, mustard there", "click ChatSendButton");
+        string chat = Catch(alice, "MessageText: \"Bob: hello, mustard there\"");
         Assert.DoesNotContain("moron", chat);
 
         OpenOptions(alice, "PanelGameButton");

@@ -305,11 +305,11 @@ public class RoundTests
             Assert.DoesNotContain("KickButton", board);
         }
 
-        // Chat from a player reaches every player.
-        string sent = Do(bob, "key Return", "wait 0.1", "type InGameChatInputField hello all", "key Return", "wait 0.2");
-        Assert.True(Regex.IsMatch(sent, "MessageText: \"Bob \\(\\w+\\) : hello all\""), sent);
+        // Chat from a player reaches every player, a harmless word holding a listed fragment too.
+        string sent = Do(bob, "key Return", "wait 0.1", "type InGameChatInputField hello all, mustard", "key Return", "wait 0.2");
+        Assert.True(Regex.IsMatch(sent, "MessageText: \"Bob \\(\\w+\\) : hello all, mustard\""), sent);
         string got = Do(alice, "wait 0.5");
-        Assert.True(Regex.IsMatch(got, "MessageText: \"Bob \\(\\w+\\) : hello all\""), got);
+        Assert.True(Regex.IsMatch(got, "MessageText: \"Bob \\(\\w+\\) : hello all, mustard\""), got);
 
         // A player joining the running match and leaving it is announced.
         carol.WaitForScreen("MainPlayButton");

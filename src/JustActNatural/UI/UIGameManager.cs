@@ -6,6 +6,7 @@ using UnityEngine.SceneManagement;
 using TMPro;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Photon.Bolt;
 using InPlainSight.Entity;
 
@@ -306,12 +307,12 @@ namespace JustActNatural.UI
             fadeTime = 8f;
         }
         
-        // For loop to check banned words against Input
+        // For loop to check banned words against Input, as whole words
         bool ContainsBadWords(string message)
         {
             foreach(string word in censoredWords)
             {
-                if(message.ToLower().Contains(word.ToLower())) return true;
+                if(Regex.IsMatch(message, @"(?<!\w)" + Regex.Escape(word) + @"(?!\w)", RegexOptions.IgnoreCase)) return true;
             }
             
             return false;

@@ -9,6 +9,7 @@ using System.Linq;
 using TMPro;
 using System.Collections;
 using System.IO;
+using System.Text.RegularExpressions;
 using JustActNatural.UI;
 
 namespace JustActNatural.Networking.Lobby
@@ -397,18 +398,15 @@ namespace JustActNatural.Networking.Lobby
         }
 
         /// <summary>
-        /// Spaces are removed from both sides before a case-insensitive substring check. This makes
-        /// multi-word entries match, but it also flags innocent words that happen to contain a
-        /// listed term.
+        /// A case-insensitive check for each listed term as a whole word (or phrase), so innocent
+        /// words that merely contain a listed term pass.
         /// </summary>
         bool ContainsBadWords(string message)
         {
           
-            string cleanStr = message.Replace(" ", "");
-
             foreach (string wordToFilter in censoredWords)
             {
-                if (cleanStr.ToLower().Contains(wordToFilter.Replace(" ", "").ToLower()))
+                if (Regex.IsMatch(message, @"(?<!\w)" + Regex.Escape(wordToFilter) + @"(?!\w)", RegexOptions.IgnoreCase))
                 {
                     return true;
                 }
