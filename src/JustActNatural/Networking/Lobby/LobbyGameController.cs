@@ -458,10 +458,10 @@ namespace JustActNatural.Networking.Lobby
 					if (list.Count >= 1)
 					{
 
-						// list holds dictionary keys, so it indexes players by key. The random
-						// branch below uses ElementAt, which selects by position.
+						// list holds dictionary keys, so it indexes players by key. num2 keeps the
+						// seeker's position, as the random branch below and the second seeker use.
 						roundData.roundSeeker = Singleton<ConnectionManager>.Instance.players[list[0]];
-						num2 = list[0];
+						num2 = Singleton<ConnectionManager>.Instance.players.Keys.ToList().IndexOf(list[0]);
 						list.RemoveAt(0);
 					}
 					else
@@ -476,6 +476,7 @@ namespace JustActNatural.Networking.Lobby
 				else
 				{
 					roundData.roundSeeker = Singleton<ConnectionManager>.Instance.players[_seekerAssignedID];
+					num2 = Singleton<ConnectionManager>.Instance.players.Keys.ToList().IndexOf(_seekerAssignedID);
 				}
 
 				if (roundData.gameMode == GameModeData.GameModeType.KILLTHEKING)
@@ -584,10 +585,9 @@ namespace JustActNatural.Networking.Lobby
 				{
 					case "DIAMOND GRAB":
 
-						// _maxRounds / gameCount is integer division, done before Mathf.Ceil. With
-						// 10 rounds and 3 modes each mode is capped at 3, not 4. A mode never
-						// drawn yet always passes this test.
-						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.DIAMONDGRAB) || _randomGameModes[GameModeData.GameModeType.DIAMONDGRAB] < Mathf.Ceil(_maxRounds / gameCount))
+						// Each mode is capped at _maxRounds / gameCount rounded up: with 10 rounds
+						// and 3 modes, 4. A mode never drawn yet always passes this test.
+						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.DIAMONDGRAB) || _randomGameModes[GameModeData.GameModeType.DIAMONDGRAB] < Mathf.Ceil((float)_maxRounds / gameCount))
 						{
 							Debug.Log("RandoFilter- DG selected");
 							if (_randomGameModes.ContainsKey(GameModeData.GameModeType.DIAMONDGRAB))
@@ -604,7 +604,7 @@ namespace JustActNatural.Networking.Lobby
 						break;
 					case "DEATH RACE":
 
-						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.DEATHRACE) || _randomGameModes[GameModeData.GameModeType.DEATHRACE] < Mathf.Ceil(_maxRounds / gameCount))
+						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.DEATHRACE) || _randomGameModes[GameModeData.GameModeType.DEATHRACE] < Mathf.Ceil((float)_maxRounds / gameCount))
 						{
 
 							if (_randomGameModes.ContainsKey(GameModeData.GameModeType.DEATHRACE))
@@ -621,7 +621,7 @@ namespace JustActNatural.Networking.Lobby
 						break;
 					case "ASSASSINS":
 
-						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.ASSASSINS) || _randomGameModes[GameModeData.GameModeType.ASSASSINS] < Mathf.Ceil(_maxRounds / gameCount))
+						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.ASSASSINS) || _randomGameModes[GameModeData.GameModeType.ASSASSINS] < Mathf.Ceil((float)_maxRounds / gameCount))
 						{
 							if (_randomGameModes.ContainsKey(GameModeData.GameModeType.ASSASSINS))
 							{
@@ -637,7 +637,7 @@ namespace JustActNatural.Networking.Lobby
 						break;
 					case "KILL THE KING":
 
-						if (_randomGameModes.ContainsKey(GameModeData.GameModeType.KILLTHEKING) && _randomGameModes[GameModeData.GameModeType.KILLTHEKING] >= Mathf.Ceil(_maxRounds / gameCount))
+						if (_randomGameModes.ContainsKey(GameModeData.GameModeType.KILLTHEKING) && _randomGameModes[GameModeData.GameModeType.KILLTHEKING] >= Mathf.Ceil((float)_maxRounds / gameCount))
 						{ Debug.Log("RandoFilter- KillKingFilled"); }
 						else
 						{
@@ -655,7 +655,7 @@ namespace JustActNatural.Networking.Lobby
 						}
 						break;
 					case "CLOUT CHASERS":
-						if (_randomGameModes.ContainsKey(GameModeData.GameModeType.CLOUTCHASERS) && _randomGameModes[GameModeData.GameModeType.CLOUTCHASERS] >= Mathf.Ceil(_maxRounds / gameCount))
+						if (_randomGameModes.ContainsKey(GameModeData.GameModeType.CLOUTCHASERS) && _randomGameModes[GameModeData.GameModeType.CLOUTCHASERS] >= Mathf.Ceil((float)_maxRounds / gameCount))
 						{ Debug.Log("RandoFilter- Clout chasers filled"); }
 						else
 						{
@@ -674,7 +674,7 @@ namespace JustActNatural.Networking.Lobby
 						break;
 					case "SCAVENGERS":
 
-						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.SCAVENGERS) || _randomGameModes[GameModeData.GameModeType.SCAVENGERS] < Mathf.Ceil(_maxRounds / gameCount))
+						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.SCAVENGERS) || _randomGameModes[GameModeData.GameModeType.SCAVENGERS] < Mathf.Ceil((float)_maxRounds / gameCount))
 						{
 							if (_randomGameModes.ContainsKey(GameModeData.GameModeType.SCAVENGERS))
 							{
@@ -689,7 +689,7 @@ namespace JustActNatural.Networking.Lobby
 						}
 						break;
 					case "HEAD HUNTERS":
-						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.HEADHUNTERS) || _randomGameModes[GameModeData.GameModeType.HEADHUNTERS] < Mathf.Ceil(_maxRounds / gameCount))
+						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.HEADHUNTERS) || _randomGameModes[GameModeData.GameModeType.HEADHUNTERS] < Mathf.Ceil((float)_maxRounds / gameCount))
 						{
 							if (_randomGameModes.ContainsKey(GameModeData.GameModeType.HEADHUNTERS))
 							{
@@ -704,7 +704,7 @@ namespace JustActNatural.Networking.Lobby
 						break;
 
 						case "GOOSE ON THE LOOSE":
-						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.BREBVSGOOSE) || _randomGameModes[GameModeData.GameModeType.BREBVSGOOSE] < Mathf.Ceil(_maxRounds / gameCount))
+						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.BREBVSGOOSE) || _randomGameModes[GameModeData.GameModeType.BREBVSGOOSE] < Mathf.Ceil((float)_maxRounds / gameCount))
 						{
 							if (_randomGameModes.ContainsKey(GameModeData.GameModeType.BREBVSGOOSE))
 							{
@@ -718,7 +718,7 @@ namespace JustActNatural.Networking.Lobby
 						}
 						break;
 					case "VAMPIRE":
-						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.VAMPIRE) || _randomGameModes[GameModeData.GameModeType.VAMPIRE] < Mathf.Ceil(_maxRounds / gameCount))
+						if (!_randomGameModes.ContainsKey(GameModeData.GameModeType.VAMPIRE) || _randomGameModes[GameModeData.GameModeType.VAMPIRE] < Mathf.Ceil((float)_maxRounds / gameCount))
 						{
 							if (_randomGameModes.ContainsKey(GameModeData.GameModeType.VAMPIRE))
 							{
@@ -734,8 +734,8 @@ namespace JustActNatural.Networking.Lobby
 				}
 
 				// If the drawn mode is full, the round goes to the first mode already in
-				// _randomGameModes that is still under the cap. This check uses float division, so
-				// 10 rounds over 3 modes gives 4. Modes never drawn are not candidates here.
+				// _randomGameModes that is still under the same cap. Modes never drawn are not
+				// candidates here.
 				foreach (GameModeData.GameModeType gameType in _randomGameModes.Keys)
 				{
 					if (_randomGameModes[gameType] < Mathf.Ceil((float)_maxRounds / gameCount))
@@ -751,8 +751,8 @@ namespace JustActNatural.Networking.Lobby
 				return NetworkGameManager.Instance.currentGameMode.gameMode;
 			}
 			// Reached when every counted mode has hit its cap, or when a name has no case above.
-			// The round then falls back to Diamond Grab.
-			return GameModeData.GameModeType.DIAMONDGRAB;
+			// A mode not drawn yet is still under its cap, so the round is drawn again.
+			return GetGameMode();
 		}
 
 		private void ShuffleStages()

@@ -316,7 +316,7 @@ namespace JustActNatural.Networking.Lobby
 			{
 				_currentPartyModeSelectMethodIndex = 0;
 			}
-			NetworkOptionsManager.Instance.partyModeSelectionMethod = 0;
+			NetworkOptionsManager.Instance.partyModeSelectionMethod = _currentPartyModeSelectMethodIndex;
 		}
 
 		private void SaveOptionsData()
