@@ -1,8 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
-using System.Net;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace JustActNatural.UI
@@ -28,23 +29,29 @@ namespace JustActNatural.UI
             });
         }
 
-        public void FetchNews()
+        /// <summary>
+        /// A coroutine: the download runs without blocking the game, and a failed one leaves the
+        /// panel as it was.
+        /// </summary>
+        public IEnumerator FetchNews()
         {
             var file = "https://news.example/QUATAZA-NEWS/main/jannews";
 
-            var client = new WebClient();
+            using var www = UnityWebRequest.Get(file);
 
-            // This is a synchronous download on the calling thread, so the UI freezes until it
-            // completes or throws.
-            var downloadedData = client.DownloadString(file);
+            yield return www.SendWebRequest();
+            if (www.result != UnityWebRequest.Result.Success)
+            {
+                Debug.Log(www.error);
+                yield break;
+            }
+            var downloadedData = www.downloadHandler.text;
 
             // Splits on any line-ending style so the date line is found whatever the file uses.
             var stringBroken = downloadedData.Split(new[] {"\r\n", "\r", "\n"}, StringSplitOptions.None)[0];
 
-            // Drops a fixed 10 characters instead of the measured first line; this works only when
-            // the date line plus its line break is exactly 10 characters, and it throws on shorter
-            // input.
-            var stringToUse = downloadedData.Remove(0, 10);
+            // The body is everything after the date line and its line break.
+            var stringToUse = string.Concat(downloadedData.Split(new[] {"\r\n", "\r", "\n"}, 2, StringSplitOptions.None)[1..]);
 
             _date.text = stringBroken;
 
