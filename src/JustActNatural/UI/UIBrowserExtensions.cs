@@ -13,9 +13,8 @@ namespace JustActNatural.UI
 
         public void OnEnter(GameObject go)
         {
-            // Kills tweens whose id is the object's name; DOScale sets no such id here, so this
-            // only hits tweens created elsewhere with that id.
-            DOTween.Kill(go.name, false);
+            // Kills the running scale tween on this button, so the newest one decides its size.
+            DOTween.Kill(go.transform, false);
 
             // A 5% grow with an ease-out.
             go.transform.DOScale(new Vector3(1.05f, 1.05f, 1.05f), 0.5f).SetEase(Ease.OutExpo);
@@ -23,7 +22,7 @@ namespace JustActNatural.UI
 
         public void OnExit(GameObject go)
         {
-            DOTween.Kill(go.name, false);
+            DOTween.Kill(go.transform, false);
 
             go.transform.DOScale(Vector3.one, 0.4f);
         }

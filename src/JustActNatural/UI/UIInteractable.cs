@@ -55,7 +55,8 @@ namespace JustActNatural.UI
             if (!_onMouseEnter)
                 return;
             
-            _onMouseEnterEvent?.Invoke();
+            if (_useUnityEventMouseEnter)
+                _onMouseEnterEvent?.Invoke();
 
             if (_playEnterSound && _onMouseEnterClip != null)
             {
@@ -82,7 +83,8 @@ namespace JustActNatural.UI
             if (!_onMouseEnter)
                 return;
             
-            _onMouseExitEvent?.Invoke();
+            if (_useUnityEventMouseExit)
+                _onMouseExitEvent?.Invoke();
 
             if (_playExitSound && _onMouseExitClip != null)
             {

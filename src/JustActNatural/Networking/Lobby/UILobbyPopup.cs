@@ -18,6 +18,7 @@ namespace JustActNatural.Networking.Lobby
 
         public void ShowPopup(string message)
         {
+            StopCoroutine("CloseAfterTime");
             informativeText.text = message;
             popupIcon.SetActive(false);
             container.SetActive(true);
@@ -28,6 +29,7 @@ namespace JustActNatural.Networking.Lobby
         /// </summary>
         public void ShowPopup(string message, string _iconAnimation)
         {
+            StopCoroutine("CloseAfterTime");
             popupIcon.SetActive(true);
             informativeText.text = message;
             container.SetActive(true);

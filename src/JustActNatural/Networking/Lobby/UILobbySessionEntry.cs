@@ -168,8 +168,7 @@ namespace JustActNatural.Networking.Lobby
             string testValue = ping.time.ToString();
             _pingValue.text = testValue + "ms";
 
-            // Example: 120 ms shows _ping1, 80 shows _ping2, 60 shows _ping3 and 30 shows _ping4;
-            // 40 to 50 matches no branch and keeps the current icon.
+            // Example: 120 ms shows _ping1, 80 shows _ping2, 60 shows _ping3 and 30 shows _ping4.
             if(ping.time > 100)
             {
                 _pingType.sprite = _ping1;
@@ -182,7 +181,7 @@ namespace JustActNatural.Networking.Lobby
             {
                 _pingType.sprite = _ping3;
             }
-            else if (ping.time < 40)
+            else
             {
                 _pingType.sprite = _ping4;
             }

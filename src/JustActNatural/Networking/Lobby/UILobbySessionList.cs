@@ -285,6 +285,7 @@ namespace JustActNatural.Networking.Lobby
                 return;
             }
             
+            int rows = 0;
             foreach (KeyValuePair<Guid, UdpSession> session in sessionList)
             {
                 UdpSession photonSession = session.Value as PhotonSession;
@@ -302,6 +303,7 @@ namespace JustActNatural.Networking.Lobby
                         if (FilterList.Contains(GameMode))
                         {
                             GameObject go = Instantiate(serverEntryPrefab, serverListRect, false);
+                            rows++;
                             // The click handler captures the started flag from this update. A
                             // running match opens the join prompt instead of joining straight
                             // away.
@@ -325,9 +327,10 @@ namespace JustActNatural.Networking.Lobby
                     }
                 }           
             }
-            // Rows destroyed in RebuildUI during this same frame may still be counted here, so
-            // this check can see old rows as well as new ones.
-            if (serverListRect.childCount == 0)
+            FilterListWithName(_searchSession.text);
+            // Counts only this update's rows: rows destroyed in RebuildUI are still children
+            // until the end of the frame.
+            if (rows == 0)
             {
                 noServersFound.SetActive(true);
                 return;
@@ -355,6 +358,7 @@ namespace JustActNatural.Networking.Lobby
             }
             else
             {   
+                goodTimeToJoin = null;
                 if (OnClickJoinSession != null)
                 {
                     OnClickJoinSession?.Invoke(_selectedSession);
