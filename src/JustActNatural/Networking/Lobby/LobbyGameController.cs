@@ -751,8 +751,8 @@ namespace JustActNatural.Networking.Lobby
 				return NetworkGameManager.Instance.currentGameMode.gameMode;
 			}
 			// Reached when every counted mode has hit its cap, or when a name has no case above.
-			// A mode not drawn yet is still under its cap, so the round is drawn again.
-			return GetGameMode();
+			// The round then falls back to Diamond Grab.
+			return GameModeData.GameModeType.DIAMONDGRAB;
 		}
 
 		private void ShuffleStages()
