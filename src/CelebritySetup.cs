@@ -93,8 +93,7 @@ public class CelebritySetup : NPCEntityController
 
 
             // Keeps asking the manager for destinations until one lies within 10 units of the
-            // navmesh. There is no retry limit. The raw destination position is then used, not the
-            // sampled hit.
+            // navmesh. There is no retry limit. The sampled navmesh point is then used.
             while (!NavMesh.SamplePosition(position, out hit, 10f, 1))
             {
                 
@@ -102,7 +101,7 @@ public class CelebritySetup : NPCEntityController
 
                 position = _currentlyOccupiedDestination.transform.position;
             }
-            targetPosition = position;
+            targetPosition = hit.position;
 
         }
 

@@ -50,7 +50,7 @@ public class CloutChasersManager : StageManager
                 {
                     ran = transform.position + Random.insideUnitSphere * spawnDistanceRange;
                 } while (NavMesh.SamplePosition(ran, out hit, 0.1f, 1) == false);
-                ranPoint = ran;
+                ranPoint = hit.position;
             }
 
             var token = new NPCAttachToken();

@@ -147,6 +147,7 @@ public class HiderAssassinsAction : HiderGameAction
 
         // Every throw, hit or miss, resets the cooldown and restarts the ticking.
         _assassinStabDelay = 0;
+        CancelInvoke();
         InvokeRepeating("AssassinCooldown", 0, 0.1f);
     }
 

@@ -98,7 +98,7 @@ public class HiderHeadHunters : HiderGameAction
         }
         else
         {
-            _canSwing = movementController.enabled;
+            _canSwing = movementController.enabled && !meleeWeapon.activeSelf;
             _swingCooldownBar.fillAmount = _swingDelay / 100;
             if (_canSwing && _swingDelay >= 100)
             {

@@ -70,8 +70,8 @@ public class HiderScavengersAction : HiderGameAction
         }
 
         // Swinging is tied to the movement controller, so frozen or disabled movement also blocks
-        // a swing.
-        _canSwing = movementController.enabled;
+        // a swing, as does a swing still under way.
+        _canSwing = movementController.enabled && !meleeWeapon.activeSelf;
 
         actionPromptUI.text = InputKeyManager.IKM.PickupItem.ToString() + " to swing";
         actionPromptUI.gameObject.SetActive(true);

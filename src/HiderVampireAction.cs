@@ -271,6 +271,7 @@ public class HiderVampireAction : HiderGameAction
         state.StatusEffect = "";
 
         respawnTimerDisplay.SetActive(false);
+        _health = MaxHealth;
         _isDead = false;
 
         PlayerItemManager.Instance.playerIsRespawning = false;

@@ -179,13 +179,13 @@ public class PlayerItemAction : Photon.Bolt.GlobalEventListener
                 {
                     if (BoltNetwork.IsServer)
                     {
-                        var bots = from x in BoltNetwork.Entities where x.StateIs<INpcState>() select x;
+                        var bots = (from x in BoltNetwork.Entities where x.StateIs<INpcState>() select x).ToList();
 
                         var result = Mathf.RoundToInt(bots.Count() * 0.25f);
                         int count = 0;
                         foreach (var item in bots)
                         {
-                            if (count > result)
+                            if (count >= result)
                                 break;
                             BoltNetwork.Destroy(item.gameObject);
                             count++;
@@ -510,7 +510,7 @@ public class PlayerItemAction : Photon.Bolt.GlobalEventListener
         else
         {
             _frostyBoyInstance.transform.parent = null;
-            _frostyBoyInstance.GetComponent<LaunchableItem>().Launch(_playerCam.transform.forward * 100f);
+            _frostyBoyInstance.GetComponent<LaunchableItem>().Launch(_playerCam.transform.position + _playerCam.transform.forward * 100f);
         }
     }
 

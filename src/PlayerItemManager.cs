@@ -33,10 +33,7 @@ public class PlayerItemManager : MonoBehaviour
 
     void Start()
     {
-        NetworkGameManager.LocalRoundEndEvent += delegate ()
-        {
-            canUseItem = false;
-        };
+        NetworkGameManager.LocalRoundEndEvent += RoundEndDisableItem;
 
         NetworkGameManager.LocalRoundStartEvent += RoundStartCooldown;
     }
@@ -63,6 +60,11 @@ public class PlayerItemManager : MonoBehaviour
         }
     }
 
+    void RoundEndDisableItem()
+    {
+        canUseItem = false;
+    }
+
     public void RoundStartCooldown()
     {
         playerIsRespawning = false;
@@ -79,6 +81,7 @@ public class PlayerItemManager : MonoBehaviour
             _cooldownCounter = itemCooldown;
         }
 
+        CancelInvoke();
         InvokeRepeating("Cooldown", 0f, 1f);
     }
 
@@ -109,10 +112,7 @@ public class PlayerItemManager : MonoBehaviour
 
     void OnDestroy()
     {
-        NetworkGameManager.LocalRoundEndEvent -= delegate ()
-        {
-            canUseItem = false;
-        };
+        NetworkGameManager.LocalRoundEndEvent -= RoundEndDisableItem;
         NetworkGameManager.LocalRoundStartEvent -= RoundStartCooldown;
     }
 }

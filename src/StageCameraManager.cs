@@ -60,10 +60,8 @@ public class StageCameraManager : MonoBehaviour
             case StageManager.StageType.DiamondGrab:
                 animations[0].SetActive(true);
                 titleText.text = "DIAMOND <size=185> \n       GRAB ";
-                // Color takes components from 0 to 1, so 190 and 255 are read as values above 1
-                // rather than as 8-bit numbers.
-                _textGradient.topLeft = new Color(0, (float)190, 255);
-                _textGradient.topRight = new Color(0, (float)190, 255);
+                _textGradient.topLeft = new Color(0, 190f / 255f, 1f);
+                _textGradient.topRight = new Color(0, 190f / 255f, 1f);
                 _textGradient.bottomLeft = Color.white;
                 _textGradient.bottomRight = Color.white;
                 titleText.colorGradient = _textGradient;

@@ -35,6 +35,11 @@ public class UIItemDisplay : MonoBehaviour
         itemActionKeyDisplay.text = InputKeyManager.IKM.UseItem.ToString();
     }
 
+    void OnDestroy()
+    {
+        InputKeyManager.OnKeyChanged -= UpdateKeyDisplay;
+    }
+
     // Update is called once per frame
     void Update()
     {

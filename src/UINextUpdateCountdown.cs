@@ -22,10 +22,8 @@ public class UINextUpdateCountdown : MonoBehaviour
             span = TimeSpan.Zero;
         }
 
-        // Formatting the span as a DateTime counts from 1 January, so "dd" is the days plus one,
-        // and "hh" is a 12-hour clock, so zero hours shows as 12.
-        var _dayDisplay = (new DateTime(span.Ticks).ToString("dd")) + "d";
-        var _hourDisplay = new DateTime(span.Ticks).ToString("hh") + "h";
+        var _dayDisplay = span.ToString("dd") + "d";
+        var _hourDisplay = span.ToString("hh") + "h";
 
         timeDisplay.text = _dayDisplay + " " + _hourDisplay;
     }

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Fills the item info panel; recharge is labelled by cooldown: 40 and up is SLOW, 30 and up is
-/// MODERATE.
+/// MODERATE, below 30 is FAST.
 /// </summary>
 public class UIPlayerItemInfoDisplay : MonoBehaviour
 {
@@ -30,7 +30,7 @@ public class UIPlayerItemInfoDisplay : MonoBehaviour
         }
         else
         {
-            rechargeText.text = "Recharge: <color=#8FDEFF>MODERATE</color>";
+            rechargeText.text = "Recharge: <color=#8FDEFF>FAST</color>";
         }
     }
 }

@@ -24,7 +24,7 @@ public class UIWinnerCeremonyListener : GlobalEventListener
             {
                 // GlobalTargets.Everyone includes the sender, so the server's own dialog also
                 // advances via OnEvent.
-                DialogContinueEvent evt = DialogContinueEvent.Create(GlobalTargets.Everyone, ReliabilityModes.Unreliable);
+                DialogContinueEvent evt = DialogContinueEvent.Create(GlobalTargets.Everyone, ReliabilityModes.ReliableOrdered);
                 evt.Send();
             }
         }

@@ -57,7 +57,7 @@ public class WinnerRewardsManager : GlobalEventListener
         _matchBonusValues.Add(_matchBonuses[1].myBonus, 0);
         _matchBonusValues.Add(_matchBonuses[2].myBonus, 0);
 
-        MatchBonusSetEvent evnt = MatchBonusSetEvent.Create(GlobalTargets.Everyone, ReliabilityModes.Unreliable);
+        MatchBonusSetEvent evnt = MatchBonusSetEvent.Create(GlobalTargets.Everyone, ReliabilityModes.ReliableOrdered);
         evnt.Bonus1 = _matchBonuses[0].bonusTitle;
         evnt.Bonus2 = _matchBonuses[1].bonusTitle;
         evnt.Bonus3 = _matchBonuses[2].bonusTitle;
@@ -178,6 +178,7 @@ public class WinnerRewardsManager : GlobalEventListener
             if (_pointsEarnedThisRound > _maxPointsEarned)
             {
                 _maxPointsEarned = _pointsEarnedThisRound;
+                _matchBonusValues[MatchBonus.BONUSES.MostPointsGainedOneRound] = _maxPointsEarned;
             }
         }
     }
@@ -190,6 +191,7 @@ public class WinnerRewardsManager : GlobalEventListener
             if (Mathf.Abs(_pointsLostThisRound) > _maxPointsLost)
             {
                 _maxPointsLost = Mathf.Abs(_pointsLostThisRound);
+                _matchBonusValues[MatchBonus.BONUSES.MostPointsLostOneRound] = _maxPointsLost;
             }
         }
     }
