@@ -207,6 +207,46 @@ public class ItemTests
         Assert.NotEmpty(watched);
     }
 
+    [Fact]
+    public void TheSeekersEliminationRemovesAQuarterOfTheCrowdAndRechargesNoLongerNextRound() => GameProcess.Attempts(3, TheSeekersEliminationRemovesAQuarterOfTheCrowdAndRechargesNoLongerNextRoundOnce);
+
+    private void TheSeekersEliminationRemovesAQuarterOfTheCrowdAndRechargesNoLongerNextRoundOnce()
+    {
+        string sessions = GameProcess.NewFolder();
+        using var alice = new GameProcess("Alice", null, sessions);
+        using var bob = new GameProcess("Bob", null, sessions);
+        Start(alice, bob);
+        Assert.Equal(new[] { "Removes a quarter of the crowd from the stage." }, Pick((bob, "D")));
+        Play(alice, bob);
+
+        // The elimination is ready a minute into the round.
+        int crowd = Lines(Do(alice, "debug P_Entity_NPC(Clone)"), "P_Entity_NPC(Clone)").Length;
+        Do(bob, "wait 56");
+        int left = crowd;
+        for (int i = 0; i < 15 && left == crowd; i++)
+        {
+            Do(bob, "key X", "wait 1");
+            left = Lines(Do(alice, "debug P_Entity_NPC(Clone)"), "P_Entity_NPC(Clone)").Length;
+        }
+        Assert.Equal(20, crowd);
+        Assert.Equal(15, left);
+
+        // The seeker shoots the hider, which ends the round while the elimination recharges.
+        string seen = "";
+        for (int i = 0; i < 10 && !seen.Contains("ScoreBarName"); i++)
+        {
+            seen = Do(bob, "mouse 1 1", "wait 0.3", "aim P_Entity_Player_Hider(Clone)", "mouse 0", "wait 2.5");
+        }
+        alice.WaitForScreen("X to continue");
+        alice.Send("key X");
+        bob.WaitForScreen("IntroRoundText: \"Round 2\"");
+        Play(alice, bob);
+        // The next round's clue still waits its 20 s from the round's start: that recharge no longer counts.
+        int time = int.Parse(Regex.Match(Do(bob), "TimerUI: \"(\\d+)s\"").Groups[1].Value);
+        Assert.DoesNotContain("Clothes Clue displaying", Do(bob, "wait " + Math.Max(0, time - 165), "key X", "wait 0.2"));
+        Assert.Contains("Clothes Clue displaying", Do(bob, "wait 8", "key X", "wait 0.2"));
+    }
+
     /// <summary>The name of the player a spectator watches, after the commands; empty when not spectating.</summary>
     static string Spectated(GameProcess game, params string[] commands)
     {

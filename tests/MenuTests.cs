@@ -41,7 +41,10 @@ public class MenuTests
         game.Send("click ReturnButton");
         Assert.Contains("MainPlayButton", game.Screen());
         game.Send("click NextUpdateButton");
-        Assert.Contains("TitleText: \"Next Update\"", game.Screen());
+        string next = game.Screen();
+        Assert.Contains("TitleText: \"Next Update\"", next);
+        // The update's date has passed: no days or hours are left.
+        Assert.Contains("TimeDisplay: \"00d 00h\"", next);
         game.Send("click HelpButton");
         Assert.Contains("TitleText: \"Help\"", game.Screen());
         game.Send("click NavOptionsButton");

@@ -223,6 +223,10 @@ public class ModeTests1
                 bobAfter = Score(bob, "Bob");
             }
             Assert.Equal(bobBefore - 3, bobAfter);
+
+            // A throw just as the dagger comes ready still leaves a full wait for the next one.
+            bob.Send("wait 10", "mouse 0", "wait 3.35", "mouse 0", "wait 2.4");
+            Assert.DoesNotContain("Click to Throw Dagger", bob.Screen());
         }
         finally
         {

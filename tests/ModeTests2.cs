@@ -132,6 +132,28 @@ public class ModeTests2
     }
 
     [Fact]
+    public void ScavengersASecondPressDuringASwingMakesNoSecondSwing() => GameProcess.Attempts(3, ScavengersASecondPressDuringASwingMakesNoSecondSwingOnce);
+
+    private void ScavengersASecondPressDuringASwingMakesNoSecondSwingOnce()
+    {
+        var games = Match(Scavengers, LongRound, "Alice", "Bob");
+        try
+        {
+            // Two presses in one swing leave one cooldown, so the swing is not ready again 2.7 s on.
+            var alice = games[0];
+            alice.WaitForScreen("Space to swing");
+            alice.Send("wait 5", "key Space", "wait 0.1", "key Space", "wait 2.6", "key Space", "wait 0.1", "debug MeleeWeapon", "screen");
+            string seen = alice.WaitFor("=== end ===");
+            Assert.Contains("debug MeleeWeapon active=False", seen);
+            Assert.DoesNotContain("debug MeleeWeapon active=True", seen);
+        }
+        finally
+        {
+            Quit(games);
+        }
+    }
+
+    [Fact]
     public void HeadHuntersHatMakesASheriffWhoScoresLosesItToAHitAndShoots() => GameProcess.Attempts(3, HeadHuntersHatMakesASheriffWhoScoresLosesItToAHitAndShootsOnce);
 
     private void HeadHuntersHatMakesASheriffWhoScoresLosesItToAHitAndShootsOnce()
@@ -245,6 +267,8 @@ public class ModeTests2
             {
                 vampire.Send("aim P_Entity_NPC(Clone)", "wait 0.1", "mouse 0", "wait 1.5");
             }
+            // Back at full health, it drains to nothing again.
+            vampire.WaitForScreen("RespawnCountdownText");
             foreach (var g in games)
             {
                 string screen = g.WaitForScreen("ContinueText");
