@@ -69,6 +69,7 @@ public class HiderKillTheKingAction : HiderGameAction
                 _event.Stabber = ConnectionManager.Instance.localEntityController.entity;
                 _event.IsKing = _nobleCollision.GetComponent<NobleNPCBehavior>().isKing;
                 _event.Send();
+                CancelInvoke();
                 InvokeRepeating("StabCooldown", 0, 0.1f);
             }
         }
