@@ -75,13 +75,13 @@ namespace JustActNatural.Core
         private void FindNewPosition()
         {
             npcAgent.destination = StageManager.Instance.GetRandomNavMeshPoint();
+            npcAgent.isStopped = false;
             npcWalkParticleSystem.Play();
             npcAnimator.SetBool("isWalking", true);
         }
 
         /// <summary>
-        /// Waits 0.1 to 5 seconds, then picks a new target. isStopped is never cleared in the shown
-        /// code.
+        /// Waits 0.1 to 5 seconds, then picks a new target.
         /// </summary>
         private void Pause()
         {

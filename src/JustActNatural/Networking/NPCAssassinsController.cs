@@ -96,6 +96,7 @@ namespace JustActNatural.Networking
         //========================================================================================
         //REGULAR MOVE
         npcAgent.destination = state.TargetDestination;
+        npcAgent.isStopped = false;
         //Start properties/functions that were disabled/stopped - moving, particle, agent, animator
         isPaused = false;
         npcWalkParticleSystem.Play();

@@ -125,6 +125,7 @@ namespace JustActNatural.Networking
             }
 
             npcAgent.destination = state.TargetDestination;
+            npcAgent.isStopped = false;
 
             // RandomWalk is the value written after the previous destination, so on average one
             // move in three dashes.

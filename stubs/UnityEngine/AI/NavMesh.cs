@@ -95,7 +95,6 @@ namespace UnityEngine.AI
             }
             _destination = NavMesh.Project(target);
             _hasPath = true;
-            _isStopped = false;
             return true;
         }
 
