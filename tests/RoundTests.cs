@@ -125,15 +125,16 @@ public class RoundTests
         Play(hider);
         Play(seeker);
         Do(seeker, "mouse 1", "wait 0.5", "aim P_Entity_NPC(Clone)", "mouse 0");
-        // The crowd keeps walking, pausing between walks, on both screens.
+        // The crowd keeps walking, pausing between walks, on both screens, each in the shirt its spawn drew.
         foreach (var game in new[] { host, client })
         {
-            game.Send("wait 14", "debug P_Entity_NPC(Clone)", "wait 2", "debug P_Entity_NPC(Clone)", "screen");
+            game.Send("wait 14", "debug P_Entity_NPC(Clone)", "wait 2", "debug P_Entity_NPC(Clone)", "debug Shirt", "screen");
         }
         foreach (var game in new[] { host, client })
         {
             string seen = game.WaitFor("=== end ===");
             Assert.True(Positions(seen, 0).Length > 0 && !Positions(seen, 0).SequenceEqual(Positions(seen, 1)), seen);
+            Assert.True(Regex.Matches(seen, @"debug (Shirt\d+) active=True parent=ShirtTypes").Select(m => m.Groups[1].Value).Distinct().Count() > 1, seen);
         }
         string lost = "ScoreBarName: \"<color=red>-3</color> \\n" + Name(seeker, host) + "\"";
         string bars = host.WaitForScreen("ContinueText: \"X to continue\"");

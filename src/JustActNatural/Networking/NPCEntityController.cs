@@ -60,9 +60,9 @@ namespace JustActNatural.Networking
             //Attach token can be passed (null check on scavengers npc's) to determine clothing that they wear
             //It's an index that corrolates to a list of clothes available
             if (entity.AttachToken != null && !specialNPC) {
-               // The clothing indexes are fixed at 1 whatever the token carries; Single throws if
-               // zero or several children match the stage's names.
-               BuildNPCSkin(1, 1, 1);
+               // Single throws if zero or several children match the stage's names.
+               NPCAttachToken token = entity.AttachToken as NPCAttachToken;
+               BuildNPCSkin(token.hairID, token.shirtID, token.mouthID);
             }
             
             //Subscribe to Kill event nad speed of NPC in the Attached object to return to that speed post Death Race
