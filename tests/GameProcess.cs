@@ -19,6 +19,8 @@ public sealed class GameProcess : IDisposable
 
     public string DataDir { get; }
 
+    public string SessionsDir { get; }
+
     /// <param name="premium">a player who owns the premium DLC, started through the tests' PremiumHost</param>
     public GameProcess(string name, string dataDir = null, string sessionsDir = null, bool premium = false)
     {
@@ -34,7 +36,8 @@ public sealed class GameProcess : IDisposable
         info.Environment["GAME_DATA_DIR"] = DataDir;
         info.Environment["STEAM_NAME"] = name;
         info.Environment["STEAM_ID"] = (76561190000000000UL + (ulong)name.Length * 1000 + name[0]).ToString();
-        info.Environment["BOLT_SESSIONS_DIR"] = sessionsDir ?? NewFolder();
+        SessionsDir = sessionsDir ?? NewFolder();
+        info.Environment["BOLT_SESSIONS_DIR"] = SessionsDir;
         info.Environment["GAME_SPEED"] = "10";
         info.Environment["HTTP_PROXY"] = "http://127.0.0.1:9";
         _process = Process.Start(info);

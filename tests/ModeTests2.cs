@@ -268,19 +268,28 @@ public class ModeTests2
         options.AddRange(new[] { "DiamondGrab", "DeathRace", "Assassins", "KillTheKing", "CloutChasers", "Scavengers", "HeadHunters" }.Select(m => "set Party" + m + " off"));
         options.Add("click PanelCloseButton");
         var games = Match(Party, options.ToArray(), "Alice", "Bob");
+        var carol = new GameProcess("Carol", null, games[0].SessionsDir);
         try
         {
             string scores = games[0].WaitForScreen("X to continue");
+            // Carol joins the running match while the scores show; the pick stays with Alice or Bob.
+            carol.WaitForScreen("MainPlayButton");
+            carol.Send("click MainPlayButton", "click PlayFindButton");
+            carol.WaitForScreen("SessionType: \"STARTED\"");
+            carol.Send("click JoinButton", "click JoinStartedConfirm");
+            carol.WaitForScreen("WaitingForPlayersText");
             games[0].Send("key X");
             // The last-placed player gets the modes to pick from; the other waits.
             int picker = -1;
             var seen = new string[2];
-            while (picker < 0)
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (picker < 0 && clock.Elapsed.TotalSeconds < 60)
             {
                 seen[0] = games[0].Screen();
                 seen[1] = games[1].Screen();
                 picker = Array.FindIndex(seen, x => x.Contains("button PickScavengers"));
             }
+            Assert.True(picker >= 0, seen[0]);
             games[picker].Send("click PickScavengers");
             Assert.Contains("PickWaitingText", seen[1 - picker].Contains("PickWaitingText") ? seen[1 - picker] : games[1 - picker].Screen());
             var names = new[] { "Alice", "Bob" };
@@ -291,6 +300,7 @@ public class ModeTests2
         }
         finally
         {
+            carol.Dispose();
             Quit(games);
         }
     }

@@ -187,12 +187,11 @@ namespace JustActNatural.Networking
             {
                 PickNextGameStartEvent startEvent = PickNextGameStartEvent.Create(GlobalTargets.Everyone);
 
-                // The last-placed player is at Count - 1, which assumes orderedScores holds
-                // exactly the current players. If that entity is null, the local player's entity
-                // picks instead.
-                if (orderedScores[ConnectionManager.Instance.players.Values.Count-1].entity != null)
+                // The last-placed player is at Count - 1. If that entity is null, the local
+                // player's entity picks instead.
+                if (orderedScores[orderedScores.Count-1].entity != null)
                 {
-                    startEvent.PlayerWhoPicks = orderedScores[ConnectionManager.Instance.players.Values.Count-1].entity;
+                    startEvent.PlayerWhoPicks = orderedScores[orderedScores.Count-1].entity;
                 }
                 else
                 {
