@@ -19,10 +19,8 @@ namespace JustActNatural.Networking
         {
             UIOptionsMenu.OpenOptionsEvent += OptionsMenuDisable;
             UIOptionsMenu.CloseOptionsEvent += OptionsMenuEnable;
-            // These lambdas are never removed, so every enable adds another pair that stays after
-            // the object is gone.
-            NetworkGameManager.LocalRoundStartEvent += () => { _matchStarted = true; };
-            NetworkGameManager.LocalRoundEndEvent += () => { _matchStarted = false; };
+            NetworkGameManager.LocalRoundStartEvent += OnLocalRoundStart;
+            NetworkGameManager.LocalRoundEndEvent += OnLocalRoundEnd;
             
         }
 
@@ -30,8 +28,14 @@ namespace JustActNatural.Networking
         {
             UIOptionsMenu.OpenOptionsEvent -= OptionsMenuDisable;
             UIOptionsMenu.CloseOptionsEvent -= OptionsMenuEnable;
+            NetworkGameManager.LocalRoundStartEvent -= OnLocalRoundStart;
+            NetworkGameManager.LocalRoundEndEvent -= OnLocalRoundEnd;
             
         }
+
+        private void OnLocalRoundStart() { _matchStarted = true; }
+
+        private void OnLocalRoundEnd() { _matchStarted = false; }
 
         public void IsOwnerSetup()
         {
