@@ -180,6 +180,8 @@ namespace UnityEngine
 
         internal override Vector3 LocalSize => CapsuleCollider.UprightSize(radius, height);
 
+        public bool isGrounded { get; private set; }
+
         public void Move(Vector3 motion)
         {
             Transform t = transform;
@@ -187,7 +189,8 @@ namespace UnityEngine
             t.position = pos;
             Bounds b = bounds;
             float ground = GroundBelow(b.center);
-            if (b.min.y <= ground + SkinWidth && motion.y <= 0f)
+            isGrounded = b.min.y <= ground + SkinWidth && motion.y <= 0f;
+            if (isGrounded)
             {
                 t.position = new Vector3(pos.x, pos.y + (ground - b.min.y), pos.z);
             }

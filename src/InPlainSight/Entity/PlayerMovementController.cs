@@ -149,8 +149,7 @@ namespace InPlainSight.Entity
         private void UpdateVerticalSpeed()
         {
 
-            // m_isGrounded is never assigned here, so it stays false and the falling branch is
-            // always taken.
+            m_isGrounded = playerCC.isGrounded;
             if (m_isGrounded) {
                 //When grounded, it should be a small, constant and negative value
                 m_verticalSpeed = -GroundedGravity;
