@@ -58,6 +58,7 @@ namespace InPlainSight.Entity
         public void LocalPickup()
         {
             GetComponent<SphereCollider>().enabled = false;
+            _sheriffHatVisual.SetActive(false);
 
             foreach(GameObject g in itemsList)
             {

@@ -53,10 +53,19 @@ namespace InPlainSight.Entity
 			cameraRotationSensitivity = InputKeyManager.IKM.hiderCamSensitivity;
 		}
 
+		private void OnDestroy()
+		{
+			InputKeyManager.OnCameraSensitivityChange -= UpdateCameraSensitivity;
+		}
+
 		private void Update()
 		{
 			UpdateCameraRotation();
 			SetRotation(m_rotationVector);
+			if (shakeDuration > 0f)
+			{
+				shakeDuration -= Time.deltaTime;
+			}
 			// Cursor state is reasserted every frame. Outside the lobby it locks, unless the
 			// options menu or next-game picker is open, in which case the cursor is left alone.
 			if (base.enabled)
@@ -74,10 +83,6 @@ namespace InPlainSight.Entity
 					Cursor.lockState = CursorLockMode.Confined;
 					Cursor.visible = true;
 				}
-			}
-			if (shakeDuration > 0f)
-			{
-				shakeDuration -= Time.deltaTime;
 			}
 		}
 

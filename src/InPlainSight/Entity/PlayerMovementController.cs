@@ -135,9 +135,8 @@ namespace InPlainSight.Entity
 
             m_targetHorizontalSpeed = _playerMovementNormalized.magnitude * playerMaxHorizontalSpeed;
 
-            // Picks playerAcceleration only while inputIsFrozen is true and playerDecceleration
-            // otherwise, for both speeding up and slowing down.
-            float acceleration = playerInputManager.inputIsFrozen ? playerAcceleration : playerDecceleration;
+            // Speeding up uses playerAcceleration, slowing down playerDecceleration.
+            float acceleration = m_targetHorizontalSpeed > m_horizontalSpeed ? playerAcceleration : playerDecceleration;
             // MoveTowards never passes the target, e.g. 0 toward 5 at 10 per second over 0.1 s
             // gives 1.
             m_horizontalSpeed = Mathf.MoveTowards(m_horizontalSpeed, m_targetHorizontalSpeed, acceleration * Time.deltaTime);

@@ -272,6 +272,10 @@ namespace InPlainSight.Entity {
             }
         }
 
+        void OnDestroy() {
+            InputKeyManager.OnCameraSensitivityChange -= UpdateCameraSensitivity;
+        }
+
         void UpdateCameraSensitivity()
         {
             sensitivity = InputKeyManager.IKM.seekerCamSensitivity;

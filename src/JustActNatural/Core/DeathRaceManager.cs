@@ -88,8 +88,7 @@ namespace JustActNatural.Core
             {
                 randNode = startingLine.transform.position + Random.insideUnitSphere * 10;
             }
-            // The raw sampled point is returned, not the snapped mesh position.
-            point = randNode;
+            point = hit.position;
 
             return point;
         }

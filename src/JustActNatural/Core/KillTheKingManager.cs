@@ -93,7 +93,7 @@ namespace JustActNatural.Core
                     {
                         randNode = transform.position + Random.insideUnitSphere * spawnDistanceRange;
                     }
-                    point = randNode;
+                    point = hit.position;
                 }
 
 

@@ -124,8 +124,7 @@ namespace JustActNatural.Core
         }
 
         /// <summary>
-        /// Samples a random point within spawnDistanceRange; the first hit is snapped onto the
-        /// mesh.
+        /// Samples a random point within spawnDistanceRange, snapped onto the mesh.
         /// </summary>
         public virtual Vector3 GetRandomNavMeshPoint()
         {
@@ -139,12 +138,12 @@ namespace JustActNatural.Core
             }
 
             // Retries with no limit until a sample falls within 0.1 of the mesh, then returns the
-            // unsnapped sample.
+            // snapped sample.
             while (!NavMesh.SamplePosition(randNode, out hit, 0.1f, 1))
             {
                 randNode = transform.position + Random.insideUnitSphere * spawnDistanceRange;
             }
-            point = randNode;
+            point = hit.position;
 
             return point;
         }

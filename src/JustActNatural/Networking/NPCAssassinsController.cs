@@ -120,7 +120,7 @@ namespace JustActNatural.Networking
       PlayerItemAction.SniperVisionEnd -= DeactivateOutline;
       
       //isVanishing variable is used by DeathRace only - vanish Assassin
-      if (isVanishing) {
+      if (isVanishing && !_isQuitting) {
         // ReSharper disable once Unity.InefficientPropertyAccess
         Instantiate(vanishPS, transform.position, Quaternion.identity);
       }

@@ -130,7 +130,7 @@ namespace JustActNatural.Networking
             // RandomWalk is the value written after the previous destination, so on average one
             // move in three dashes.
             if (StageManager.Instance.stageType == StageManager.StageType.DeathRace && state.RandomWalk == 1) {
-                StartCoroutine(DashChance());
+                StartCoroutine("DashChance");
             }
 
             if (npcWalkParticleSystem != null) {
@@ -273,7 +273,7 @@ namespace JustActNatural.Networking
                     dashPS.SetActive(false);
                 }
                 // The dash speed is undone by restoring returnSpeed below.
-                StopCoroutine(DashChance());
+                StopCoroutine("DashChance");
                 npcAgent.speed = returnSpeed;
             }
             
@@ -358,8 +358,7 @@ namespace JustActNatural.Networking
                         randDirection = transform.position + Random.insideUnitSphere * StageManager.Instance.npcMovementRange;
                     }
                 }
-                // Returns the unsnapped random point rather than hit.position.
-                finalPosition = randDirection;
+                finalPosition = hit.position;
             }
 
             return finalPosition;
