@@ -96,6 +96,7 @@ namespace JustActNatural.Networking
         //========================================================================================
         //REGULAR MOVE
         npcAgent.destination = state.TargetDestination;
+        npcAgent.isStopped = false;
         //Start properties/functions that were disabled/stopped - moving, particle, agent, animator
         isPaused = false;
         npcWalkParticleSystem.Play();
@@ -119,7 +120,7 @@ namespace JustActNatural.Networking
       PlayerItemAction.SniperVisionEnd -= DeactivateOutline;
       
       //isVanishing variable is used by DeathRace only - vanish Assassin
-      if (isVanishing) {
+      if (isVanishing && !_isQuitting) {
         // ReSharper disable once Unity.InefficientPropertyAccess
         Instantiate(vanishPS, transform.position, Quaternion.identity);
       }

@@ -60,9 +60,9 @@ namespace JustActNatural.Networking
             //Attach token can be passed (null check on scavengers npc's) to determine clothing that they wear
             //It's an index that corrolates to a list of clothes available
             if (entity.AttachToken != null && !specialNPC) {
-               // The clothing indexes are fixed at 1 whatever the token carries; Single throws if
-               // zero or several children match the stage's names.
-               BuildNPCSkin(1, 1, 1);
+               // Single throws if zero or several children match the stage's names.
+               NPCAttachToken token = entity.AttachToken as NPCAttachToken;
+               BuildNPCSkin(token.hairID, token.shirtID, token.mouthID);
             }
             
             //Subscribe to Kill event nad speed of NPC in the Attached object to return to that speed post Death Race
@@ -125,11 +125,12 @@ namespace JustActNatural.Networking
             }
 
             npcAgent.destination = state.TargetDestination;
+            npcAgent.isStopped = false;
 
             // RandomWalk is the value written after the previous destination, so on average one
             // move in three dashes.
             if (StageManager.Instance.stageType == StageManager.StageType.DeathRace && state.RandomWalk == 1) {
-                StartCoroutine(DashChance());
+                StartCoroutine("DashChance");
             }
 
             if (npcWalkParticleSystem != null) {
@@ -272,7 +273,7 @@ namespace JustActNatural.Networking
                     dashPS.SetActive(false);
                 }
                 // The dash speed is undone by restoring returnSpeed below.
-                StopCoroutine(DashChance());
+                StopCoroutine("DashChance");
                 npcAgent.speed = returnSpeed;
             }
             
@@ -357,8 +358,7 @@ namespace JustActNatural.Networking
                         randDirection = transform.position + Random.insideUnitSphere * StageManager.Instance.npcMovementRange;
                     }
                 }
-                // Returns the unsnapped random point rather than hit.position.
-                finalPosition = randDirection;
+                finalPosition = hit.position;
             }
 
             return finalPosition;
