@@ -174,7 +174,7 @@ public class GameplayCallbacks : GlobalEventListener
             {
                 //If shooter is a seeker, warp over
                 if(evnt.Shooter.GetComponent<SeekerEntity>() != null)
-                    ((HeadHuntersWarpEvent)HeadHuntersWarpEvent.Create()).Send();
+                    HeadHuntersWarpEvent.Create().Send();
                 //if local player is the shooter, become sheriff
                 else if (ConnectionManager.Instance.localEntityController.controlledEntity == evnt.Shooter)
                     ConnectionManager.Instance.localEntityController.controlledEntity.GetComponent<HiderEntity>().SetSherifState(true);

@@ -139,7 +139,7 @@ public class XPProgressBarDisplay : MonoBehaviour
         while (barFill.fillAmount < _targetFill)
         {
             yield return new WaitForSeconds(.05f);
-            if ((float)_oldValue < DataManager.Instance.GetPlayerSavedData.PlayerProgress.TotalEXP)
+            if (_oldValue < DataManager.Instance.GetPlayerSavedData.PlayerProgress.TotalEXP)
             {
                 _oldValue += 1;
             }
