@@ -148,12 +148,12 @@ public class HiderVampireAction : HiderGameAction
 
         // Layers 9 and 8 form the mask used only while assassin vision is on; without it the ray
         // hits any layer.
-        int mask3 = (1 << 9);
+        int hiderMask = (1 << 9);
 
-        int ignoreMask = (1 << 8);
+        int npcMask = (1 << 8);
 
         //merge all masks
-        int finalMask = mask3 | ignoreMask;
+        int finalMask = hiderMask | npcMask;
 
         RaycastHit hit;
         bool didHit;

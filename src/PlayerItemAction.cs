@@ -485,9 +485,9 @@ public class PlayerItemAction : Photon.Bolt.GlobalEventListener
     private void UseFreezeRay()
     {
         int layerMask = 1 << 9;
-        int layerMask2 = 1 << 8;
+        int npcMask = 1 << 8;
 
-        layerMask = layerMask | layerMask2;
+        layerMask = layerMask | npcMask;
 
         RaycastHit hit;
 
