@@ -127,12 +127,12 @@ public class BrebBrebGooseManager : StageManager
 
             safetyNet++;
 
-            foreach (var h in allHiders)
+            foreach (var hider in allHiders)
             {
                 // if this is a bread player
-                if(h.GetState<IHiderState>().IsGoose == false)
+                if(hider.GetState<IHiderState>().IsGoose == false)
                 {
-                    if(Vector3.Distance(h.transform.position, point) < 10f)
+                    if(Vector3.Distance(hider.transform.position, point) < 10f)
                     {
                         Debug.Log("!Would have spawned near bread so trying again:" + safetyNet);
                         hasBreadPlayersNearby = true;

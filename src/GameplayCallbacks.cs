@@ -82,11 +82,11 @@ public class GameplayCallbacks : GlobalEventListener
             seeker2Token.shirtID = Singleton<DataManager>.Instance.GetPlayerSavedData.PlayerSettings.SeekerSkinIndex;
 
             //Instantiate as a seeker at center
-            var s = BoltNetwork.Instantiate(BoltPrefabs.P_Entity_Player_Seeker, seeker2Token, positionToSpawn, Quaternion.identity);
+            var secondSeeker = BoltNetwork.Instantiate(BoltPrefabs.P_Entity_Player_Seeker, seeker2Token, positionToSpawn, Quaternion.identity);
             // The second seeker is created from the same prefab as the main seeker; these flags
             // are what tell it apart.
-            s.GetComponent<WatcherMovementController>().isSecondSeeker = true; ;
-            s.GetComponent<WatcherShootingController>().isSecondSeeker = true; ;
+            secondSeeker.GetComponent<WatcherMovementController>().isSecondSeeker = true; ;
+            secondSeeker.GetComponent<WatcherShootingController>().isSecondSeeker = true; ;
         }
         else
         {
@@ -148,10 +148,10 @@ public class GameplayCallbacks : GlobalEventListener
                 // server runs the goose check.
                 if(evnt.Target == ConnectionManager.Instance.localEntityController.controlledEntity)
                 {
-                    AssassinEvent _e = AssassinEvent.Create();
-                    _e.Killer = evnt.Shooter;
-                    _e.Target = ConnectionManager.Instance.localEntityController.entity;
-                    _e.Send();
+                    AssassinEvent _assassinEvent = AssassinEvent.Create();
+                    _assassinEvent.Killer = evnt.Shooter;
+                    _assassinEvent.Target = ConnectionManager.Instance.localEntityController.entity;
+                    _assassinEvent.Send();
 
                     ConnectionManager.Instance.localEntityController.controlledEntity.GetState<IHiderState>().IsGoose = true;
                     ConnectionManager.Instance.localEntityController.controlledEntity.GetComponent<HiderEntity>().breadAction.Die();

@@ -85,8 +85,8 @@ public class GlobalCallbacks : GlobalEventListener
         if (BoltNetwork.IsConnected)
         {
             //Get meta and remove
-            var m = ConnectionManager.Instance.connections.Find(x => x.playerIndex == connection.ConnectionId);
-            ConnectionManager.Instance.connections.Remove(m);
+            var meta = ConnectionManager.Instance.connections.Find(x => x.playerIndex == connection.ConnectionId);
+            ConnectionManager.Instance.connections.Remove(meta);
             ConnectionManager.Instance.players.Remove(((int)connection.ConnectionId));
         }
 

@@ -195,9 +195,9 @@ public class HeadhuntersManager : StageManager
                 Debug.LogError("FOUND 2 SHERIFS");
                 foreach (var item in hatOwner.Skip(1))
                 {
-                    var e = SheriffChangeStateEvent.Create();
-                    e.Target = item;
-                    e.Send();
+                    var sheriffEvent = SheriffChangeStateEvent.Create();
+                    sheriffEvent.Target = item;
+                    sheriffEvent.Send();
                 }
             }
         }

@@ -50,17 +50,17 @@ public class PlayerItemSelectMenu : MonoBehaviour
     {
         if (myPlayerType == PlayerType.Hider)
         {
-            foreach (Item i in StageManager.Instance.hiderItems)
+            foreach (Item item in StageManager.Instance.hiderItems)
             {
-                availableItems.Add(i);
+                availableItems.Add(item);
             }
         }
 
         else
         {
-            foreach (Item i in StageManager.Instance.seekerItems)
+            foreach (Item item in StageManager.Instance.seekerItems)
             {
-                availableItems.Add(i);
+                availableItems.Add(item);
             }
         }
 
