@@ -94,13 +94,13 @@ public class HeadhuntersManager : StageManager
 
         else
         {
-            var sheriffs = BoltNetwork.Entities.Where(x => x.StateIs<IHiderState>());
+            var hiders = BoltNetwork.Entities.Where(x => x.StateIs<IHiderState>());
 
-            foreach (var item in sheriffs)
+            foreach (var hider in hiders)
             {
-                if (item.GetState<IHiderState>().IsSheriff)
+                if (hider.GetState<IHiderState>().IsSheriff)
                 {
-                    hatEntity = item.transform.gameObject;
+                    hatEntity = hider.transform.gameObject;
 
                     var randVector = Random.insideUnitSphere * 10;
                     var tarVector = new Vector3(hatEntity.transform.position.x + randVector.x, hatEntity.transform.position.y, hatEntity.transform.position.z + randVector.z);
@@ -193,10 +193,10 @@ public class HeadhuntersManager : StageManager
             if (hatOwner.Count() >= 2)
             {
                 Debug.LogError("FOUND 2 SHERIFS");
-                foreach (var item in hatOwner.Skip(1))
+                foreach (var sheriff in hatOwner.Skip(1))
                 {
                     var sheriffEvent = SheriffChangeStateEvent.Create();
-                    sheriffEvent.Target = item;
+                    sheriffEvent.Target = sheriff;
                     sheriffEvent.Send();
                 }
             }

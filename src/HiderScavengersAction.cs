@@ -55,15 +55,15 @@ public class HiderScavengersAction : HiderGameAction
 
             if (entity.IsOwner && canPickup)
             {
-                ScavengersTree _ref = _treeCollision.GetComponent<ScavengersTree>();
+                ScavengersTree _tree = _treeCollision.GetComponent<ScavengersTree>();
 
                 // Each fruit type counts once, so a second tree of the same type gives no points
                 // or event.
-                if (!_collectedFruit.Contains(_ref.myFruit))
+                if (!_collectedFruit.Contains(_tree.myFruit))
                 {
-                    _fruitCollectedDisplay.UpdateFruitDisplay(_ref.myFruit);
-                    _collectedFruit.Add(_ref.myFruit);
-                    PickFruit(ConvertFruitTypeToString(_ref.myFruit));
+                    _fruitCollectedDisplay.UpdateFruitDisplay(_tree.myFruit);
+                    _collectedFruit.Add(_tree.myFruit);
+                    PickFruit(ConvertFruitTypeToString(_tree.myFruit));
                 }
                 _treeCollision = null;
             }

@@ -59,67 +59,67 @@ public class PlayerItemAction : Photon.Bolt.GlobalEventListener
             if (SpectatorController.Instance == null || !SpectatorController.Instance.isSpectating)
             {
                 ItemAction();
-                var _temp = PlayerItemActionEvent.Create();
-                _temp.Item = PlayerItemManager.Instance.currentItem.name;
+                var _itemEvent = PlayerItemActionEvent.Create();
+                _itemEvent.Item = PlayerItemManager.Instance.currentItem.name;
 
-                if (_temp.Item == "Item_ClothesClue")
+                if (_itemEvent.Item == "Item_ClothesClue")
                 {
                     ClothesClueUse();
                 }
-                else if (_temp.Item == "Item_Elimination")
+                else if (_itemEvent.Item == "Item_Elimination")
                 {
-                    _temp.Send();
+                    _itemEvent.Send();
                 }
-                else if (_temp.Item == "Item_ClothesSwap")
+                else if (_itemEvent.Item == "Item_ClothesSwap")
                 {
                     ClothesSwapUse();
                 }
-                else if (_temp.Item == "Item_Teleport")
+                else if (_itemEvent.Item == "Item_Teleport")
                 {
                     Teleport();
                 }
-                else if (_temp.Item == "Item_FreezeZone")
+                else if (_itemEvent.Item == "Item_FreezeZone")
                 {
                     PlayerFreezeUse();
                 }
-                else if (_temp.Item == "Item_AssassinVision")
+                else if (_itemEvent.Item == "Item_AssassinVision")
                 {
                     StartCoroutine(AssassinVision());
                 }
-                else if (_temp.Item == "Item_Icicle")
+                else if (_itemEvent.Item == "Item_Icicle")
                 {
-                    _temp.PositionOfAction = gameObject.transform.position;
-                    _temp.Player = gameObject.GetComponentInParent<HiderEntity>().entity;
-                    _temp.RotationOfItem = gameObject.transform.eulerAngles;
+                    _itemEvent.PositionOfAction = gameObject.transform.position;
+                    _itemEvent.Player = gameObject.GetComponentInParent<HiderEntity>().entity;
+                    _itemEvent.RotationOfItem = gameObject.transform.eulerAngles;
                     SoundManager.Instance.Play(smokeSFX);
-                    _temp.Send();
+                    _itemEvent.Send();
                 }
-                else if (_temp.Item == "Item_SniperVision")
+                else if (_itemEvent.Item == "Item_SniperVision")
                 {
                     StartCoroutine(SniperVision());
                 }
 
-                else if (_temp.Item == "Item_SmokeBomb")
+                else if (_itemEvent.Item == "Item_SmokeBomb")
                 {
-                    _temp.PositionOfAction = gameObject.transform.position;
+                    _itemEvent.PositionOfAction = gameObject.transform.position;
                     SoundManager.Instance.Play(smokeSFX);
-                    _temp.Send();
+                    _itemEvent.Send();
                 }
 
-                else if (_temp.Item == "Item_SmokeBombShorterCooldown")
+                else if (_itemEvent.Item == "Item_SmokeBombShorterCooldown")
                 {
-                    _temp.PositionOfAction = gameObject.transform.position;
+                    _itemEvent.PositionOfAction = gameObject.transform.position;
                     SoundManager.Instance.Play(smokeSFX);
-                    _temp.Send();
+                    _itemEvent.Send();
                 }
-                else if (_temp.Item == "Item_BoobyTrap")
+                else if (_itemEvent.Item == "Item_BoobyTrap")
                 {
-                    _temp.PositionOfAction = gameObject.transform.position;
-                    _temp.Player = gameObject.GetComponentInParent<HiderEntity>().entity;
+                    _itemEvent.PositionOfAction = gameObject.transform.position;
+                    _itemEvent.Player = gameObject.GetComponentInParent<HiderEntity>().entity;
                     SoundManager.Instance.Play(boobyTrapPlace);
-                    _temp.Send();
+                    _itemEvent.Send();
                 }
-                else if (_temp.Item == "Item_FreezeRay")
+                else if (_itemEvent.Item == "Item_FreezeRay")
                 {
                     StartAimItem("Item_FreezeRay");
                 }
@@ -183,11 +183,11 @@ public class PlayerItemAction : Photon.Bolt.GlobalEventListener
 
                         var result = Mathf.RoundToInt(bots.Count() * 0.25f);
                         int count = 0;
-                        foreach (var item in bots)
+                        foreach (var bot in bots)
                         {
                             if (count >= result)
                                 break;
-                            BoltNetwork.Destroy(item.gameObject);
+                            BoltNetwork.Destroy(bot.gameObject);
                             count++;
                         }
                     }
@@ -287,10 +287,10 @@ public class PlayerItemAction : Photon.Bolt.GlobalEventListener
             PlayerItemManager.Instance.playerHats.Remove(_wearItem);
         }
 
-        PlayerItemActionEvent _temp = PlayerItemActionEvent.Create();
-        _temp.Item = "Item_ClothesClue";
-        _temp.ShowNotification = true;
-        _temp.Send();
+        PlayerItemActionEvent _itemEvent = PlayerItemActionEvent.Create();
+        _itemEvent.Item = "Item_ClothesClue";
+        _itemEvent.ShowNotification = true;
+        _itemEvent.Send();
     }
 
     bool _clothesJustSwapped = false;
@@ -318,11 +318,11 @@ public class PlayerItemAction : Photon.Bolt.GlobalEventListener
             }
         }
 
-        var _temp = ClothesSwapEvent.Create();
-        _temp.TargetPlayer = GetComponent<HiderEntity>().entity;
-        _temp.NewHair = _randomHair;
-        _temp.NewShirt = _randomShirt;
-        _temp.Send();
+        var _swapEvent = ClothesSwapEvent.Create();
+        _swapEvent.TargetPlayer = GetComponent<HiderEntity>().entity;
+        _swapEvent.NewHair = _randomHair;
+        _swapEvent.NewShirt = _randomShirt;
+        _swapEvent.Send();
     }
 
     public IEnumerator SniperVision()
@@ -392,12 +392,12 @@ public class PlayerItemAction : Photon.Bolt.GlobalEventListener
     private void PlayerFreezeUse()
     {
         SoundManager.Instance.Play("SFX_Item_FreezeZone");
-        var _temp = PlayerItemActionEvent.Create();
-        _temp.Item = "Item_FreezeZone";
-        _temp.Player = gameObject.GetComponentInParent<HiderEntity>().entity;
-        _temp.ShowNotification = false;
-        _temp.PositionOfAction = gameObject.transform.position;
-        _temp.Send();
+        var _itemEvent = PlayerItemActionEvent.Create();
+        _itemEvent.Item = "Item_FreezeZone";
+        _itemEvent.Player = gameObject.GetComponentInParent<HiderEntity>().entity;
+        _itemEvent.ShowNotification = false;
+        _itemEvent.PositionOfAction = gameObject.transform.position;
+        _itemEvent.Send();
         Instantiate(freezeZone, transform.position, Quaternion.identity);
         Debug.Log("Freeze Item sent");
     }
@@ -432,12 +432,12 @@ public class PlayerItemAction : Photon.Bolt.GlobalEventListener
     private void Teleport()
     {
         Vector3 targetPos = StageManager.Instance.GetRandomNavMeshPoint();
-        var _temp = PlayerItemActionEvent.Create();
-        _temp.Item = "Item_Teleport";
-        _temp.Player = gameObject.GetComponentInParent<HiderEntity>().entity;
-        _temp.ShowNotification = false;
-        _temp.PositionOfAction = gameObject.transform.position;
-        _temp.Send();
+        var _itemEvent = PlayerItemActionEvent.Create();
+        _itemEvent.Item = "Item_Teleport";
+        _itemEvent.Player = gameObject.GetComponentInParent<HiderEntity>().entity;
+        _itemEvent.ShowNotification = false;
+        _itemEvent.PositionOfAction = gameObject.transform.position;
+        _itemEvent.Send();
         SoundManager.Instance.Play("SFX_Item_Teleport");
         while (Vector3.Distance(base.gameObject.transform.position, targetPos) < 10f)
         {
@@ -496,12 +496,12 @@ public class PlayerItemAction : Photon.Bolt.GlobalEventListener
             Debug.Log("FREEZE RAY HIT SOMETHING!" + hit.transform.tag + hit.transform.gameObject.name);
             if (hit.transform.tag == "Bread" || hit.transform.tag == "Player")
             {
-                var _temp = PlayerItemActionEvent.Create();
-                _temp.Item = "Item_FreezeRay";
-                _temp.Player = hit.transform.GetComponentInParent<HiderEntity>().entity;
-                _temp.ShowNotification = false;
-                _temp.PositionOfAction = gameObject.transform.position;
-                _temp.Send();
+                var _itemEvent = PlayerItemActionEvent.Create();
+                _itemEvent.Item = "Item_FreezeRay";
+                _itemEvent.Player = hit.transform.GetComponentInParent<HiderEntity>().entity;
+                _itemEvent.ShowNotification = false;
+                _itemEvent.PositionOfAction = gameObject.transform.position;
+                _itemEvent.Send();
                 Instantiate(freezeZone, transform.position, Quaternion.identity);
             }
             _frostyBoyInstance.transform.parent = null;

@@ -100,9 +100,9 @@ public class SpectatorController : Photon.Bolt.GlobalEventListener
     /// </summary>
     public void UpdateDeadPlayers()
     {
-        Dictionary<int, PlayerEntityController> dictionary = ConnectionManager.Instance.players;
+        Dictionary<int, PlayerEntityController> players = ConnectionManager.Instance.players;
         availablePlayers.Clear();
-        foreach (PlayerEntityController entityListener in dictionary.Values)
+        foreach (PlayerEntityController entityListener in players.Values)
         {
             // && binds tighter than ||, so a seeker is always listed, even when dead or local;
             // others need to be alive and not local.
@@ -122,9 +122,9 @@ public class SpectatorController : Photon.Bolt.GlobalEventListener
     public void OwnerPlayerDeath()
     {
         ActivateSpectateMode();
-        Dictionary<int, PlayerEntityController> dictionary = ConnectionManager.Instance.players;
+        Dictionary<int, PlayerEntityController> players = ConnectionManager.Instance.players;
         availablePlayers.Clear();
-        foreach (PlayerEntityController entityListener in dictionary.Values)
+        foreach (PlayerEntityController entityListener in players.Values)
         {
             if (!entityListener.state.PlayerIsDead || entityListener.state.PlayerIsSeeker)
             {
@@ -145,9 +145,9 @@ public class SpectatorController : Photon.Bolt.GlobalEventListener
         ActivateSpectateMode();
         NetworkGameManager.Instance.SetGloablListener();
 
-        Dictionary<int, PlayerEntityController> dictionary = ConnectionManager.Instance.players;
+        Dictionary<int, PlayerEntityController> players = ConnectionManager.Instance.players;
         availablePlayers.Clear();
-        foreach (PlayerEntityController entityListener in dictionary.Values)
+        foreach (PlayerEntityController entityListener in players.Values)
         {
             if (!entityListener.state.PlayerIsDead && entityListener != ConnectionManager.Instance.localEntityController)
             {
