@@ -186,14 +186,14 @@ public class HeadhuntersManager : StageManager
             Debug.LogError("HATS: " + _totalHats.ToString());
             BoltNetwork.Destroy(evnt.ItemEntity.gameObject);
 
-            var connectedPlayers = BoltNetwork.Entities.Where(x => x.StateIs<IPlayerEntityState>()).All(x => x.GetState<IPlayerEntityState>().PlayerReady);
-            var hatOwner = BoltNetwork.Entities.Where(x => x.StateIs<IHiderState>()).Where(x => x.GetState<IHiderState>().IsSheriff);
+            var allPlayersReady = BoltNetwork.Entities.Where(x => x.StateIs<IPlayerEntityState>()).All(x => x.GetState<IPlayerEntityState>().PlayerReady);
+            var sheriffs = BoltNetwork.Entities.Where(x => x.StateIs<IHiderState>()).Where(x => x.GetState<IHiderState>().IsSheriff);
             // Keeps the first sheriff and tells every extra one to drop the role, so only one hat
             // stays in play.
-            if (hatOwner.Count() >= 2)
+            if (sheriffs.Count() >= 2)
             {
                 Debug.LogError("FOUND 2 SHERIFS");
-                foreach (var sheriff in hatOwner.Skip(1))
+                foreach (var sheriff in sheriffs.Skip(1))
                 {
                     var sheriffEvent = SheriffChangeStateEvent.Create();
                     sheriffEvent.Target = sheriff;

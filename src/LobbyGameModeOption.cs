@@ -13,7 +13,7 @@ public class LobbyGameModeOption : MonoBehaviour
         ToggleOptions(true);
     }
 
-    private void ToggleOptions(bool _val)
+    private void ToggleOptions(bool _isOn)
     {
         if(myToggle.isOn)
         {
