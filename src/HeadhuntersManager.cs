@@ -94,13 +94,13 @@ public class HeadhuntersManager : StageManager
 
         else
         {
-            var sheriffs = BoltNetwork.Entities.Where(x => x.StateIs<IHiderState>());
+            var hiders = BoltNetwork.Entities.Where(x => x.StateIs<IHiderState>());
 
-            foreach (var item in sheriffs)
+            foreach (var hider in hiders)
             {
-                if (item.GetState<IHiderState>().IsSheriff)
+                if (hider.GetState<IHiderState>().IsSheriff)
                 {
-                    hatEntity = item.transform.gameObject;
+                    hatEntity = hider.transform.gameObject;
 
                     var randVector = Random.insideUnitSphere * 10;
                     var tarVector = new Vector3(hatEntity.transform.position.x + randVector.x, hatEntity.transform.position.y, hatEntity.transform.position.z + randVector.z);
@@ -186,18 +186,18 @@ public class HeadhuntersManager : StageManager
             Debug.LogError("HATS: " + _totalHats.ToString());
             BoltNetwork.Destroy(evnt.ItemEntity.gameObject);
 
-            var connectedPlayers = BoltNetwork.Entities.Where(x => x.StateIs<IPlayerEntityState>()).All(x => x.GetState<IPlayerEntityState>().PlayerReady);
-            var hatOwner = BoltNetwork.Entities.Where(x => x.StateIs<IHiderState>()).Where(x => x.GetState<IHiderState>().IsSheriff);
+            var allPlayersReady = BoltNetwork.Entities.Where(x => x.StateIs<IPlayerEntityState>()).All(x => x.GetState<IPlayerEntityState>().PlayerReady);
+            var sheriffs = BoltNetwork.Entities.Where(x => x.StateIs<IHiderState>()).Where(x => x.GetState<IHiderState>().IsSheriff);
             // Keeps the first sheriff and tells every extra one to drop the role, so only one hat
             // stays in play.
-            if (hatOwner.Count() >= 2)
+            if (sheriffs.Count() >= 2)
             {
                 Debug.LogError("FOUND 2 SHERIFS");
-                foreach (var item in hatOwner.Skip(1))
+                foreach (var sheriff in sheriffs.Skip(1))
                 {
-                    var e = SheriffChangeStateEvent.Create();
-                    e.Target = item;
-                    e.Send();
+                    var sheriffEvent = SheriffChangeStateEvent.Create();
+                    sheriffEvent.Target = sheriff;
+                    sheriffEvent.Send();
                 }
             }
         }
