@@ -72,7 +72,7 @@ namespace InPlainSight.Entity
 			{
 				if (SceneManager.GetActiveScene().name != "U_Lobby")
 				{
-					if ((JustActNatural.UI.UIGameManager.Instance != null && JustActNatural.UI.UIGameManager.Instance.inGameOptionsMenu.activeInHierarchy) || (JustActNatural.UI.UIGameManager.Instance != null && ((Component)JustActNatural.UI.UIGameManager.Instance.pickNextGameDisplay).gameObject.activeInHierarchy))
+					if ((JustActNatural.UI.UIGameManager.Instance != null && JustActNatural.UI.UIGameManager.Instance.inGameOptionsMenu.activeInHierarchy) || (JustActNatural.UI.UIGameManager.Instance != null && JustActNatural.UI.UIGameManager.Instance.pickNextGameDisplay.gameObject.activeInHierarchy))
 					{
 						return;
 					}
@@ -139,7 +139,7 @@ namespace InPlainSight.Entity
 
 		private void UpdateCameraSensitivity()
 		{
-			Debug.Log((object)"Update sensitivity - read on hider cam controller");
+			Debug.Log("Update sensitivity - read on hider cam controller");
 			cameraRotationSensitivity = InputKeyManager.IKM.hiderCamSensitivity;
 		}
 	}
