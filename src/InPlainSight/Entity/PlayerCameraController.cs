@@ -115,7 +115,7 @@ namespace InPlainSight.Entity
 
 		private void UpdateCameraRotation()
 		{
-			Vector2 vector = playerInputManager.CameraInput;
+			Vector2 cameraInput = playerInputManager.CameraInput;
 			if (InputKeyManager.IKM.invertedSeekerControlsOn)
 			{
 				inverseMultiplier = -1;
@@ -124,17 +124,17 @@ namespace InPlainSight.Entity
 			{
 				inverseMultiplier = 1;
 			}
-			float num = m_rotationVector.y;
-			num += vector.x * cameraRotationSensitivity;
+			float yaw = m_rotationVector.y;
+			yaw += cameraInput.x * cameraRotationSensitivity;
 			// C# % keeps the sign, so yaw stays within (-360, 360).
-			num %= 360f;
-			float num2 = m_rotationVector.x;
+			yaw %= 360f;
+			float pitch = m_rotationVector.x;
 			// The subtraction makes upward mouse movement lower the X angle, which tilts the
 			// camera up. The inverted setting flips this.
-			num2 -= vector.y * cameraRotationSensitivity * inverseMultiplier;
-			num2 %= 360f;
-			num2 = UtilExtensions.ClampAngle(num2, MinPitchAngle, MaxPitchAngle);
-			m_rotationVector = new Vector2(num2, num);
+			pitch -= cameraInput.y * cameraRotationSensitivity * inverseMultiplier;
+			pitch %= 360f;
+			pitch = UtilExtensions.ClampAngle(pitch, MinPitchAngle, MaxPitchAngle);
+			m_rotationVector = new Vector2(pitch, yaw);
 		}
 
 		private void UpdateCameraSensitivity()
