@@ -67,8 +67,8 @@ namespace InPlainSight.Entity {
             }
             // _angle is passed to Sin and Cos as radians, so 290 is far more than one turn;
             // debugYPos is scaled by the radius too, e.g. 0.25 at radius 30 gives 7.5 height.
-            Vector3 angle = new Vector3(Mathf.Sin(_angle), debugYPos, Mathf.Cos(_angle)) * movementRadius;
-            return centre + angle;
+            Vector3 offset = new Vector3(Mathf.Sin(_angle), debugYPos, Mathf.Cos(_angle)) * movementRadius;
+            return centre + offset;
         }
 
         #region Update Functions

@@ -175,8 +175,8 @@ namespace InPlainSight.Entity {
             // Bits 9 and 8 select those two layers; with sniper vision only they are hit, so
             // scenery no longer stops the shot.
             int bodyMask = 1 << 9;
-            int projectileMask = 1 << 8;
-            int layerMask = bodyMask | projectileMask;
+            int npcMask = 1 << 8;
+            int layerMask = bodyMask | npcMask;
             bool raycastHit = false;
             RaycastHit hit;
             //this is if sniper vision is enabled.  The seeker can see all players and NPCs
