@@ -26,11 +26,11 @@ namespace JustActNatural.Networking
 
         //Returns connection ID from the connection passed in
         //Mostly for events where we're using connection IDs as reference
-        public int GetConnectionIndex(ConnectionMeta c) {
+        public int GetConnectionIndex(ConnectionMeta connectionMeta) {
             // A meta with no Bolt connection maps to index 1, so it shares that value with any
             // real connection whose id is 1.
-            if (c.connection == null) return 1;
-            return (int)c.connection.ConnectionId;
+            if (connectionMeta.connection == null) return 1;
+            return (int)connectionMeta.connection.ConnectionId;
         }
 
         //Use to reset connections and clear lists when returning to title

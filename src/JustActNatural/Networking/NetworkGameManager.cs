@@ -579,7 +579,7 @@ namespace JustActNatural.Networking
             if (!BoltNetwork.IsServer)
                 return;
 
-            var aliveEntities = BoltNetwork.Entities.Where(x => x.StateIs<IPlayerEntityState>());
+            var playerEntities = BoltNetwork.Entities.Where(x => x.StateIs<IPlayerEntityState>());
 
             if (StageManager.Instance.stageType == StageManager.StageType.Scavengers ||
                 StageManager.Instance.stageType == StageManager.StageType.Assassins && DataManager.Instance.GetPlayerSavedData.GameSettings.assassinsPermadeath)
@@ -587,7 +587,7 @@ namespace JustActNatural.Networking
                 var entityCount = BoltNetwork.Entities.Count(x => x.StateIs<IPlayerEntityState>());
                 // Last player standing: the round ends when the dead count reaches total minus
                 // one, for example 4 dead out of 5.
-                if (aliveEntities.Count(x => x.GetState<IPlayerEntityState>().PlayerIsDead) >= entityCount - 1)
+                if (playerEntities.Count(x => x.GetState<IPlayerEntityState>().PlayerIsDead) >= entityCount - 1)
                 {
                     var endEvent = RoundEndEvent.Create(GlobalTargets.Everyone);
                     endEvent.EndedByAllPlayersDead = true;
@@ -599,7 +599,7 @@ namespace JustActNatural.Networking
             }        
 
             // Every other mode ends only when every player entity is dead.
-            if (aliveEntities.All(x => x.GetState<IPlayerEntityState>().PlayerIsDead))
+            if (playerEntities.All(x => x.GetState<IPlayerEntityState>().PlayerIsDead))
             {
                 AchievementManager.Instance.FastestSeekerCheck();
                 var endEvent = RoundEndEvent.Create(GlobalTargets.Everyone);

@@ -115,7 +115,7 @@ namespace JustActNatural.Networking
 
             int counter = 0;
 
-            foreach(PlayerEntityController state in orderedScores)
+            foreach(PlayerEntityController player in orderedScores)
             {
                 // Only eight display slots exist, so any players past the eighth are not drawn and
                 // the continue prompt coroutine is never started.
@@ -124,25 +124,25 @@ namespace JustActNatural.Networking
 
                 
 
-                int previousPlayerScore = state.state.PlayerPrevScore;
+                int previousPlayerScore = player.state.PlayerPrevScore;
 
-                Debug.Log("previous score:" + previousPlayerScore.ToString() + "for:" + state.state.PlayerName);
+                Debug.Log("previous score:" + previousPlayerScore.ToString() + "for:" + player.state.PlayerName);
 
 
-                int scoreDifference = state.state.PlayerScore - state.state.PlayerPrevScore;
-                Debug.Log("score difference:" + scoreDifference.ToString() + state.state.PlayerName);
+                int scoreDifference = player.state.PlayerScore - player.state.PlayerPrevScore;
+                Debug.Log("score difference:" + scoreDifference.ToString() + player.state.PlayerName);
 
 
                 // A negative difference already carries its minus sign, so only gains get a "+"
                 // prefix.
                 if(scoreDifference < 0)
                 {
-                    scoreDisplays[counter].PlayerNameText.text = "<color=red>" + scoreDifference.ToString() + "</color> \n" + state.state.PlayerName;
+                    scoreDisplays[counter].PlayerNameText.text = "<color=red>" + scoreDifference.ToString() + "</color> \n" + player.state.PlayerName;
 
                 }
                 else
                 {
-                    scoreDisplays[counter].PlayerNameText.text = "<color=white>+ " + scoreDifference.ToString() + "</color> \n" + state.state.PlayerName;
+                    scoreDisplays[counter].PlayerNameText.text = "<color=white>+ " + scoreDifference.ToString() + "</color> \n" + player.state.PlayerName;
                 }
                 
 
@@ -150,7 +150,7 @@ namespace JustActNatural.Networking
                 // Bar width scales against the top score up to 250. With a top score of 8, a score
                 // of 6 gives 6 / 8 * 250 = 187.5.
                 scoreDisplays[counter].SetValues
-                    ((float)state.state.PlayerScore / (float)highestScore * 250f, state.state.PlayerScore, state.state.PlayerIconIndex);
+                    ((float)player.state.PlayerScore / (float)highestScore * 250f, player.state.PlayerScore, player.state.PlayerIconIndex);
 
                 counter++;
             }

@@ -30,7 +30,7 @@ namespace JustActNatural.Networking
         {
             // Counts every entity with a hider or seeker state. The count is never reset, so it
             // keeps growing each time the screen is enabled.
-            foreach (BoltEntity state in BoltNetwork.Entities.Where(x => x.StateIs<IHiderState>() || x.StateIs<ISeekerState>()))
+            foreach (BoltEntity playerEntity in BoltNetwork.Entities.Where(x => x.StateIs<IHiderState>() || x.StateIs<ISeekerState>()))
             {
                 totalPlayers++;
             }
@@ -65,20 +65,20 @@ namespace JustActNatural.Networking
             // Give time for sound to build up.
             yield return new WaitForSeconds(1.2f);
 
-            foreach (PlayerEntityController state in orderedScores)
+            foreach (PlayerEntityController player in orderedScores)
             {
                 // Only eight slots exist, so any players past the eighth are skipped.
                 if (counter > 7) { break; }
                 scoreDisplays[counter].gameObject.SetActive(true);
 
                 // Set the score.
-                scoreDisplays[counter].scoreText.text = state.state.PlayerScore.ToString();
+                scoreDisplays[counter].scoreText.text = player.state.PlayerScore.ToString();
 
                 // Set the name.
-                scoreDisplays[counter].PlayerNameText.text = state.state.PlayerName;
+                scoreDisplays[counter].PlayerNameText.text = player.state.PlayerName;
 
                 // Set the icon.
-                scoreDisplays[counter].playerIcon.sprite = DataManager.Instance.FindIcon(state.state.PlayerIconIndex);
+                scoreDisplays[counter].playerIcon.sprite = DataManager.Instance.FindIcon(player.state.PlayerIconIndex);
 
                 counter++;
 
