@@ -16,7 +16,7 @@ namespace JustActNatural.Core
         public bool HasGameData => _gameData != null;
         
         // Returns Value
-        public bool SetDisablePersistence(bool val) => _disableDataPersistence = val;
+        public bool SetDisablePersistence(bool disable) => _disableDataPersistence = disable;
         /// <summary>
         /// Must run before Load or Save, since _dataHandler is only created here. It also sets an
         /// empty PlayerSaveData, so HasGameData is true before any load.
