@@ -282,7 +282,7 @@ namespace InPlainSight.Entity
         /// Kill the King and Head Hunters/Assassins branches clear the flag, so in every other mode
         /// a hider can die only once.
         /// </summary>
-        public IEnumerator PlayerDeathSequence(Photon.Bolt.BoltEntity _sniperPos)
+        public IEnumerator PlayerDeathSequence(Photon.Bolt.BoltEntity _shooter)
         {
             if (_deathSequenceActivated)
                 yield break;
@@ -311,7 +311,7 @@ namespace InPlainSight.Entity
                 {
                     // A shooter inside a HiderEntity scores the hider-kill value. Any other
                     // shooter scores the standard shot value.
-                    if(_sniperPos.GetComponentInParent<HiderEntity>() != null)
+                    if(_shooter.GetComponentInParent<HiderEntity>() != null)
                     {
                         scoreEffectGO.GetComponent<UIPointsPopup>().textDisplay.text = "+" + Singleton<DataManager>.Instance.GetPlayerSavedData.GameSettings.PointsHeadHuntersHiderKill.ToString();
                     }
@@ -335,7 +335,7 @@ namespace InPlainSight.Entity
 
             // Turns the popup to face the shooter, then rotates it 180 degrees so its front faces
             // the right way.
-            scoreEffectGO.transform.LookAt(_sniperPos.transform.position);
+            scoreEffectGO.transform.LookAt(_shooter.transform.position);
             scoreEffectGO.transform.Rotate(0,180,0, Space.Self);
 
             Instantiate(ghostEffect, this.transform.position, Quaternion.identity);
@@ -351,7 +351,7 @@ namespace InPlainSight.Entity
                     if (StageManager.Instance.stageType == StageManager.StageType.Assassins)
                     {
                         var token = Photon.Bolt.AssassinEvent.Create();
-                        token.Killer = _sniperPos;
+                        token.Killer = _shooter;
                         token.Target = Singleton<ConnectionManager>.Instance.localEntityController.entity;
                         token.Send();
                     }
