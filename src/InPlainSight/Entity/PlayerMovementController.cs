@@ -229,14 +229,14 @@ namespace InPlainSight.Entity
         /// Though typed Vector2, callers pass full Euler angles; the implicit conversion drops z,
         /// keeping only pitch and yaw.
         /// </summary>
-        private bool OrientRotationToCamera(Vector2 movement) {
+        private bool OrientRotationToCamera(Vector2 eulerAngles) {
 
-            Quaternion desiredRotation = Quaternion.Euler(movement);
+            Quaternion desiredRotation = Quaternion.Euler(eulerAngles);
             transform.rotation = Quaternion.Slerp(transform.rotation, desiredRotation, playerRotation * Time.deltaTime);
 
             return true;
 
-        }   //bool OrientRotationToCamera(Vector2 movement)
+        }   //bool OrientRotationToCamera(Vector2 eulerAngles)
 
         //----------------------------------------------------------------//
 

@@ -108,9 +108,9 @@ namespace JustActNatural.Networking
             var currentShirt = playerShirtTypes.Single(a => a.name == StageManager.Instance.stageShirts[shirt].name);
             currentShirt.gameObject.SetActive(true);
             //Turns off Hooman mesh and sets Outline component
-            if (currentShirt.TryGetComponent<PlayerModelBase>(out var modelShader))
+            if (currentShirt.TryGetComponent<PlayerModelBase>(out var playerModel))
             {
-                modelShader.hoomanModel.SetActive(false);
+                playerModel.hoomanModel.SetActive(false);
                 npcOutline = currentShirt.GetComponent<Outline>();
             }
             playerHairTypes.Single(a => a.name == StageManager.Instance.stageHair[hair].name).gameObject
