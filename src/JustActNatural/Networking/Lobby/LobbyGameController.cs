@@ -388,8 +388,8 @@ namespace JustActNatural.Networking.Lobby
 			}
 			_maxRounds = (int)_maxRoundsSlider.value;
 			_roundLength = (int)_roundTimeSlider.value;
-			int num = _stageList.Count;
-			List<int> list = RandomStartingSeeker();
+			int unusedStageCount = _stageList.Count;
+			List<int> seekerKeys = RandomStartingSeeker();
 			startButton.interactable = false;
 			for (int i = 0; i < _maxRounds; i++)
 			{
@@ -439,66 +439,66 @@ namespace JustActNatural.Networking.Lobby
 				// The first _stageList.Count rounds each use a different stage in shuffled order.
 				// Any further rounds pick a stage at random, so repeats only start after every
 				// selected stage has been used once.
-				if (num >= 1)
+				if (unusedStageCount >= 1)
 				{
 					roundData.roundScene = _stageList[i] + modeExtend;
-					num--;
+					unusedStageCount--;
 				}
 				else
 				{
 					roundData.roundScene = _stageList[UnityEngine.Random.Range(0, _stageList.Count)] + modeExtend;
 				}
-				int num2 = 0;
+				int seekerIndex = 0;
 				// An ID of 0 means the host picked no seeker. In that case seekers come off a
 				// shuffled copy of the player keys, one per round. Once every player has been a
 				// seeker, the seeker is chosen at random and marked as random.
 				if (_seekerAssignedID == 0)
 				{
 
-					if (list.Count >= 1)
+					if (seekerKeys.Count >= 1)
 					{
 
-						// list holds dictionary keys, so it indexes players by key. num2 keeps the
+						// seekerKeys holds dictionary keys, so it indexes players by key. seekerIndex keeps the
 						// seeker's position, as the random branch below and the second seeker use.
-						roundData.roundSeeker = Singleton<ConnectionManager>.Instance.players[list[0]];
-						num2 = Singleton<ConnectionManager>.Instance.players.Keys.ToList().IndexOf(list[0]);
-						list.RemoveAt(0);
+						roundData.roundSeeker = Singleton<ConnectionManager>.Instance.players[seekerKeys[0]];
+						seekerIndex = Singleton<ConnectionManager>.Instance.players.Keys.ToList().IndexOf(seekerKeys[0]);
+						seekerKeys.RemoveAt(0);
 					}
 					else
 					{
-						int num3 = UnityEngine.Random.Range(0, Singleton<ConnectionManager>.Instance.players.Count);
-						num2 = num3;
+						int randomIndex = UnityEngine.Random.Range(0, Singleton<ConnectionManager>.Instance.players.Count);
+						seekerIndex = randomIndex;
 						roundData.isRandomSeeker = true;
 
-						roundData.roundSeeker = Singleton<ConnectionManager>.Instance.players.ElementAt(num3).Value;
+						roundData.roundSeeker = Singleton<ConnectionManager>.Instance.players.ElementAt(randomIndex).Value;
 					}
 				}
 				else
 				{
 					roundData.roundSeeker = Singleton<ConnectionManager>.Instance.players[_seekerAssignedID];
-					num2 = Singleton<ConnectionManager>.Instance.players.Keys.ToList().IndexOf(_seekerAssignedID);
+					seekerIndex = Singleton<ConnectionManager>.Instance.players.Keys.ToList().IndexOf(_seekerAssignedID);
 				}
 
 				if (roundData.gameMode == GameModeData.GameModeType.KILLTHEKING)
 				{
 					// The second seeker is only added when more than four players are in. If the
-					// draw matches num2, it steps down one position, or wraps to the last position
-					// from 0, so the two differ from num2.
+					// draw matches seekerIndex, it steps down one position, or wraps to the last position
+					// from 0, so the two differ from seekerIndex.
 					if (Singleton<ConnectionManager>.Instance.players.Count > 4)
 					{
-						int m = UnityEngine.Random.Range(0, Singleton<ConnectionManager>.Instance.players.Count);
-						if (m == num2)
+						int secondSeekerIndex = UnityEngine.Random.Range(0, Singleton<ConnectionManager>.Instance.players.Count);
+						if (secondSeekerIndex == seekerIndex)
 						{
-							if (m > 0)
+							if (secondSeekerIndex > 0)
 							{
-								m--;
+								secondSeekerIndex--;
 							}
 							else
 							{
-								m = Singleton<ConnectionManager>.Instance.players.Count - 1;
+								secondSeekerIndex = Singleton<ConnectionManager>.Instance.players.Count - 1;
 							}
 						}
-						roundData.roundSecondSeeker = Singleton<ConnectionManager>.Instance.players.ElementAt(m).Value;
+						roundData.roundSecondSeeker = Singleton<ConnectionManager>.Instance.players.ElementAt(secondSeekerIndex).Value;
 					}
 				}
 				_roundData.Add(roundData);
@@ -524,7 +524,7 @@ namespace JustActNatural.Networking.Lobby
 
 		private string GenerateRoomPassword()
 		{
-			string text = "";
+			string password = "";
 			byte[] buffer = new byte[1];
 			// Builds a five-character join code from A–Z and 0–9.
 			for (int i = 0; i < 5; i++)
@@ -534,30 +534,30 @@ namespace JustActNatural.Networking.Lobby
 					_passwordRandom.GetBytes(buffer);
 				}
 				while (buffer[0] >= 252);
-				int num = buffer[0] % 36;
+				int charValue = buffer[0] % 36;
 				// Value 26 becomes the digit 0 and value 14 becomes the letter O. Both are moved
 				// up by one, so a code never holds '0' or 'O'. Values 15 ('P') and 27 ('1')
 				// therefore come up with twice the weight of the others.
-				if (num == 26)
+				if (charValue == 26)
 				{
-					num = 27;
+					charValue = 27;
 				}
-				if(num == 14)
+				if(charValue == 14)
 				{
-					num = 15;
+					charValue = 15;
 				}
 				// 0–25 map to 'A'–'Z' through char code 65 + n; 26–35 map to the digits 0–9. For
 				// example, 7 gives 'H' and 30 gives "4".
-				if (num < 26)
+				if (charValue < 26)
 				{
-					text += ((char)(num + 65)).ToString();
+					password += ((char)(charValue + 65)).ToString();
 				}
 				else
 				{
-					text += (num - 26).ToString();
+					password += (charValue - 26).ToString();
 				}
 			}
-			return text;
+			return password;
 		}
 
 		private GameModeData.GameModeType GetGameMode()
@@ -771,15 +771,15 @@ namespace JustActNatural.Networking.Lobby
 		{
 			// Shuffles the connected player keys with Fisher–Yates. Random.Range with ints
 			// excludes the upper bound, so each position draws from itself through the end.
-			List<int> list = new List<int>(Singleton<ConnectionManager>.Instance.players.Keys);
-			for (int i = 0; i < list.Count; i++)
+			List<int> playerKeys = new List<int>(Singleton<ConnectionManager>.Instance.players.Keys);
+			for (int i = 0; i < playerKeys.Count; i++)
 			{
-				int num = list[i];
-				int num2 = UnityEngine.Random.Range(i, list.Count);
-				list[i] = list[num2];
-				list[num2] = num;
+				int key = playerKeys[i];
+				int randomIndex = UnityEngine.Random.Range(i, playerKeys.Count);
+				playerKeys[i] = playerKeys[randomIndex];
+				playerKeys[randomIndex] = key;
 			}
-			return list;
+			return playerKeys;
 		}
 
 		private void SwitchGameMode(string direction)
