@@ -345,7 +345,7 @@ namespace JustActNatural.Networking.Lobby
         }
 
         /// <summary>
-        /// Makes 5 characters, each drawn from 36 values: 0 to 25 map to 'A' to 'Z' (65 + num), and
+        /// Makes 5 characters, each drawn from 36 values: 0 to 25 map to 'A' to 'Z' (65 + charValue), and
         /// 26 to 35 map to '0' to '9'. This gives 36^5, or 60,466,176 codes. Uniqueness is not
         /// checked.
         /// </summary>
@@ -354,14 +354,14 @@ namespace JustActNatural.Networking.Lobby
             string password = "";
             for (int i = 0; i < 5; i++)
             {
-                int num = UnityEngine.Random.Range(0, 36);
-                if (num < 26)
+                int charValue = UnityEngine.Random.Range(0, 36);
+                if (charValue < 26)
                 {
-                    password += ((char)(num + 65)).ToString();
+                    password += ((char)(charValue + 65)).ToString();
                 }
                 else
                 {
-                    password += (num - 26).ToString();
+                    password += (charValue - 26).ToString();
                 }
             }
 
