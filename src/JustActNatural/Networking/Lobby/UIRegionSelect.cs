@@ -28,7 +28,7 @@ namespace JustActNatural.Networking.Lobby
 				RoomCreateTimeout = 10f,
 				RoomJoinTimeout = 10f
 			}));
-			Debug.Log((object)("REGION SET:" + PhotonRegion.GetRegion(_regionCode)));
+			Debug.Log("REGION SET:" + PhotonRegion.GetRegion(_regionCode));
 		}
 	}
 }
