@@ -197,7 +197,7 @@ namespace JustActNatural.Networking.Lobby
         /// This flips the state and ignores the toggle value, so the state tracks clicks rather
         /// than the toggle's checked value.
         /// </summary>
-        private void OnReadyClicked(bool val)
+        private void OnReadyClicked(bool isOn)
         {
             if (!state.IsReady)
             {
@@ -209,9 +209,9 @@ namespace JustActNatural.Networking.Lobby
             }
         }
 
-        private void OnReadyState(bool val)
+        private void OnReadyState(bool isReady)
         {
-            _readyIcon.SetActive(val);
+            _readyIcon.SetActive(isReady);
         }
 
         /// <summary>

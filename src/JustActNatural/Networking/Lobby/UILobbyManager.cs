@@ -103,11 +103,11 @@ namespace JustActNatural.Networking.Lobby
             {
                 Destroy(UIGameManager.Instance.gameObject);
             }
-            //Destroy gameracb
-            GameObject gameracb = GameObject.Find("P_UI_UIGameManager(Clone)");
-            if(gameracb != null)
+            //Destroy gameManagerClone
+            GameObject gameManagerClone = GameObject.Find("P_UI_UIGameManager(Clone)");
+            if(gameManagerClone != null)
             {
-                Destroy(gameracb);
+                Destroy(gameManagerClone);
             }
         }
 

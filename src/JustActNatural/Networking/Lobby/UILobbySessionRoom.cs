@@ -253,7 +253,7 @@ namespace JustActNatural.Networking.Lobby
             int readyCount = 0;
 
             int playerAmount = m_players.Count;
-            bool value = false;
+            bool allReady = false;
 
             // When testNet is off, exactly two lobby entities blocks the start, and an error
             // message is broadcast through chat.
@@ -276,10 +276,10 @@ namespace JustActNatural.Networking.Lobby
 
             if (readyCount >= playerAmount)
             {
-                value = true;
+                allReady = true;
             }
 
-            if(value == true)
+            if(allReady == true)
             {
                 lobbyGameController.GetComponent<LobbyGameController>().BuildRoundData();
             }
