@@ -14,7 +14,7 @@ namespace JustActNatural.UI
         [SerializeField] private Slider _progressSlider;
         [SerializeField] private TextMeshProUGUI _buildVersion;
 
-        private float _timeRemaining;
+        private float _elapsedTime;
         private bool _runTimer;
 
         public void InitUI(String buildVersion)
@@ -27,25 +27,25 @@ namespace JustActNatural.UI
         {
             if (_runTimer)
             {
-                if (_timeRemaining < 5f)
+                if (_elapsedTime < 5f)
                 {
-                    _timeRemaining += Time.deltaTime;
+                    _elapsedTime += Time.deltaTime;
 
                     // Multiplying by 20 maps 0–5 s onto a 0–100 slider range.
-                    _progressSlider.value = _timeRemaining * 20f;
+                    _progressSlider.value = _elapsedTime * 20f;
                     // The first frame that lands in the window between 3 and 3.2 s jumps the timer
                     // to 4, moving the bar from about 60 to 80; a frame longer than 0.2 s can skip
                     // the window.
-                    if (_timeRemaining > 3f && _timeRemaining < 3.2f)
+                    if (_elapsedTime > 3f && _elapsedTime < 3.2f)
                     {
-                        _timeRemaining = 4f;
+                        _elapsedTime = 4f;
                     }
                 }
                 else
                 {
                     _runTimer = false;
                     // Clamps the timer so the next InitUI resumes at full, not from zero.
-                    _timeRemaining = 5f;
+                    _elapsedTime = 5f;
                 }
             }
         }
