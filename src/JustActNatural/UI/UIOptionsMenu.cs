@@ -210,25 +210,25 @@ namespace JustActNatural.UI
         /// Dropdown index 0 sets quality level 5, index 1 sets level 3, and any other index sets
         /// level 1. The saved value is the level, not the index.
         /// </summary>
-        void ChangeQuality(int i)
+        void ChangeQuality(int quality)
         {
             // Convert dropdown indices to actual quality constants, with cap
-            if (i == 0) i = 5;
-            else if (i == 1) i = 3;
-            else i = 1;
+            if (quality == 0) quality = 5;
+            else if (quality == 1) quality = 3;
+            else quality = 1;
 
             // Passing false skips expensive changes such as anti-aliasing until they can be
             // applied later.
-            QualitySettings.SetQualityLevel(i, false);
-            DataManager.Instance.GetPlayerSavedData.PlayerSettings.QualityLevel = i;
+            QualitySettings.SetQualityLevel(quality, false);
+            DataManager.Instance.GetPlayerSavedData.PlayerSettings.QualityLevel = quality;
         }
 
-        void ChangeVsync(int i)
+        void ChangeVsync(int index)
         {
             // This saves the raw dropdown index as the vSyncCount, so option order must match: 0
             // means off, 1 means every frame, and so on.
-            QualitySettings.vSyncCount = i;
-            DataManager.Instance.GetPlayerSavedData.PlayerSettings.VSyncLevel = i;
+            QualitySettings.vSyncCount = index;
+            DataManager.Instance.GetPlayerSavedData.PlayerSettings.VSyncLevel = index;
         }
 
         void OnChangeSFXVol(float _newVol)
