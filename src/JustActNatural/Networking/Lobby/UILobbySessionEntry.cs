@@ -165,8 +165,8 @@ namespace JustActNatural.Networking.Lobby
 
             // Wait until the ping packet returns or fails
             yield return new WaitUntil(() => ping.isDone);
-            string testValue = ping.time.ToString();
-            _pingValue.text = testValue + "ms";
+            string pingTime = ping.time.ToString();
+            _pingValue.text = pingTime + "ms";
 
             // Example: 120 ms shows _ping1, 80 shows _ping2, 60 shows _ping3 and 30 shows _ping4.
             if(ping.time > 100)
