@@ -466,11 +466,10 @@ namespace JustActNatural.Networking.Lobby
 					}
 					else
 					{
-						int randomIndex = UnityEngine.Random.Range(0, Singleton<ConnectionManager>.Instance.players.Count);
-						seekerIndex = randomIndex;
+						seekerIndex = UnityEngine.Random.Range(0, Singleton<ConnectionManager>.Instance.players.Count);
 						roundData.isRandomSeeker = true;
 
-						roundData.roundSeeker = Singleton<ConnectionManager>.Instance.players.ElementAt(randomIndex).Value;
+						roundData.roundSeeker = Singleton<ConnectionManager>.Instance.players.ElementAt(seekerIndex).Value;
 					}
 				}
 				else

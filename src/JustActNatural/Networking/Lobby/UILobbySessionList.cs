@@ -288,15 +288,15 @@ namespace JustActNatural.Networking.Lobby
             int rows = 0;
             foreach (KeyValuePair<Guid, UdpSession> session in sessionList)
             {
-                UdpSession photonSession = session.Value as PhotonSession;
+                PhotonSession photonSession = session.Value as PhotonSession;
                 // Sessions from other builds are skipped. The cast assumes every session is a
                 // PhotonSession that carries all the properties read below.
-                if(((PhotonSession)photonSession).Properties["GameBuild"].ToString() == Singleton<DataManager>.Instance.data.currentBuildIndex)
+                if(photonSession.Properties["GameBuild"].ToString() == Singleton<DataManager>.Instance.data.currentBuildIndex)
                 {
-                    string priv = ((PhotonSession)photonSession).Properties["Private"].ToString();
-                    string GameMode = ((PhotonSession)photonSession).Properties["GameMode"].ToString();
-                    string hasStarted = ((PhotonSession)photonSession).Properties["Started"].ToString();
-                    string premiumContent = ((PhotonSession)photonSession).Properties["isPremium"].ToString();
+                    string priv = photonSession.Properties["Private"].ToString();
+                    string GameMode = photonSession.Properties["GameMode"].ToString();
+                    string hasStarted = photonSession.Properties["Started"].ToString();
+                    string premiumContent = photonSession.Properties["isPremium"].ToString();
                    
                     if(priv != "1" || TypeList.Contains("Private"))
                     {
@@ -307,12 +307,12 @@ namespace JustActNatural.Networking.Lobby
                             // The click handler captures the started flag from this update. A
                             // running match opens the join prompt instead of joining straight
                             // away.
-                            go.GetComponent<UILobbySessionEntry>().Populate((PhotonSession)photonSession, () =>
+                            go.GetComponent<UILobbySessionEntry>().Populate(photonSession, () =>
                             {
                                 if (hasStarted == "1")
                                 {
                                     joinGameBeta.SetActive(true);
-                                    _selectedSession = (PhotonSession)photonSession;
+                                    _selectedSession = photonSession;
                                 }
                                 else
                                 {
